@@ -1,0 +1,11 @@
+namespace HadSdpSupport.ProtocolHandlers.Fpga
+{
+    /// <summary>
+    /// Names the direction of FPGA flow control.
+    /// </summary>
+    internal enum FpgaFlowControlMode
+    {
+        Read,
+        Write
+    }
+}
