@@ -9,6 +9,7 @@ namespace BlockGraphCtls
 	/// the GUID above. That GUID must stay equal to the class id registered by the charting
 	/// component, or creation fails at run time.
 	/// </summary>
+#if !NO_COM
 	[Guid("7D345E89-8128-4E33-AAE9-5F6EFCC7D864")]
 	[TypeLibType(TypeLibTypeFlags.FCanCreate)]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -23,7 +24,15 @@ namespace BlockGraphCtls
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1610809371)]
 		public virtual extern void Copy([In][MarshalAs(UnmanagedType.Interface)] AxisFormat NewFormat);
+
+		public virtual extern GraphAxisValueFormatConstants ValueFormat { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern double Origin { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern int ValuePrecision { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern string Units { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
 	}
+
+#endif
 
 	/// <summary>
 	/// Each member takes its integer value from its position, starting at 0. The component receives
@@ -52,6 +61,7 @@ namespace BlockGraphCtls
 		gavScientific
 	}
 
+#if !NO_COM
 	[Guid("727FBDA8-2F2E-43EF-8157-B2D65B974327")]
 	[TypeLibType(TypeLibTypeFlags.FCanCreate)]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -69,6 +79,11 @@ namespace BlockGraphCtls
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1610809357)]
 		public virtual extern void Copy([In][MarshalAs(UnmanagedType.Interface)] GraphBounds Bounds);
+
+		public virtual extern double XMin { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern double YMin { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern double XMax { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern double YMax { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
 	}
 
 	[Guid("A5AB68F7-4418-4402-88FB-6E8C16ADD01D")]
@@ -111,7 +126,11 @@ namespace BlockGraphCtls
 		[DispId(1745027074)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_Bounds([In][Out][MarshalAs(UnmanagedType.Interface)] ref GraphBounds p0);
+
+		public virtual extern PanelManager PanelList { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
+
+#endif
 
 	/// <summary>
 	/// The type library fixes these positional values, 0 through 6. Only append new members at the
@@ -169,6 +188,7 @@ namespace BlockGraphCtls
 		grzUser
 	}
 
+#if !NO_COM
 	[Guid("36C513FB-B46C-4269-9D6D-D68240CCCDA0")]
 	[TypeLibType(TypeLibTypeFlags.FCanCreate)]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -273,6 +293,12 @@ namespace BlockGraphCtls
 		[DispId(1610809388)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void Clear();
+
+		public virtual extern int Count { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern int LabelCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern int ShapeCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		[DispId(0)]
+		public virtual extern _XYItem this[int Index] { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
 
 	[Guid("9138F1CE-AEAA-4E01-96EB-BBC8E68D1D2C")]
@@ -300,6 +326,10 @@ namespace BlockGraphCtls
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1610809353)]
 		public virtual extern void Clear();
+
+		public virtual extern int Count { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		[DispId(0)]
+		public virtual extern PanelData this[int Index] { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
 
 	[Guid("28EB56CD-1049-401A-AA24-27222926847D")]
@@ -308,6 +338,9 @@ namespace BlockGraphCtls
 	[ComImport]
 	public class XYItem_DataClass : _XYItem_Data, XYItem_Data, _XYItem
 	{
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern void _VtblGap7_3();
+
 		/// <summary>
 		/// This is an indexed property, where the DispId is shared with set_Y and lIndex selects
 		/// the element. Its valid range depends on the length last given to InitArrays, SetArrays
@@ -342,6 +375,13 @@ namespace BlockGraphCtls
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1610809389)]
 		public virtual extern void SetYArray([In][Out] ref Array Y, [In] int NewLength);
+
+		public virtual extern int Length { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern bool UseInterval { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern double XStart { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern double XInterval { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern Array XArray { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern Array YArray { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
 
 	[Guid("E72CEC3A-ADCA-4536-9757-54834920773F")]
@@ -350,42 +390,43 @@ namespace BlockGraphCtls
 	[ComImport]
 	public class XYItem_LabelClass : _XYItem_Label, XYItem_Label, _XYItem
 	{
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern void _VtblGap7_3();
+
 		/// <summary>
 		/// On label and shape items, every setter takes its value by ref, so callers must pass a
 		/// variable rather than a literal or a property result.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027091)]
-		public virtual extern double get_X();
+		public virtual extern double X { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027091)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_X([In][Out] ref double p0);
 
 		[DispId(1745027090)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern double get_Y();
+		public virtual extern double Y { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027090)]
 		public virtual extern void set_Y([In][Out] ref double p0);
 
 		[DispId(1745027089)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern int get_Color();
+		public virtual extern int Color { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027089)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_Color([In][Out] ref int p0);
 
 		[DispId(1745027088)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		[return: MarshalAs(UnmanagedType.BStr)]
-		public virtual extern string get_Text();
+		public virtual extern string Text { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
 
 		[DispId(1745027088)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_Text([In][Out][MarshalAs(UnmanagedType.BStr)] ref string p0);
+
+		public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern bool Enabled { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
 	}
 
 	[Guid("9DAD65C5-8A89-4546-B6ED-30B83EA84762")]
@@ -395,67 +436,69 @@ namespace BlockGraphCtls
 	public class XYItem_ShapeClass : _XYItem_Shape, XYItem_Shape, _XYItem
 	{
 		[MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern void _VtblGap7_3();
+
 		[DispId(1745027105)]
-		public virtual extern double get_X1();
+		public virtual extern double X1 { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027105)]
 		public virtual extern void set_X1([In][Out] ref double p0);
 
-		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027104)]
-		public virtual extern double get_X2();
+		public virtual extern double X2 { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027104)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_X2([In][Out] ref double p0);
 
-		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027103)]
-		public virtual extern double get_Y1();
+		public virtual extern double Y1 { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027103)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_Y1([In][Out] ref double p0);
 
 		[DispId(1745027102)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern double get_Y2();
+		public virtual extern double Y2 { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027102)]
 		public virtual extern void set_Y2([In][Out] ref double p0);
 
 		[DispId(1745027101)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern int get_Color();
+		public virtual extern int Color { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027101)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_Color([In][Out] ref int p0);
 
 		[DispId(1745027100)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern int get_FillColor();
+		public virtual extern int FillColor { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[DispId(1745027100)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_FillColor([In][Out] ref int p0);
 
 		[DispId(1745027099)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern bool get_Fill();
+		public virtual extern bool Fill { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027099)]
 		public virtual extern void set_Fill([In][Out] ref bool p0);
 
 		[DispId(1745027098)]
-		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern GraphShapeTypeConstants get_ShapeType();
+		public virtual extern GraphShapeTypeConstants ShapeType { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1745027098)]
 		public virtual extern void set_ShapeType([In][Out] ref GraphShapeTypeConstants p0);
+
+		public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern bool Enabled { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+		public virtual extern int DrawWidth { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern VBRUN.DrawStyleConstants DrawStyle { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern VBRUN.DrawModeConstants DrawMode { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
+#endif
 }

@@ -19,9 +19,7 @@ public class AxisClass : _Axis, Axis
     // Summary:
     //     Axis formatting
 [DispId(1745027080)]
-[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-[return: MarshalAs(UnmanagedType.Interface)]
-public extern virtual AxisFormat get_Format();
+public extern virtual AxisFormat Format { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.Interface)] get; }
 
     // Summary:
     //     Axis formatting
@@ -32,6 +30,8 @@ public extern virtual AxisFormat get_Format();
 [DispId(1745027080)]
 [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
 public extern virtual void set_Format([In, Out, MarshalAs(UnmanagedType.Interface)] ref AxisFormat format);
+
+public extern virtual GraphAxisTypeConstants AxisType { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
 
 }
 
@@ -46,6 +46,17 @@ public extern virtual void set_Format([In, Out, MarshalAs(UnmanagedType.Interfac
 	[ComSourceInterfaces("BlockGraphCtls.__RALDARENGraph\0\0")]
 public class RALDARENGraphClass : _RALDARENGraph, RALDARENGraph, __RALDARENGraph_Event
 {
+[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+public extern virtual void _VtblGap7_482();
+
+public extern virtual event __RALDARENGraph_FrameClickEventHandler FrameClick;
+public extern virtual event __RALDARENGraph_FrameMouseDownEventHandler FrameMouseDown;
+public extern virtual event __RALDARENGraph_FrameMouseMoveEventHandler FrameMouseMove;
+public extern virtual event __RALDARENGraph_FrameMouseUpEventHandler FrameMouseUp;
+public extern virtual event __RALDARENGraph_InsideClickEventHandler InsideClick;
+public extern virtual event __RALDARENGraph_InsideMouseDownEventHandler InsideMouseDown;
+public extern virtual event __RALDARENGraph_InsideMouseMoveEventHandler InsideMouseMove;
+public extern virtual event __RALDARENGraph_InsideMouseUpEventHandler InsideMouseUp;
 
     // Summary:
     //     Clears all overlayed graphs.

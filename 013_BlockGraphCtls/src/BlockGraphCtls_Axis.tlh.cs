@@ -10,8 +10,7 @@ namespace BlockGraphCtls {
         /// Format shares one DispId between getter and setter, as a COM property does.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1745027080)]
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        BlockGraphCtls.AxisFormat get_Format();
+        BlockGraphCtls.AxisFormat Format { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] get; }
         
         /// <summary>
         /// The setter takes the format by reference, so after the call the caller's variable may
@@ -19,5 +18,7 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1745027080)]
         void set_Format([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Out()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] ref BlockGraphCtls.AxisFormat p0);
+
+        BlockGraphCtls.GraphAxisTypeConstants AxisType { get; set; }
     }
 }

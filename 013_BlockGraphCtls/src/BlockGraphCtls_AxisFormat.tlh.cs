@@ -12,5 +12,11 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809371)]
         void Copy([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] BlockGraphCtls.AxisFormat NewFormat);
+
+        BlockGraphCtls.GraphAxisValueFormatConstants ValueFormat { get; set; }
+        double Origin { get; set; }
+        int ValuePrecision { get; set; }
+        string Units { get; set; }
+        string Name { get; set; }
     }
 }

@@ -18,5 +18,10 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809357)]
         void Copy([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] BlockGraphCtls.GraphBounds Bounds);
+
+        double XMin { get; set; }
+        double YMin { get; set; }
+        double XMax { get; set; }
+        double YMax { get; set; }
     }
 }

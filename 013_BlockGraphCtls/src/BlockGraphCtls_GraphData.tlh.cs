@@ -37,5 +37,10 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1745027074)]
         void set_Bounds([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Out()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] ref BlockGraphCtls.GraphBounds p0);
+
+        /// <summary>
+        /// The panels drawn, indexed from 1.
+        /// </summary>
+        BlockGraphCtls.PanelManager PanelList { get; }
     }
 }

@@ -89,5 +89,15 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809388)]
         void Clear();
+
+        /// <summary>
+        /// Count covers every item; the item indexer, like Data, Label and Shape, counts from 1.
+        /// </summary>
+        int Count { get; }
+        int LabelCount { get; }
+        int ShapeCount { get; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(0)]
+        BlockGraphCtls._XYItem this[int Index] { get; }
     }
 }

@@ -27,5 +27,13 @@ namespace BlockGraphCtls {
         
         [System.Runtime.InteropServices.DispIdAttribute(1610809353)]
         void Clear();
+
+        int Count { get; }
+
+        /// <summary>
+        /// Indexed from 1, as Add, Move and Remove count.
+        /// </summary>
+        [System.Runtime.InteropServices.DispIdAttribute(0)]
+        BlockGraphCtls.PanelData this[int Index] { get; }
     }
 }

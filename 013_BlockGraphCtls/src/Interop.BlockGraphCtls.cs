@@ -25,9 +25,8 @@ namespace BlockGraphCtls
         /// Getter and setter of one property share a DispId, which is how late-bound callers see
         /// them as a single X property.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027091)]
-        double get_X();
+        double X { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         /// <summary>
         /// The value is passed by reference because the COM signature takes a pointer; the caller's
@@ -37,9 +36,8 @@ namespace BlockGraphCtls
         [DispId(1745027091)]
         void set_X([In(), Out()] ref double p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027090)]
-        double get_Y();
+        double Y { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027090)]
@@ -49,9 +47,8 @@ namespace BlockGraphCtls
         /// Colour is a 32-bit integer, not a System.Drawing.Color; callers must convert it
         /// themselves.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027089)]
-        int get_Color();
+        int Color { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027089)]
@@ -60,10 +57,8 @@ namespace BlockGraphCtls
         /// <summary>
         /// The returned BSTR is copied into a managed string and freed by the marshaler.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027088)]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        string get_Text();
+        string Text { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.BStr)] get; }
         
         /// <summary>
         /// Passed by reference as a BSTR, so a replacement string written by the control comes back
@@ -72,6 +67,9 @@ namespace BlockGraphCtls
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027088)]
         void set_Text([In(), Out(), MarshalAs(UnmanagedType.BStr)] ref string p0);
+
+        string Name { get; }
+        bool Enabled { get; set; }
     }
     
     [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
@@ -88,49 +86,43 @@ namespace BlockGraphCtls
         /// X1/Y1 and X2/Y2 are two corner points; the code sets no ordering between them, so X2 may
         /// be less than X1.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027105)]
-        double get_X1();
+        double X1 { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027105)]
         void set_X1([In(), Out()] ref double p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027104)]
-        double get_X2();
+        double X2 { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027104)]
         void set_X2([In(), Out()] ref double p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027103)]
-        double get_Y1();
+        double Y1 { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027103)]
         void set_Y1([In(), Out()] ref double p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027102)]
-        double get_Y2();
+        double Y2 { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027102)]
         void set_Y2([In(), Out()] ref double p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027101)]
-        int get_Color();
+        int Color { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027101)]
         void set_Color([In(), Out()] ref int p0);
         
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027100)]
-        int get_FillColor();
+        int FillColor { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027100)]
@@ -140,9 +132,8 @@ namespace BlockGraphCtls
         /// COM booleans marshal as VARIANT_BOOL by default on dispatch interfaces, so true crosses
         /// as -1, not 1.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027099)]
-        bool get_Fill();
+        bool Fill { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027099)]
@@ -152,13 +143,18 @@ namespace BlockGraphCtls
         /// Shape type uses GraphShapeTypeConstants; an integer outside its defined members can
         /// still be cast and passed.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027098)]
-        GraphShapeTypeConstants get_ShapeType();
+        GraphShapeTypeConstants ShapeType { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027098)]
         void set_ShapeType([In(), Out()] ref GraphShapeTypeConstants p0);
+
+        string Name { get; }
+        bool Enabled { get; set; }
+        int DrawWidth { get; }
+        VBRUN.DrawStyleConstants DrawStyle { get; }
+        VBRUN.DrawModeConstants DrawMode { get; }
     }
     
     /// <summary>
@@ -220,7 +216,6 @@ namespace BlockGraphCtls
     /// Hidden from COM; each delegate must keep the same parameter list as its matching event
     /// method, or binding the sink fails.
     /// </summary>
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void __RALDARENGraph_FrameClickEventHandler();
     
@@ -229,30 +224,23 @@ namespace BlockGraphCtls
     /// control sees the new values.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_FrameMouseDownEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
     
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_FrameMouseMoveEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_FrameMouseUpEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void __RALDARENGraph_InsideClickEventHandler();
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_InsideMouseDownEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
     
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_InsideMouseMoveEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void __RALDARENGraph_InsideMouseUpEventHandler([In()] [Out()] ref short Button, [In()] [Out()] ref short Shift, [In()] [Out()] ref double X, [In()] [Out()] ref double Y);
 }

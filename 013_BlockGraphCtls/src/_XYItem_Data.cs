@@ -44,5 +44,15 @@ namespace BlockGraphCtls {
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809389)]
         void SetYArray([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Out()] ref System.Array Y, [System.Runtime.InteropServices.In()] int NewLength);
+
+        /// <summary>
+        /// With UseInterval the X values are XStart + i * XInterval and XArray is not used.
+        /// </summary>
+        int Length { get; }
+        bool UseInterval { get; }
+        double XStart { get; }
+        double XInterval { get; }
+        System.Array XArray { get; }
+        System.Array YArray { get; }
     }
 }
