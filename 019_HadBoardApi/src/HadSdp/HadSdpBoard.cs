@@ -30,7 +30,7 @@ namespace HadBoardApi.HadSdp
         private I2cProtocolHandler i2cProtocolHandler;
         private SpiMaster spiMaster;
 
-        private SpiTransaction transactionObj = new SpiTransaction(SpiMode.Master);
+        private SpiTransaction transactionObj = new SpiTransaction(SpiMode.Buffer);
 
         private bool spiInitialized = false;
         private bool forwardSpiToFpga = false;
@@ -821,9 +821,9 @@ namespace HadBoardApi.HadSdp
                     }
 
                     peripheralSettings.Connection = (param.SdoActive == 0) ? SpiConnection.ThreeWire : SpiConnection.FourWire;
-                    peripheralSettings.ClockMode = (isContinuousClockEnabled == false) ? SpiClockMode.Burst : SpiClockMode.Normal;
-                    transactionObj.ReadTransferControl.ByteFirst = (param.LsbFirst == 0) ? SpiByteFirst.MSB : SpiByteFirst.LSB;
-                    transactionObj.WriteTransferControl.ByteFirst = (param.LsbFirst == 0) ? SpiByteFirst.MSB : SpiByteFirst.LSB;
+                    peripheralSettings.ClockMode = (isContinuousClockEnabled == false) ? SpiClockMode.Burst : SpiClockMode.Continuous;
+                    transactionObj.ReadTransferControl.ByteFirst = (param.LsbFirst == 0) ? SpiByteFirst.Msb : SpiByteFirst.Lsb;
+                    transactionObj.WriteTransferControl.ByteFirst = (param.LsbFirst == 0) ? SpiByteFirst.Msb : SpiByteFirst.Lsb;
                     // A short instruction carries a 5-bit address (0x1F) and a long one a 13-bit
                     // address (0x1FFF); bits above these are masked off when the instruction is
                     // built.
@@ -1055,7 +1055,7 @@ namespace HadBoardApi.HadSdp
                     byte[] data = transactionObj.GetReadData();
 
                     //always read back to array in the same order regardless of endianness
-                    if (transactionObj.ReadTransferControl.ByteFirst == SpiByteFirst.MSB && data.Length > 1)
+                    if (transactionObj.ReadTransferControl.ByteFirst == SpiByteFirst.Msb && data.Length > 1)
                     {
                         data = data.Reverse().ToArray();
                     }
@@ -1108,7 +1108,7 @@ namespace HadBoardApi.HadSdp
                     byte[] data = transactionObj.GetReadData();
 
                     //always read back to array in the same order regardless of endianness
-                    if (transactionObj.ReadTransferControl.ByteFirst == SpiByteFirst.MSB && data.Length > 1)
+                    if (transactionObj.ReadTransferControl.ByteFirst == SpiByteFirst.Msb && data.Length > 1)
                     {
                         data = data.Reverse().ToArray();
                     }
@@ -1300,7 +1300,7 @@ namespace HadBoardApi.HadSdp
             if (coerceAddressChange)
             {
                 //for backwards compatability - handle address change to parity with v1.0.0.xx
-                address = (short)((byteFirst == SpiByteFirst.MSB) ? address + dataLength - 1 : address);
+                address = (short)((byteFirst == SpiByteFirst.Msb) ? address + dataLength - 1 : address);
             }
 
             // The mask keeps only the bits the configured instruction can carry, so higher address
@@ -1312,7 +1312,7 @@ namespace HadBoardApi.HadSdp
                 // With a two-byte instruction the low address byte goes in the second slot for MSB
                 // first and the first slot for LSB first; the XOR then points at the other slot
                 // for the high byte.
-                addressIndex = (byte)((byteFirst == SpiByteFirst.MSB) ? 1 : 0); //index 0 or 1 in addressArray
+                addressIndex = (byte)((byteFirst == SpiByteFirst.Msb) ? 1 : 0); //index 0 or 1 in addressArray
                 addressArray[addressIndex] = addressBytes[0];//bits (AddressLength-9):(AddressLength-16)
                 addressIndex ^= 1; //index 1 or 0 in addressArray
             }
@@ -1366,7 +1366,7 @@ namespace HadBoardApi.HadSdp
 
             // With MSB first the data goes out last byte first, matching the address moved to the
             // end of the run.
-            if (byteFirst == SpiByteFirst.MSB)
+            if (byteFirst == SpiByteFirst.Msb)
             {
                 for (int i = data.Length - 1; i >= 0; i--)
                 {
@@ -1392,7 +1392,7 @@ namespace HadBoardApi.HadSdp
 
             // Raw data gets no instruction prefix; only the byte order follows the configured bit
             // order.
-            if (byteFirst == SpiByteFirst.MSB)
+            if (byteFirst == SpiByteFirst.Msb)
             {
                 for (int i = data.Length - 1; i >= 0; i--)
                 {

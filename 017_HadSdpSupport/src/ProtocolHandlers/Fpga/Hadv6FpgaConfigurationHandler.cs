@@ -20,7 +20,7 @@ namespace HadSdpSupport.ProtocolHandlers.Fpga
 		private sdpApi1.Fpga Fpga
 		{
 			// The cast relies on Manager being the HadSdpHandlerManager given to the constructor.
-			get { return ((HadSdpHandlerManager)Manager).Board.WrappedFpga; }
+			get { return (sdpApi1.Fpga)((HadSdpHandlerManager)Manager).Board.WrappedFpga; }
 		}
 
 		protected override bool GetConfigureStatus()

@@ -24,7 +24,7 @@ namespace HadSdpSupport.ProtocolHandlers.Fpga
 		{
 			// The cast assumes the base Manager is always the HadSdpHandlerManager passed to the
 			// constructor.
-			get { return ((HadSdpHandlerManager)Manager).Board.WrappedFpga; }
+			get { return (sdpApi1.Fpga)((HadSdpHandlerManager)Manager).Board.WrappedFpga; }
 		}
 
 		protected override bool GetConfigureStatus()
