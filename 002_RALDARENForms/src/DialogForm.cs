@@ -229,8 +229,8 @@ namespace RALDAREN.Forms
       Size footer_panel_size = this.pnlFooter.Size;
       // 40 reserves the icon column left of pnlMessage. Example: message 300x60 with 256-wide
       // panels gives ding_x = 340 - 256 = 84, ding_y = 60 - 40 = 20.
-      int ding_x = Math.Max(Math.Max(message_size_i.Width + 40, body_panel_size.Width), footer_panel_size.Width) - header_panel_size.Width;
-      int ding_y = Math.Max(message_size_i.Height, 40) - header_panel_size.Height;
+      int ding_x = System.Math.Max(System.Math.Max(message_size_i.Width + 40, body_panel_size.Width), footer_panel_size.Width) - header_panel_size.Width;
+      int ding_y = System.Math.Max(message_size_i.Height, 40) - header_panel_size.Height;
       this.Width += ding_x;
       this.Height += ding_y;
       // Grows the header above splTop by the same ding_y. Body and footer keep their heights, and

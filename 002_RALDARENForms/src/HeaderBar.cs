@@ -295,7 +295,7 @@ namespace RALDAREN.Forms
 
 			// The text stops where the buttons start, with a 4 px margin, and never goes below 0.
 			// For example, 256x20 with 2 buttons gives 256 - 40 - 4 = 212.
-			RectangleF xtext_rect = new RectangleF (2, 0, Math.Max (ClientSize.Width - ClientSize.Height * _buttons.Count - 4, 0), ClientSize.Height);
+			RectangleF xtext_rect = new RectangleF (2, 0, System.Math.Max (ClientSize.Width - ClientSize.Height * _buttons.Count - 4, 0), ClientSize.Height);
 
 			// The caption is drawn twice: first in the shadow color one pixel higher, then in the
 			// foreground color at its normal place.
@@ -490,4 +490,9 @@ namespace RALDAREN.Forms
 			}
 		}
 	}
+
+    /// <summary>
+    /// Signature for handling a click on a header button.
+    /// </summary>
+    public delegate void HeaderButtonClickEventHandler(object sender, HeaderButtonClickEventArgs e);
 }

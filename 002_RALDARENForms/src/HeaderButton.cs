@@ -77,8 +77,6 @@ namespace RALDAREN.Forms
 		}
 	}
 
-	public delegate void HeaderButtonClickEventHandler (object sender, HeaderButtonClickEventArgs e);
-
 	public class HeaderButtonClickEventArgs : EventArgs
 	{
 		private HeaderButton _button;

@@ -73,7 +73,7 @@ namespace RALDAREN.Forms
 
 		private Rectangle _GetEllipseRectangle (Rectangle image_rect, bool fore_ground)
 		{
-			int diameter = Math.Min (image_rect.Width, image_rect.Height);
+			int diameter = System.Math.Min (image_rect.Width, image_rect.Height);
 			// The inner highlight is 75% of the outer diameter. For a 16x16 image that is 12 px,
 			// centered 2 px in.
 			if (fore_ground) diameter = (int)(diameter * FORE_WIDTH_RATIO);

@@ -994,7 +994,8 @@ namespace RALDAREN.Forms
 		{
 			// Only the first two characters of the drive text, such as "c:", are kept, and a
 			// backslash is added to form the root.
-			_working_path = drvLsBxExisting.Drive.Substring(0, 2) + "\\";
+			// A root such as "/" (no drive letter, on Mono) keeps its own separator.
+			_working_path = drvLsBxExisting.Drive.Split(' ')[0].TrimEnd('/') + Path.DirectorySeparatorChar;
 			_UpdateBrowser(_working_path);
 		}
 

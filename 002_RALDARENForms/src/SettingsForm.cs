@@ -28,9 +28,9 @@ namespace RALDAREN.Forms
 		private Container components;
 		protected Panel pnlFooter;
 		protected Panel pnlBody;
-		private Button btnOK;
-		private Button btnApply;
-		private Button btnCancel;
+		protected Button btnOK;
+		protected Button btnApply;
+		protected Button btnCancel;
 		#endregion
 	
 		#region Public Events

@@ -91,7 +91,7 @@ namespace RALDAREN.Forms
 				_max = value;
 				// Lowering Max below Min pulls Min down with it, so Min <= Max always holds. The
 				// value is then re-clamped to the new range.
-				_min = Math.Min (_min, value);
+				_min = System.Math.Min (_min, value);
 				_SetValue (_value);
 				Refresh ();
 			}
@@ -108,7 +108,7 @@ namespace RALDAREN.Forms
 			{
 				_min = value;
 				// Raising Min above Max pushes Max up with it, keeping Min <= Max.
-				_max = Math.Max (_max, value);
+				_max = System.Math.Max (_max, value);
 				_SetValue (_value);
 				Refresh ();
 			}
@@ -214,7 +214,7 @@ namespace RALDAREN.Forms
 			// The stored value is clamped into [Min, Max], and _right scales it across the client
 			// width. For example, with Right 200, Min 0, Max 100 and value 25, _right is 50. When
 			// Max equals Min, the bar fills the whole width.
-			_value = Math.Max (_min, Math.Min (_max, value));
+			_value = System.Math.Max (_min, System.Math.Min (_max, value));
 			if (_max > _min)
 				_right = (int)(ClientRectangle.Right * (_value - _min) / (_max - _min));
 			else

@@ -57,6 +57,20 @@ namespace RALDAREN.Signal
 		/// <summary>
 		/// Represents a complex signal format.
 		/// </summary>
-		Complex
+		Complex,
+
+		/// <summary>
+		/// Word formats the ADC devices tag their captured data with.
+		/// </summary>
+		TwosComplement,
+		Offset,
+		Unsigned,
+		ParallelOffsetBinary,
+		SignedMagnitude,
+		Amplitude,
+		Decimal,
+		Time,
+		RAW_INTERLEAVED_I,
+		RAW_INTERLEAVED_IQ
 	};
 }

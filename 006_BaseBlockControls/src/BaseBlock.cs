@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Reflection;
 using CustomForms;
 using CustomDrawing;
-using adicore;
 using DataTypes;
 using RALDAREN;
 using RALDAREN.Scripting;

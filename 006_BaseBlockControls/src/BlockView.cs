@@ -7,7 +7,7 @@ using System.Threading;
 using System.Xml;
 using CustomDrawing;
 using CustomForms;
-using DotNETRoutines.WindowsAPI;
+using Routines = DotNETRoutines.WindowsAPI.Routines;
 using DataTypes;
 using RALDAREN;
 using RALDAREN.Scripting;
@@ -485,7 +485,7 @@ namespace BaseBlockControls
         /// <summary>
         /// Gets/sets the border style for the entire BlockView.
         /// </summary>
-        public BorderStyle BorderStyle
+        public System.Windows.Forms.BorderStyle BorderStyle
         {
             get { return this.pnlBorder.BorderStyle; }
             set { this.pnlBorder.BorderStyle = value; }
@@ -650,7 +650,7 @@ namespace BaseBlockControls
                 Wire w = mWires[i];
                 // Only wires that still have at least one connected end are fixed here. Wires with
                 // neither end connected have already been removed by RemoveDeadWires.
-                if (w.ConnectState != ConnectionState.Neither &&
+                if (w.ConnectState != PortNode.NodeConnectState.NoConnect &&
                     w.IsStranded())
                 {
                     FixStrandedWire(mWires[i]);
@@ -715,7 +715,7 @@ namespace BaseBlockControls
             StatusMessage sm = mStatusNotify.SetMessage(
                new StatusMessage(
                "Copying selected items to clipboard...",
-               StatusConstants.Indefinite)); CopySelected();
+               StatusConstants.Busy)); CopySelected();
             mStatusNotify.SetMessage(sm);
         }
         /// <summary>
@@ -726,7 +726,7 @@ namespace BaseBlockControls
             StatusMessage sm = mStatusNotify.SetMessage(
                new StatusMessage(
                "Cutting selected items and adding to clipboard...",
-               StatusConstants.Indefinite)); CutSelected();
+               StatusConstants.Busy)); CutSelected();
             mStatusNotify.SetMessage(sm);
         }
         /// <summary>
@@ -736,7 +736,7 @@ namespace BaseBlockControls
         {
             StatusMessage sm = mStatusNotify.SetMessage(
                new StatusMessage("Pasting items from clipboard...",
-               StatusConstants.Indefinite)); PasteItems();
+               StatusConstants.Busy)); PasteItems();
             mStatusNotify.SetMessage(sm);
         }
         /// <summary>
@@ -746,7 +746,7 @@ namespace BaseBlockControls
         {
             StatusMessage sm = mStatusNotify.SetMessage(
                new StatusMessage("Removing selected items...",
-               StatusConstants.Indefinite)); RemoveSelected();
+               StatusConstants.Busy)); RemoveSelected();
             mStatusNotify.SetMessage(sm);
         }
         #endregion
@@ -847,7 +847,7 @@ namespace BaseBlockControls
                     sm = mStatusNotify.SetMessage(
                        new StatusMessage(
                        "Refreshing data...",
-                       StatusConstants.Indefinite));
+                       StatusConstants.Busy));
                     // AutoRefresh is switched off during a manual refresh so blocks do not also
                     // refresh themselves, then restored afterwards. Its setter pushes the value to
                     // every block.
@@ -3443,8 +3443,8 @@ namespace BaseBlockControls
             bool ok = false;
             // A wire is added only when both nodes are free. If either node already has a
             // connection, nothing changes and false is returned.
-            if ((InNode.ConnectState == ConnectionState.Neither) &&
-                (OutNode.ConnectState == ConnectionState.Neither))
+            if ((InNode.ConnectState == PortNode.NodeConnectState.NoConnect) &&
+                (OutNode.ConnectState == PortNode.NodeConnectState.NoConnect))
             {
                 // The nodes are connected before the wire joins mWires and the grid, so a CleanUp
                 // never sees the wire without connections.
@@ -3594,7 +3594,7 @@ namespace BaseBlockControls
             WireList output = new WireList();
             for (int i = 0; i <= mWires.Count - 1; i++)
             {
-                if (mWires[i].ConnectState == ConnectionState.Neither)
+                if (mWires[i].ConnectState == PortNode.NodeConnectState.NoConnect)
                 {
                     output.Add(mWires[i]);
                 }
@@ -3828,7 +3828,7 @@ namespace BaseBlockControls
             {
                 oldSM = SetStatusMessage(
                    new StatusMessage("Loading block list...",
-                   StatusConstants.Indefinite));
+                   StatusConstants.Busy));
             }
             try
             {
@@ -3870,7 +3870,7 @@ namespace BaseBlockControls
                 {
                     SetStatusMessage(
                        new StatusMessage("Loading wires...",
-                       StatusConstants.Indefinite));
+                       StatusConstants.Busy));
                 }
                 try
                 {
@@ -3902,7 +3902,7 @@ namespace BaseBlockControls
                     SetStatusMessage(
                        new StatusMessage(
                        "Applying connections...",
-                       StatusConstants.Indefinite));
+                       StatusConstants.Busy));
                 }
                 try
                 {
@@ -3976,7 +3976,7 @@ namespace BaseBlockControls
             {
                 SetStatusMessage(
                    new StatusMessage("Cleaning up...",
-                   StatusConstants.Indefinite));
+                   StatusConstants.Busy));
             }
             ResizePanel(true);
             CleanUp(true);
@@ -4011,21 +4011,21 @@ namespace BaseBlockControls
             StatusMessage oldSM = SetStatusMessage(
                new StatusMessage(
                "Saving block list...",
-               StatusConstants.Indefinite));
+               StatusConstants.Busy));
             XmlElement xmlSaved = (XmlElement)xmlElem.AppendChild(
                xmlConfig.CreateElement("BlockList"));
             BlockItems.SaveConfig(xmlConfig, xmlSaved);
             SetStatusMessage(
                new StatusMessage(
                "Saving wires...",
-               StatusConstants.Indefinite));
+               StatusConstants.Busy));
             xmlSaved = (XmlElement)xmlElem.AppendChild(
                xmlConfig.CreateElement("WireList"));
             WireItems.SaveConfig(xmlConfig, xmlSaved);
             SetStatusMessage(
                new StatusMessage(
                "Saving connections...",
-               StatusConstants.Indefinite));
+               StatusConstants.Busy));
             xmlSaved = (XmlElement)xmlElem.AppendChild(
                xmlConfig.CreateElement("Connections"));
             ((XmlElement)xmlSaved.AppendChild(xmlConfig.CreateElement("Count")))
@@ -4111,7 +4111,7 @@ namespace BaseBlockControls
             }
             // Without a notifier, an empty message with code None is returned, so callers can
             // always restore the result.
-            return new StatusMessage("", StatusConstants.None);
+            return new StatusMessage("", StatusConstants.Normal);
         }
         #endregion
 

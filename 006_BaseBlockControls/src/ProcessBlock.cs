@@ -97,7 +97,7 @@ namespace BaseBlockControls
             pnlOutput.NodeMouseDown += new BlockPort.NodeMouseDownEventHandler(this.Port_NodeMouseDown);
             pnlOutput.NodeMouseMove += new BlockPort.NodeMouseMoveEventHandler(this.Port_NodeMouseMove);
             pnlOutput.NodeMouseUp += new BlockPort.NodeMouseUpEventHandler(this.Port_NodeMouseUp);
-            pnlInput = new RALDAREN.Signal.InputPort();
+            pnlInput = new InputPort();
             pnlInput.NodeAdd += new BlockPort.NodeAddEventHandler(this.Port_NodeAdd);
             pnlInput.NodeConnect += new BlockPort.NodeConnectEventHandler(this.Port_NodeConnect);
             pnlInput.NodeDataChange += new BlockPort.NodeDataChangeEventHandler(this.Port_NodeDataChange);

@@ -68,7 +68,7 @@ namespace CustomForms
 			base.OnPaintBackground(pevent);
 			// Drawn with the background so it sits behind the controls, 8 pixels above the OK
 			// button, across the form with an 8-pixel left margin and a 9-pixel right margin.
-			Routines.DrawDividerLine(pevent.Graphics,new Point(8,btnOK.Top - 8),new Point(ClientSize.Width - 9,btnOK.Top - 8),Color.Black,LineStyle.Sunken);
+			Routines.DrawDividerLine(pevent.Graphics,new Point(8,btnOK.Top - 8),new Point(ClientSize.Width - 9,btnOK.Top - 8),Color.Black,LineStyle.Fixed3DThin);
 		}
 		#region Events
 

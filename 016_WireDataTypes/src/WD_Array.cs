@@ -290,14 +290,14 @@ namespace WireDataTypes
 		{
 			XAxis.AxisType = 0;
 			BlockGraphCtls.AxisFormat XFormat = XAxis.Format;
-			XFormat.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavAuto;
+			XFormat.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavNormal;
 			XFormat.Origin = 0;
 			XFormat.Units = "";
 			XFormat.Name = "";
 
 			YAxis.AxisType = 0;
 			BlockGraphCtls.AxisFormat YFormat = YAxis.Format;
-			YFormat.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavAuto;
+			YFormat.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavNormal;
 			YFormat.Origin = 0;
 			YFormat.Units = "";
 			YFormat.Name = "";
@@ -460,7 +460,7 @@ namespace WireDataTypes
 				x_current = x_array[0];
 				for (i = 0; i < y_array.Length; i++)
 				{
-					sw.WriteLine(x_current + "," + (i < y_array.Length ? ((BlockGraphCtls.XYItem_Data)panel[1])[i].ToString() : ""));
+					sw.WriteLine(x_current + "," + (i < y_array.Length ? ((BlockGraphCtls.XYItem_Data)panel[1]).get_Y(i).ToString() : ""));
 					// x_array[1] is used as the step added to each X value.
 					x_current += x_array[1];
 				}

@@ -3,9 +3,9 @@ using System;
 namespace WireDataTypes
 {
 	using BaseBlockControls;
-	using DotNETRoutines.Constants;
+	using static DotNETRoutines.Constants;
 	using RALDAREN;
-	using DotNETRoutines.SigGen;
+	using static DotNETRoutines.SigGen;
 
 	/// <summary>
 	/// WD_CWTone - Wire data object containing tone properties
@@ -94,11 +94,11 @@ namespace WireDataTypes
 		{
 			get
 			{
-				return this.GetSampleFreq(FreqUnits.gfuMHz);	// return MHz
+				return this.GetSampleFreq(FreqUnits.MHz);	// return MHz
 			}
 			set
 			{
-				this.SetSampleFreq(FreqUnits.gfuMHz, value);		// sets a value in MHz
+				this.SetSampleFreq(FreqUnits.MHz, value);		// sets a value in MHz
 			}
 		}
 
@@ -126,11 +126,11 @@ namespace WireDataTypes
 		{
 			get
 			{
-				return GetFrequency(FreqUnits.gfuMHz);		// return in MHz
+				return GetFrequency(FreqUnits.MHz);		// return in MHz
 			}
 			set
 			{
-				SetFrequency(FreqUnits.gfuMHz, value);			// sets a value in MHz
+				SetFrequency(FreqUnits.MHz, value);			// sets a value in MHz
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace WireDataTypes
 		{
 			get
 			{
-				return GetCoherentFrequency(FreqUnits.gfuMHz);
+				return GetCoherentFrequency(FreqUnits.MHz);
 			}
 
 		}

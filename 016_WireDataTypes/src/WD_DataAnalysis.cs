@@ -468,9 +468,9 @@ namespace WireDataTypes
 				string name;
 				switch (shape.ShapeType)
 				{
-					case GraphShapeTypeConstants.Ellipse: name = "ellipse"; break;
-					case GraphShapeTypeConstants.Line: name = "line"; break;
-					case GraphShapeTypeConstants.Point: name = "point"; break;
+					case GraphShapeTypeConstants.gstEllipse: name = "ellipse"; break;
+					case GraphShapeTypeConstants.gstLine: name = "line"; break;
+					case GraphShapeTypeConstants.gstPoint: name = "point"; break;
 					// Any shape type other than ellipse, line or point is reported as "rect".
 					default: name = "rect"; break;
 				}

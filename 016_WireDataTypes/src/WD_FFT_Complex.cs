@@ -39,7 +39,7 @@ namespace WireDataTypes
 			// -150 to 10 dB.
 			if(mLength > 0)
 			{
-				bounds.XMax = this.get_SampleFreq(Constants.FreqUnits.HERTZ_UNIT) / 2;
+				bounds.XMax = this.get_SampleFreq(Constants.FreqUnits.Hz) / 2;
 				bounds.XMin = -bounds.XMax;
 				bounds.YMin = -150;
 				bounds.YMax = 10;
@@ -75,12 +75,12 @@ namespace WireDataTypes
 				int split = (int)Math.Floor(YData.Length / 2.0);
 				YData = DotNETRoutines.Math.Advance(YData, 
 					split + split % 2);
-				XInterval = this.get_SampleFreq(Constants.FreqUnits.HERTZ_UNIT)
+				XInterval = this.get_SampleFreq(Constants.FreqUnits.Hz)
 					/ this.SampleCount;
 				// Centres the axis on zero; for 8 samples at 8 Hz the interval is 1 Hz and XStart
 				// is -4, while for 7 samples at 7 Hz XStart is -3.
 				XStart = 
-					-(this.get_SampleFreq(Constants.FreqUnits.HERTZ_UNIT)
+					-(this.get_SampleFreq(Constants.FreqUnits.Hz)
 					- (this.SampleCount % 2) * XInterval) / 2;
 				Array YArray = YData;
 				panel.CreateIntervalData(
@@ -88,7 +88,7 @@ namespace WireDataTypes
 					XInterval,
 					ref YArray,
 					(int)this.SampleCount,
-					GraphDataTypeConstants.Scatter,
+					GraphDataTypeConstants.gdtDotted,
 					-1,
 					"[None]",
 					true,
@@ -104,16 +104,16 @@ namespace WireDataTypes
 		}
 		public override void UpdateAxes(Axis XAxis, Axis YAxis, GraphBounds Bounds)
 		{
-			XAxis.AxisType = GraphAxisTypeConstants.Linear;
+			XAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat	Format = XAxis.Format;
-			Format.ValueFormat = GraphAxisValueFormatConstants.Decimal;
+			Format.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			Format.Origin = 0;
 			Format.ValuePrecision = 3;
 			Format.Units = "Hz";
 			Format.Name = "Frequency";
-			YAxis.AxisType = GraphAxisTypeConstants.Linear;
+			YAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			Format = YAxis.Format;
-			Format.ValueFormat = GraphAxisValueFormatConstants.Engineering;
+			Format.ValueFormat = GraphAxisValueFormatConstants.gavPrefix;
 			Format.Origin = 0;
 			Format.ValuePrecision = 3;
 			Format.Units = "dB";
@@ -181,7 +181,7 @@ namespace WireDataTypes
 				PyArray data_py = (PyArray)py_tuple[0];
 				PyFloat sample_freq_py = (PyFloat)py_tuple[1];
 				InitData((double[])data_py.ToArray());
-				set_SampleFreq(DotNETRoutines.Constants.FreqUnits.HERTZ_UNIT, sample_freq_py.ToDouble());
+				set_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz, sample_freq_py.ToDouble());
 			}
 		}
 
@@ -190,7 +190,7 @@ namespace WireDataTypes
 			// Data goes out as it is stored, as interleaved pairs, not as the shifted dB values
 			// used for plotting.
 			PyArray data_py = interpreter.CreatePyArray(Data);
-			PyFloat sample_freq_py = interpreter.CreatePyFloat(get_SampleFreq(DotNETRoutines.Constants.FreqUnits.HERTZ_UNIT));
+			PyFloat sample_freq_py = interpreter.CreatePyFloat(get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz));
 			return interpreter.CreatePyTuple(new PyObject[]{data_py, sample_freq_py});
 		}
 

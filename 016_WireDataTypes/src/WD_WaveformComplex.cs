@@ -2,7 +2,7 @@ using System;
 
 using BaseBlockControls;
 using RALDAREN;
-using DotNETRoutines.Constants;
+using static DotNETRoutines.Constants;
 using RALDAREN.Scripting.Python;
 
 namespace WireDataTypes

@@ -4,7 +4,7 @@ using System.Drawing;
 
 using BaseBlockControls;
 using RALDAREN;
-using DotNETRoutines.Constants;
+using static DotNETRoutines.Constants;
 using RALDAREN.Scripting.Python;
 
 namespace WireDataTypes

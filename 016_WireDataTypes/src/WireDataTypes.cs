@@ -7,7 +7,7 @@ using System.Drawing.Design;
 using System.Security.Permissions;
 using System.Windows.Forms;
 
-using RALDAREN;using BaseBlockControls;using BlockGraphCtls;using Collections;using DataAnalysis;using DataTypes;using DotNETRoutines;using VBRUN;
+using RALDAREN;using BaseBlockControls;using BlockGraphCtls;using Collections;using DataTypes;using DotNETRoutines;using VBRUN;
 namespace WireDataTypes
 { 
 	#region class WD_FFT_Real
@@ -82,7 +82,7 @@ namespace WireDataTypes
 				double dx = get_SampleFreq(Constants.FreqUnits.Hz) / SampleCount;
 				double x = 0;
 				Array Values1dArray1 = yAxisArr;
-				ret.CreateIntervalData(x, dx, ref Values1dArray1, yAxisArr.Length, GraphDataTypeConstants.Interval , -1, "", true, 255, false, 255, 1,
+				ret.CreateIntervalData(x, dx, ref Values1dArray1, yAxisArr.Length, GraphDataTypeConstants.gdtLine , -1, "", true, 255, false, 255, 1,
 				DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
 				yAxisArr = (double[])Values1dArray1;
 			}
@@ -92,17 +92,17 @@ namespace WireDataTypes
 
 		public override void UpdateAxes (Axis XAxis, Axis YAxis, GraphBounds Bounds)
 		{
-			XAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			XAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format_ = XAxis.Format;
-			format_.ValueFormat = GraphAxisValueFormatConstants.DecimalFormat;
+			format_.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format_.Origin = 0;
 			format_.ValuePrecision = 3;
 			format_.Units = "Hz";
 			format_.Name = "Frequency";
 
-			YAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			YAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format2 = YAxis.Format;
-			format2.ValueFormat = GraphAxisValueFormatConstants.GeneralNumber;
+			format2.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format2.Origin = 0;
 			format2.ValuePrecision = 3;
 			format2.Units = "dB";
@@ -216,17 +216,17 @@ namespace WireDataTypes
 
 		public override void UpdateAxes (Axis XAxis, Axis YAxis, GraphBounds Bounds)
 		{
-			XAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			XAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format_ = XAxis.Format;
-			format_.ValueFormat = GraphAxisValueFormatConstants.GeneralNumber;
+			format_.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format_.Origin = 0;
 			format_.ValuePrecision = 0;
 			format_.Units = "";
 			format_.Name = "Bin";
 
-			YAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			YAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format2 = YAxis.Format;
-			format2.ValueFormat = GraphAxisValueFormatConstants.GeneralNumber;
+			format2.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format2.Origin = 0;
 			format2.ValuePrecision = 0;
 			format2.Units = "";
@@ -607,17 +607,17 @@ namespace WireDataTypes
 
 		public override void UpdateAxes (Axis XAxis, Axis YAxis, GraphBounds Bounds)
 		{
-			XAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			XAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format_ = XAxis.Format;
-			format_.ValueFormat = GraphAxisValueFormatConstants.GeneralNumber;
+			format_.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format_.Origin = 0;
 			format_.ValuePrecision = 0;
 			format_.Units = "";
 			format_.Name = "Samples";
 
-			YAxis.AxisType = GraphAxisTypeConstants.CycleAxis;
+			YAxis.AxisType = GraphAxisTypeConstants.gatLinear;
 			AxisFormat format2 = YAxis.Format;
-			format2.ValueFormat = GraphAxisValueFormatConstants.GeneralNumber;
+			format2.ValueFormat = GraphAxisValueFormatConstants.gavNormal;
 			format2.Origin = 0;
 			format2.ValuePrecision = 3;
 			format2.Units = "";
@@ -817,13 +817,13 @@ namespace WireDataTypes
                 Array Values1dArray1 = DotNETRoutines.Math.DeInterleaveArray((Array)this.mArray, System.Convert.ToInt32(this.mLength), 0, 2);
 
                 ret.CreateIntervalData(0.0, 1.0, ref Values1dArray1, System.Convert.ToInt32(this.SampleCount), 
-                    GraphDataTypeConstants.Interval, -1, "",  true,  0xff, false, (byte)0xff, 1, 
+                    GraphDataTypeConstants.gdtLine, -1, "",  true,  0xff, false, (byte)0xff, 1, 
                     DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
                 
                 Values1dArray1 = DotNETRoutines.Math.DeInterleaveArray((Array)this.mArray, System.Convert.ToInt32(this.mLength), 1, 2);
                 
                 ret.CreateIntervalData(0.0, 1.0, ref Values1dArray1, System.Convert.ToInt32(this.SampleCount), 
-                    GraphDataTypeConstants.Interval, -1, "", true, byte.MaxValue, false, byte.MaxValue, 1, 
+                    GraphDataTypeConstants.gdtLine, -1, "", true, byte.MaxValue, false, byte.MaxValue, 1, 
                     DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
                 
             }

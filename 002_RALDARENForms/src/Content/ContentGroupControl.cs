@@ -720,7 +720,7 @@ namespace RALDAREN.Forms.Content {
 					// In FitTabs mode the usable width is shared equally. With a 400 pixel strip
 					// and 3 panels each tab may be at most (400 - 4 - 4) / 3 = 130 pixels wide.
 					px = 
-						Math.Max(
+						System.Math.Max(
 							(_tab_strip_bounds.Width - TAB_PAD_LEFT - TAB_PAD_RIGHT) /
 								_panels.Count, 0);
 					break;
@@ -739,10 +739,10 @@ namespace RALDAREN.Forms.Content {
 						pw += _panels[i].TabImage.Width +
 							TAB_PAD_EDGE;
 					pw +=
-						(int) Math.
+						(int) System.Math.
 							Ceiling(pe.Graphics.MeasureString(_panels[i].Text,
 								_panels[i].Font).Width);
-					rc.Width = Math.Min(pw, px);
+					rc.Width = System.Math.Min(pw, px);
 					// TabBounds stored here are what hit testing in OnMouseDown and
 					// GetTabIndexAtPoint reads, so hit areas are only current after a paint.
 					_panels[i].TabBounds = rc;
@@ -850,7 +850,7 @@ namespace RALDAREN.Forms.Content {
 					}
 					
 					pw = 
-						Math.Max(rc.Right - px, 0);
+						System.Math.Max(rc.Right - px, 0);
 					RectangleF rcc =
 						new RectangleF(px, rc.Y + TAB_PAD_EDGE,
 							pw, rc.Height - (TAB_PAD_EDGE * 2));
@@ -970,7 +970,7 @@ namespace RALDAREN.Forms.Content {
 				_pnl_content.Bounds =
 					new Rectangle(
 						0, _tab_align == ContentTabAlignment.Bottom ? 0 : TAB_HEIGHT,
-					this.ClientSize.Width, Math.Max(
+					this.ClientSize.Width, System.Math.Max(
 						this.ClientSize.Height - TAB_HEIGHT, 0));
 			}
 		}

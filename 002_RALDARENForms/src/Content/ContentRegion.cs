@@ -145,7 +145,7 @@ namespace RALDAREN.Forms.Content
                         // Half of a 801-pixel-wide panel rounds to 401 for the left or top pane.
                         // The splitter is 2 pixels wide, and the other pane starts one pixel after
                         // the splitter and takes the rest.
-                        new_container.Panel.Bounds = new Rectangle(0, 0, (int)Math.Round(this.Panel.ClientSize.Width*new_container.DockSizeRatio), this.Panel.ClientSize.Height);
+                        new_container.Panel.Bounds = new Rectangle(0, 0, (int)System.Math.Round(this.Panel.ClientSize.Width*new_container.DockSizeRatio), this.Panel.ClientSize.Height);
                         _spl.Bounds = new Rectangle(new_container.Panel.Width, 0, 2, this.Panel.ClientSize.Height);
                         node.Panel.Bounds = new Rectangle(_spl.Right + 1, 0, this.Panel.ClientSize.Width - _spl.Right - 1, this.Panel.ClientSize.Height);
                     }
@@ -153,7 +153,7 @@ namespace RALDAREN.Forms.Content
                     {
                         new_container = (Items[0].Dock == DockStyle.Top) ? Items[0] : Items[1];
                         node = (Items[0].Dock == DockStyle.Top) ? Items[1] : Items[0];
-                        new_container.Panel.Bounds = new Rectangle(0, 0, this.Panel.ClientSize.Width, (int)Math.Round(this.Panel.ClientSize.Height*new_container.DockSizeRatio));
+                        new_container.Panel.Bounds = new Rectangle(0, 0, this.Panel.ClientSize.Width, (int)System.Math.Round(this.Panel.ClientSize.Height*new_container.DockSizeRatio));
                         _spl.Bounds = new Rectangle(0, new_container.Panel.Height, this.Panel.ClientSize.Width, 2);
                         node.Panel.Bounds = new Rectangle(0, _spl.Bottom + 1, this.Panel.ClientSize.Width, this.Panel.ClientSize.Height - _spl.Bottom - 1);
                     }
@@ -383,13 +383,13 @@ namespace RALDAREN.Forms.Content
                         // Items[1], so 1000 * 0.4 = 400 pixels.
                         if (Items[0].SizeMode == Items[1].SizeMode)
                         {
-                            _spl.SplitPosition = (int) Math.Floor((double) Panel.ClientSize.Width*Items[1].DockSizeRatio);
+                            _spl.SplitPosition = (int) System.Math.Floor((double) Panel.ClientSize.Width*Items[1].DockSizeRatio);
                         }
                         break;
                     case LayoutStyle.Vertical:
                         if (Items[0].SizeMode == Items[1].SizeMode)
                         {
-                            _spl.SplitPosition = (int) Math.Floor((double) Panel.ClientSize.Height*Items[1].DockSizeRatio);
+                            _spl.SplitPosition = (int) System.Math.Floor((double) Panel.ClientSize.Height*Items[1].DockSizeRatio);
                         }
                         break;
                 }

@@ -41,6 +41,14 @@ namespace RALDAREN.Signal.Capture
 		/// <summary>
 		/// A mode for capturing in interactive debug mode. The signal samples may be annotated with signal state information.
 		/// </summary>
-		Debug // Puts a Source into Debug Mode
+		Debug, // Puts a Source into Debug Mode
+		/// <summary>
+		/// Modes ordered from here on capture no chosen output channels.
+		/// </summary>
+		Quick,
+		/// <summary>
+		/// A mode whose captured signals are already wire data.
+		/// </summary>
+		Raw
 	}
 }

@@ -100,11 +100,11 @@ namespace RALDAREN.Signal.Simulation
 				// 2*floor(250) = 500. Real to Complex gives 2*ceil(500) = 1000, an interleaved
 				// array of 500 complex samples. Complex to Real gives ceil(250) = 250.
 				if (InterfaceInfo.OutputFormat == InterfaceInfo.InputFormat)
-					output_data_size = 2*(int)Math.Floor(input_data.Data.Length/2.0*_fout/_fin);
+					output_data_size = 2*(int)System.Math.Floor(input_data.Data.Length/2.0*_fout/_fin);
 				else if (InterfaceInfo.OutputFormat == SignalFormat.Complex)
-					output_data_size = 2*(int)Math.Ceiling(input_data.Data.Length*_fout/_fin);
+					output_data_size = 2*(int)System.Math.Ceiling(input_data.Data.Length*_fout/_fin);
 				else
-					output_data_size = (int)Math.Ceiling(input_data.Data.Length/2.0*_fout/_fin);
+					output_data_size = (int)System.Math.Ceiling(input_data.Data.Length/2.0*_fout/_fin);
 
 				double [] input_samples = new double[input_data.Data.Length];
 				// Copies the samples into a fresh array, so the model never writes into the
