@@ -200,14 +200,13 @@ namespace CustomForms
 							frm.Height = length;
 						else
 							frm.Width = length;
-						// Docking runs from the back of the z-order, so sending each form back in
-						// turn keeps Forms order along the strip.
-						frm.SendToBack();
+						// Docking runs from the back of the z-order, so bringing each form to the
+						// front in turn keeps Forms order along the strip, the last one docked last.
+						frm.BringToFront();
 						last = frm;
 					}
 				}
 				last.Dock = DockStyle.Fill;
-				last.BringToFront();
 				mArranging = false;
 			}
 			base.OnLayout(levent);
