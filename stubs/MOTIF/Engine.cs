@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 
+[assembly: System.Reflection.AssemblyVersion("1.0.0.0")]
 [assembly: System.Reflection.AssemblyFileVersion("1.0.0.0")]
 
 namespace Motif
