@@ -198,7 +198,7 @@ namespace ProcessBlockControls
 		/// </summary>
 		public override bool CheckInputData()
 		{
-			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Source_SourceConnected);
+			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 		
 		/// <summary>
@@ -247,7 +247,7 @@ namespace ProcessBlockControls
 		/// </summary>
 		public override bool ProcessData()
 		{
-            StatusMessage cur_msg = StatusNotify.SetMessage(new StatusMessage("Performing " + _proc_name + " bit process...", StatusConstants.Running));
+            StatusMessage cur_msg = StatusNotify.SetMessage(new StatusMessage("Performing " + _proc_name + " bit process...", StatusConstants.Busy));
 			
 			// Take the input data as the output data and process it
             mO_Array = (WD_Array) pnlInput.Node(0).Data.Clone();

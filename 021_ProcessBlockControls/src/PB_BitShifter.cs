@@ -305,7 +305,7 @@ namespace ProcessBlockControls
 		/// </summary>
 		public override bool CheckInputData()
 		{
-			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Source_SourceConnected);
+			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 		
 		/// <summary>
@@ -356,7 +356,7 @@ namespace ProcessBlockControls
 		{
             // The status message is swapped back afterwards; if Convert throws, the running
             // message stays.
-            StatusMessage cur_msg = StatusNotify.SetMessage(new StatusMessage("Performing " + _proc_name + "...", StatusConstants.Running));
+            StatusMessage cur_msg = StatusNotify.SetMessage(new StatusMessage("Performing " + _proc_name + "...", StatusConstants.Busy));
 			
 			// Take the input data as the output data and process it
             mO_Array = (WD_Array)pnlInput.Node(0).Data.Clone();

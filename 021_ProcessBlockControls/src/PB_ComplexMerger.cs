@@ -6,7 +6,6 @@ using CustomForms;
 using DataTypes;
 using WireDataTypes;
 using BaseBlockControls;
-using RALDAREN.CustomDrawings;
 using RALDAREN.Signal;
 using RALDAREN;
 using Microsoft.VisualBasic;
@@ -156,7 +155,7 @@ namespace ProcessBlockControls
 			try
 			{
 				// Generate a status message to display what is happening
-				StatusMessage i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Merging I and Q input into a complex output waveform...", StatusConstants.StatusNone));
+				StatusMessage i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Merging I and Q input into a complex output waveform...", StatusConstants.Normal));
 
 				// Get the input data
 				WD_Samples[] mI_Samples = new WD_Samples[2];
@@ -182,7 +181,7 @@ namespace ProcessBlockControls
 			}			
 			catch (Exception i_Exp)
 			{
-				StatusNotify.SetMessage(new StatusMessage("Error merging data...", StatusConstants.StatusError));
+				StatusNotify.SetMessage(new StatusMessage("Error merging data...", StatusConstants.Error));
 				return false;
 			}
 		}

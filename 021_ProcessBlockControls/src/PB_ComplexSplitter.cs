@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CustomForms;
 using WireDataTypes;
 using BaseBlockControls;
-using RALDAREN.CustomDrawings;
 using RALDAREN.Signal;
 using RALDAREN;
 using Microsoft.VisualBasic;
@@ -164,9 +163,9 @@ namespace ProcessBlockControls
 				// The status text differs only in wording; real and complex inputs are split the
 				// same way.
 				if (i_Samples is WD_WaveformComplex)
-					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("De-interleaving complex input waveform into I and Q output...", StatusConstants.StatusNone));
+					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("De-interleaving complex input waveform into I and Q output...", StatusConstants.Normal));
 				else
-					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("De-interleaving input waveform into two output waveforms...", StatusConstants.StatusNone));
+					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("De-interleaving input waveform into two output waveforms...", StatusConstants.Normal));
 
 				// Get the input data
 				i_Samples = (WD_Samples)pnlInput.Node(0).Data;
@@ -192,7 +191,7 @@ namespace ProcessBlockControls
 			}			
 			catch (Exception i_Exp)
 			{
-				StatusNotify.SetMessage(new StatusMessage("Error de-interleaving data...", StatusConstants.StatusError));
+				StatusNotify.SetMessage(new StatusMessage("Error de-interleaving data...", StatusConstants.Error));
 				return false;
 			}
 		}

@@ -3,11 +3,9 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CustomForms;
-using RALDAREN.CustomForms;
 using DataTypes;
 using WireDataTypes;
 using BaseBlockControls;
-using RALDAREN.CustomDrawings;
 using RALDAREN.Signal;
 using RALDAREN;
 using Microsoft.VisualBasic;
@@ -186,7 +184,7 @@ namespace ProcessBlockControls
 		public override bool CheckInputData()
 		{
 			// Check if the input data is ready
-			return pnlInput.Node(0).ConnectState==PortNode.NodeConnectState.Attached;
+			return pnlInput.Node(0).ConnectState==PortNode.NodeConnectState.ConnectValid;
 		}
 
 		public override bool CheckInputDataType(int Index, Type DataType)
@@ -305,7 +303,7 @@ namespace ProcessBlockControls
 					mO_Samples.ThrowDataChangedEvent = false;
 					mO_Samples.SetDataReady(false);
 
-					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Decimating...", StatusConstants.StatusNone));
+					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Decimating...", StatusConstants.Normal));
 					if (wd_InputData is WD_WaveformReal)
 					{
 						// Now decimate
@@ -366,7 +364,7 @@ namespace ProcessBlockControls
 					mO_Samples.ThrowDataChangedEvent = false;
 					mO_Samples.SetDataReady(false);
 
-					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Decimating...", StatusConstants.StatusNone));
+					i_StatusMessage = StatusNotify.SetMessage(new StatusMessage("Decimating...", StatusConstants.Normal));
 
 					// Now decimate
 					for (long n = 0; n < wd_InputData.Length/2; n++)
@@ -392,7 +390,7 @@ namespace ProcessBlockControls
 			catch(Exception i_Exp)
 			{
 				// Any failure only sets an error status, and ProcessData still returns true.
-				StatusNotify.SetMessage(new StatusMessage(i_Exp.Message, StatusConstants.StatusError));
+				StatusNotify.SetMessage(new StatusMessage(i_Exp.Message, StatusConstants.Error));
 			}
 		}
 		#region Load/Save

@@ -70,7 +70,7 @@ namespace ProcessBlockControls
         public override bool CheckInputData()
         {
             // Only port 0 is checked; the block has a single input.
-            return ((((ProcessBlock) this).pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.Connected);
+            return (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
         }
 
         public override bool CheckInputDataType(int Index, Type DataType)
@@ -103,7 +103,7 @@ namespace ProcessBlockControls
             StatusMessage message;
             // Only waveform real or complex data is accepted by CheckInputDataType, so this cast
             // holds for connected input.
-            WD_Samples mO_Samples = (WD_Samples) ((((ProcessBlock) this).pnlInput.Node(0)).Data);
+            WD_Samples mO_Samples = (WD_Samples) (this.pnlInput.Node(0).Data);
             // Any input other than complex waveform data takes the real FFT path.
             if (mO_Samples is WD_WaveformComplex)
             {

@@ -354,7 +354,7 @@ namespace ProcessBlockControls
 
 		public override bool CheckInputData()
 		{
-			if (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected)
+			if (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid)
 				return true;
 			else
 				return false;
@@ -431,7 +431,8 @@ namespace ProcessBlockControls
 			// Do not directly call the _RunModel function.
 			// Keep this layer of indirection to avoid a deadlock
 			// when a user-defined model has a modal dialog
-			this.EndInvoke(this.BeginInvoke(this._CallRunModel));
+			// Mono's EndInvoke waits forever on the control's own thread: run directly there.
+			if (this.InvokeRequired) this.EndInvoke(this.BeginInvoke(this._CallRunModel)); else this._CallRunModel();
 
 			return this._output_samples.DataReady;
 		}
@@ -447,7 +448,7 @@ namespace ProcessBlockControls
 		{
 			if (this._model != null && this._model.InterfaceInfo.InputDomain != this._model.InterfaceInfo.OutputDomain)
 			{
-				if (this._model.InterfaceInfo.InputDomain == SignalDomain.Discrete)
+				if (this._model.InterfaceInfo.InputDomain == SignalDomain.Digital)
 				{
 					this.displayedDt    = "1 / (OSR * fclk)";
 					this.displayedFclk  = "fclk";
@@ -559,7 +560,7 @@ namespace ProcessBlockControls
 			{
 				this.displayedFclk = this._cleanSciNotation(fclk.ToString());
 				this.SetProp("GLOBAL", "fclk", this.displayedFclk);
-				if (Model.InterfaceInfo.InputDomain == SignalDomain.Discrete)
+				if (Model.InterfaceInfo.InputDomain == SignalDomain.Digital)
 					this.txtgp1.Text = this.displayedFclk;
 				else
 					this.txtgp2.Text = this.displayedFclk;
@@ -583,7 +584,7 @@ namespace ProcessBlockControls
 				{
 					this.lblgp2.Visible = true;
 					this.txtgp2.Visible = true;
-					if (Model.InterfaceInfo.InputDomain == SignalDomain.Discrete)
+					if (Model.InterfaceInfo.InputDomain == SignalDomain.Digital)
 						this.lblgp2.Name = "dt";
 					else
 						this.lblgp2.Name = "fclk";
@@ -608,7 +609,7 @@ namespace ProcessBlockControls
 
 			#region Samples to sim data
 
-			StatusMessage progress = this.StatusNotify.SetMessage(new StatusMessage(string.Concat("Running ", this._model.Name, " ADC model..."), StatusConstants.Processing));
+			StatusMessage progress = this.StatusNotify.SetMessage(new StatusMessage(string.Concat("Running ", this._model.Name, " ADC model..."), StatusConstants.Busy));
 
 			SignalFormat tmpFormat = SignalFormat.Real;
 
@@ -638,7 +639,7 @@ namespace ProcessBlockControls
 						),
 						tmpInput.Data,
 						tmpFormat,
-						tmpInput.get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hertz)
+						tmpInput.get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz)
 					);
 				double tmpfclk = -1.0;
 				double tmpdt = -1.0;
@@ -661,7 +662,7 @@ namespace ProcessBlockControls
 				this._output_samples.ThrowDataChangedEvent = false;
 				// ...extra calls from the data-reset condition...
 				this._output_samples.SetDataReady(false);
-				this._output_samples.set_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hertz, simOut.SampleFrequency);
+				this._output_samples.set_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz, simOut.SampleFrequency);
 				this._output_samples.InitData(simOut.Data);
 				
 				this._output_samples.ThrowDataChangedEvent = true;
@@ -743,7 +744,7 @@ namespace ProcessBlockControls
 			if (this._model == null || !this._has_tessitura)
 				return;
 
-			if (Sender == this.pnlInput && e.Index == 1 && e.Node.ConnectState != PortNode.NodeConnectState.Empty)
+			if (Sender == this.pnlInput && e.Index == 1 && e.Node.ConnectState != PortNode.NodeConnectState.NoConnect)
 			{
 				// so far so good, the node connections has been checked...
 				// parse cw tones...
@@ -756,7 +757,7 @@ namespace ProcessBlockControls
 					{
 						for (int i = 0; i <= tmpTones.Tones.Count - 1; i++)
 						{
-							double tFreq = tmpTones.Tones[i].GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hertz);
+							double tFreq = tmpTones.Tones[i].GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hz);
 							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > maxTone))
 								maxTone = tFreq;
 						}
@@ -765,7 +766,7 @@ namespace ProcessBlockControls
 					{
 						for (int i = 0; i <= tmpTones.Tones.Count - 1; i++)
 						{
-							double tFreq = tmpTones.Tones[i].GetFrequency(DotNETRoutines.Constants.FreqUnits.Hertz);
+							double tFreq = tmpTones.Tones[i].GetFrequency(DotNETRoutines.Constants.FreqUnits.Hz);
 							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > maxTone))
 								maxTone = tFreq;
 						}

@@ -329,7 +329,7 @@ namespace ProcessBlockControls
                 int size = Convert.ToInt32(Math.Pow(2, res)) + _extra_codes * 2;
                 output_data = new int[size];
                 int[] odat = new int[Convert.ToInt32(Math.Pow(2, res + 1))];
-                if (this.NumberFormat == NumberFormat.SignMagnitude)
+                if (this.NumberFormat == NumberFormat.SignedMagnitude)
                 {
                     adianalysis.HistFormat(ref odat[0], ref input_data[0], input_data.Length, res + 1, align + 1, (int)this.NumberFormat);
                     // In sign-magnitude the extra negative codes sit at the end of the buffer, so

@@ -103,7 +103,7 @@ namespace ProcessBlockControls
 
         public override bool CheckInputData()
         {
-            return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.OneToOne);
+            return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
         }
 
         public override bool CheckInputDataType(int Index, Type DataType)

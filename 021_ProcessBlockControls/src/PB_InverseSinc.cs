@@ -111,7 +111,7 @@ namespace ProcessBlockControls
 		#region Block Engine
 		public override bool CheckInputData()
 		{
-			return (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected);
+			return (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 
 		public override bool CheckInputDataType(int Index, System.Type DataType)
@@ -146,7 +146,7 @@ namespace ProcessBlockControls
 			WD_Samples InSamples = (WD_Samples)this.pnlInput.Node(0).Data;
 
 			// Update status message
-			StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Applying DAC sinc function compensation...", StatusConstants.Processing));
+			StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Applying DAC sinc function compensation...", StatusConstants.Busy));
 
 			double[] fVs;
 			double[] fSincFreqResp;

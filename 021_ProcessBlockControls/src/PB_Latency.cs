@@ -104,7 +104,7 @@ namespace ProcessBlockControls
 		{
 			// Only the results input (node 0) must be connected. Nodes 1 and 2 are read in
 			// ProcessData without being checked here.
-			return (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected);
+			return (this.pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 
 		public override bool CheckInputDataType(int Index, System.Type DataType)
@@ -195,7 +195,7 @@ namespace ProcessBlockControls
 				double dLatency = CalculateLatency(sysData, pulseData);
 			
 				// Updata Status message
-				StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Calculating Latency...", StatusConstants.Processing));
+				StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Calculating Latency...", StatusConstants.Busy));
 
 				// The output is the same results object that arrived on node 0. The latency entry
 				// is added to it in place rather than to a copy.

@@ -278,7 +278,7 @@ namespace ProcessBlockControls
 		#region Public Methods
 		public override bool CheckInputData()
 		{
-			return ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.Connected;
+			return ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.ConnectValid;
 		}
 
 		public override bool CheckInputDataType(int Index, Type DataType)
@@ -314,7 +314,7 @@ namespace ProcessBlockControls
 
 				// Notify user
 				_msg = StatusNotify.SetMessage(new StatusMessage("Performing " + _method_name + " routine on input data...",
-					StatusConstants.Active));
+					StatusConstants.Busy));
 
 				// get input data
                 WD_Samples data_in = (WD_Samples)((PortNode)pnlInput.Node(0)).Data;
@@ -682,7 +682,7 @@ namespace ProcessBlockControls
 
 		void _CheckInputData()
 		{
-			_input_checked = ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.Connected;
+			_input_checked = ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.ConnectValid;
 
             // complex waveform input forces complex output
             if (((PortNode)pnlInput.Node(0)).Data is WD_WaveformComplex)
@@ -747,7 +747,7 @@ namespace ProcessBlockControls
 
 			// Notify user
 			_msg = StatusNotify.SetMessage(new StatusMessage("Mixing input data with " + freq_MHz.ToString() + " MHz signal...",
-				StatusConstants.Active));
+				StatusConstants.Busy));
 
 			// generate sig gen parameters
 			mixer = new WD_CWTone(samples.SampleFreq,
@@ -763,7 +763,7 @@ namespace ProcessBlockControls
             // frequency so a whole number of cycles fits the record; the displayed value shows the
             // frequency actually used.
             if (!_non_int_cycles)
-                new_params.freq = mixer.GetCoherentFrequency(Constants.FreqUnits.Hz, true);
+                new_params.freq = mixer.GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hz, true);
 			// Writing this text fires txtFreqCoherent_TextChanged, which switches the field from
 			// the italic stale style to the green current style.
 			txtFreqCoherent.Text = Convert.ToString(new_params.freq / 1e6);
@@ -771,7 +771,7 @@ namespace ProcessBlockControls
 			// generate signal
 			double[] sine_wave = SigGen.GetSineWave(new_params,
 				Convert.ToInt32(samples.SampleCount),
-				samples.get_SampleFreq(Constants.FreqUnits.Hz),
+				samples.get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz),
 				0,
 				_complex,
 				(short)0);

@@ -181,7 +181,7 @@ namespace ProcessBlockControls
 			// A single connected input with data ready is enough to run.
 			for(int x=0; x <= pnlInput.NodeCount-1; x++)
 			{
-				if (pnlInput.Node(System.Convert.ToInt32(x)).ConnectState == PortNode.NodeConnectState.Connected
+				if (pnlInput.Node(System.Convert.ToInt32(x)).ConnectState == PortNode.NodeConnectState.ConnectValid
 					&& pnlInput.Node(System.Convert.ToInt32(x)).DataReady)
 					return true;
 			}
@@ -246,7 +246,7 @@ namespace ProcessBlockControls
 				if (blDataReady)
 				{
 					// Update status message
-					StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Performing " + this._method_name + " routine on input arrays...", StatusConstants.Processing));		
+					StatusMessage sMessage = base.StatusNotify.SetMessage(new StatusMessage("Performing " + this._method_name + " routine on input arrays...", StatusConstants.Busy));		
 					// The accumulator is cloned so the routine never changes the data owned by an
 					// upstream block.
 					this.mO_Array = (WD_Array)pnlInput.Node(tmpFirstNode).Data.Clone();

@@ -268,7 +268,7 @@ namespace ProcessBlockControls
 		public override bool CheckInputData()
 		{
 			// Only input port 0 is checked; the block has a single input.
-			return ( ((PortNode) pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.Connected );
+			return ( ((PortNode) pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.ConnectValid );
 		}
 
 		public override bool CheckInputDataType(int Index, Type DataType)

@@ -192,7 +192,7 @@ namespace ProcessBlockControls
 		public override bool CheckInputData()
 		{
 			// check for anything hooked up to the input samples
-			return pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Used;
+			return pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid;
 		}
 		public override bool CheckInputDataType(int Index, System.Type DataType)
 		{
@@ -257,7 +257,7 @@ namespace ProcessBlockControls
 							{
 								output = (WD_Samples)_output_samples[0];
 								dataout = new Double[Convert.ToInt32((input.SampleCount-1))+1];
-								this.StatusNotify.SetMessage(new StatusMessage("Calculating magnitude of complex input data.",StatusConstants.Processing));
+								this.StatusNotify.SetMessage(new StatusMessage("Calculating magnitude of complex input data.",StatusConstants.Busy));
 								Ana.Mag(ref dataout[0],ref datareal[0],ref dataimag[0],dataout.Length);
 								// Complex input always uses the dB routine here, whatever
 								// _log_mode says; only real input honours the 10/20 log choice.
@@ -267,7 +267,7 @@ namespace ProcessBlockControls
 										output.InitData(dataout);
 										break;
 									case _PowerMode.Power:
-										this.StatusNotify.SetMessage(new StatusMessage("Calculating power (dB) of complex input data.",StatusConstants.Processing));
+										this.StatusNotify.SetMessage(new StatusMessage("Calculating power (dB) of complex input data.",StatusConstants.Busy));
 										Ana.dB(ref dataout[0],ref dataout[0],dataout.Length);
 										output.InitData(dataout);
 										break;
@@ -279,7 +279,7 @@ namespace ProcessBlockControls
 							{
 								output = (WD_Samples)_output_samples[1];
 								dataout = new Double[Convert.ToInt32((input.SampleCount-1))+1];
-								this.StatusNotify.SetMessage(new StatusMessage("Calculating phase of complex input data.",StatusConstants.Processing));
+								this.StatusNotify.SetMessage(new StatusMessage("Calculating phase of complex input data.",StatusConstants.Busy));
 								// The last argument is 1 for degrees and 0 for radians.
 								Ana.Phase(ref dataout[0],ref datareal[0],ref dataimag[0],dataout.Length,Convert.ToInt16((_phase_mode==_PhaseMode.Degrees)?1:0));
 								output.InitData(dataout);
@@ -299,7 +299,7 @@ namespace ProcessBlockControls
 										output.InitData(dataout);
 										break;
 									case _PowerMode.Power:
-										this.StatusNotify.SetMessage(new StatusMessage("Calculating power (dB) of complex input data.",StatusConstants.Processing));
+										this.StatusNotify.SetMessage(new StatusMessage("Calculating power (dB) of complex input data.",StatusConstants.Busy));
 										switch(_log_mode)
 										{
 											case _LogMode._10Log:

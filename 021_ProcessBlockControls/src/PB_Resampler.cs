@@ -18,7 +18,6 @@ using Microsoft.VisualBasic;
 using sdlMath=DotNETRoutines.Math;
 using sdlSignal=DotNETRoutines.Signal;
 using sdlConstants=DotNETRoutines.Constants;
-using sdlConvert=DotNETRoutines.Conversion;
 
 namespace ProcessBlockControls
 {
@@ -189,7 +188,7 @@ namespace ProcessBlockControls
 
 		public override bool CheckInputData()
 		{
-			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Used);
+			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 	
 		public override bool CheckInputDataType(int Index, System.Type DataType)
@@ -242,7 +241,7 @@ namespace ProcessBlockControls
 			//Build the data vector.
 			double[] Xin;
 			int i;
-			initmessage = this.StatusNotify.SetMessage(new StatusMessage("Resampling data to " + (_fs/1E6).ToString() + " MHz...",StatusConstants.Processing));
+			initmessage = this.StatusNotify.SetMessage(new StatusMessage("Resampling data to " + (_fs/1E6).ToString() + " MHz...",StatusConstants.Busy));
 			if (InputSamples is WD_WaveformComplex)
 			{
 				mO_Samples = new WD_WaveformComplex();

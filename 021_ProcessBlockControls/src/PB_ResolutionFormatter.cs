@@ -192,7 +192,7 @@ namespace ProcessBlockControls
 
 		public override bool CheckInputData()
 		{
-			return (pnlInput.Node(0).ConnectState == BaseBlockControls.PortNode.NodeConnectState.Fixed);
+			return (pnlInput.Node(0).ConnectState == BaseBlockControls.PortNode.NodeConnectState.ConnectValid);
 		}
 
 		public override bool CheckInputDataType(int Index, Type DataType)
@@ -222,7 +222,7 @@ namespace ProcessBlockControls
 
 		public override bool ProcessData()
 		{
-			StatusMessage _msg = StatusNotify.SetMessage(new StatusMessage(((_format_index == 0) ? "Rounding " : "Truncating ").ToString() + (_clip ? "and clipping " : "").ToString() + "input data to " + _res.ToString() + " bit precision...", StatusConstants.Start));
+			StatusMessage _msg = StatusNotify.SetMessage(new StatusMessage(((_format_index == 0) ? "Rounding " : "Truncating ").ToString() + (_clip ? "and clipping " : "").ToString() + "input data to " + _res.ToString() + " bit precision...", StatusConstants.Busy));
 
 			// Clone first, because the routines below write over their own input array, which
 			// would otherwise be the upstream block's data.

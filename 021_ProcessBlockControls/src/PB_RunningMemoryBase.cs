@@ -10,7 +10,7 @@ namespace ProcessBlockControls
     using System.Windows.Forms;
     using System.Xml;
     using RALDAREN.Scripting;
-    using RALDAREN.Signal.Analysis.adianalysis;
+    using static RALDAREN.Signal.Analysis.adianalysis;
     using BaseBlockControls;
     using CustomDrawing;
     using CustomForms;
@@ -259,7 +259,7 @@ namespace ProcessBlockControls
         #region ProcessBlock Implementation
         public override bool CheckInputData()
         {
-            return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected);
+            return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
         }
 
         public override bool CheckInputDataType(int Index, Type DataType)
@@ -391,7 +391,8 @@ namespace ProcessBlockControls
 
                     // Waits for the label update on the UI thread, so ProcessData may run on a
                     // worker thread and the text is current when it returns.
-                    EndInvoke(BeginInvoke(_SetCountTextBinder));
+                    // Mono's EndInvoke waits forever on the control's own thread: run directly there.
+                    if (InvokeRequired) EndInvoke(BeginInvoke(_SetCountTextBinder)); else _SetCountTextBinder();
                     processed = true;
                 }
             }

@@ -190,13 +190,13 @@ namespace ProcessBlockControls
         /// </summary>
         public int StartPos
         {
-            [Scripting.Scriptable(Name="GetStartPosition",
+            [RALDAREN.Scripting.Scriptable(Name="GetStartPosition",
                 Description="Gets the start position")]
             get
             {
                 return this._start_pos;
             }
-            [Scripting.Scriptable(Name="SetStartPosition",
+            [RALDAREN.Scripting.Scriptable(Name="SetStartPosition",
             Description="Sets the start position")]
             set
             {
@@ -228,10 +228,10 @@ namespace ProcessBlockControls
         /// </summary>
         public int Samples
         {
-            [Scripting.Scriptable(Name="GetOutputSamples", 
+            [RALDAREN.Scripting.Scriptable(Name="GetOutputSamples", 
                 Description="Gets the Output samples size")]
             get{return this._samples;}
-            [Scripting.Scriptable(Name="SetOutputSamples", 
+            [RALDAREN.Scripting.Scriptable(Name="SetOutputSamples", 
             Description="Sets the Output samples size")]
             set
             {
@@ -297,7 +297,7 @@ namespace ProcessBlockControls
         /// <remarks></remarks>
         public override bool CheckInputData()
         {
-			return pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected;
+			return pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid;
         }
         /// <summary>
         /// Checks to see if input data is the right type before connecting
@@ -520,7 +520,7 @@ namespace ProcessBlockControls
             mO_Samples.SetDataReady(false);
             double[] _new_data;
             CustomForms.StatusMessage _msg;
-            _msg = base.StatusNotify.SetMessage(new CustomForms.StatusMessage("Extracting subset...", CustomForms.StatusConstants.Processing));
+            _msg = base.StatusNotify.SetMessage(new CustomForms.StatusMessage("Extracting subset...", CustomForms.StatusConstants.Busy));
             // The end index is inclusive, hence start + samples - 1.
             _new_data = DotNETRoutines.Math.SubSet(mO_Samples.Data, _start, _start + _samples - 1);
             mO_Samples.InitData(_new_data);

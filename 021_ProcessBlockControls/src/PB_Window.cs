@@ -150,7 +150,7 @@ namespace ProcessBlockControls
         /// <remarks></remarks>
         public string WindowType
         {
-            [Scripting.Scriptable(Name="GetWindowType", 
+            [RALDAREN.Scripting.Scriptable(Name="GetWindowType", 
                 Description="Gets the window type used.")]
             get
             {
@@ -165,7 +165,7 @@ namespace ProcessBlockControls
                     return this._GetWindowTypeString();
                 }
             }
-            [Scripting.Scriptable(Name="SetWindowType", 
+            [RALDAREN.Scripting.Scriptable(Name="SetWindowType", 
                 Description="Sets the window type used.")]
             set
             {
@@ -201,7 +201,7 @@ namespace ProcessBlockControls
         public override bool CheckInputData()
         {
             return this.pnlInput.Node(0).ConnectState ==
-                PortNode.NodeConnectState.Connected;
+                PortNode.NodeConnectState.ConnectValid;
         }
         /// <summary>
         /// Checks to see if input data is the right type before connecting
@@ -256,7 +256,7 @@ namespace ProcessBlockControls
             WD_Samples _input_wave = (WD_Samples)this.pnlInput.Node(0).Data;
             //create a new WD_Wave of the same type as the input data
             CustomForms.StatusMessage _message;
-            _message = this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Applying selected window function to input data...", CustomForms.StatusConstants.Processing));
+            _message = this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Applying selected window function to input data...", CustomForms.StatusConstants.Busy));
             //end of message
             if (_input_wave is WD_WaveformComplex)
             {
@@ -274,7 +274,7 @@ namespace ProcessBlockControls
             double[] _new_array = new double [_wave_data.Length];
             int _idx;
             //no windowing needed
-            if (_cur_wnd_type == DotNETRoutines.Constants.WindowConstants.NoWindow)
+            if (_cur_wnd_type == DotNETRoutines.Constants.WindowConstants.wndNone)
             {
                 Array.Copy(_wave_data, _new_array, _wave_data.Length);
             }

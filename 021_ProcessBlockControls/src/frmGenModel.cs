@@ -750,7 +750,7 @@ namespace ProcessBlockControls
 			// When they differ, dt, OSR and fclk are shown together with the equation linking
 			// them.
 			if(_parent.Model.InterfaceInfo.InputDomain == _parent.Model.InterfaceInfo.OutputDomain) {	// analog <...> analog or digital <...> digital
-				if(_parent.Model.InterfaceInfo.InputDomain == SignalDomain.Time) {
+				if(_parent.Model.InterfaceInfo.InputDomain == SignalDomain.Analog) {
 					lblgp1.Name = "dt";
 				}
 				else {
@@ -787,7 +787,7 @@ namespace ProcessBlockControls
 
 			}
 			else {	// analog <...> digital or digital <...> analog
-				if(_parent.Model.InterfaceInfo.InputDomain == SignalDomain.Time) {
+				if(_parent.Model.InterfaceInfo.InputDomain == SignalDomain.Analog) {
 					lblgp1.Name = "dt";
 					lblgp3.Name = "fclk";
 					lbleq.Text = "1 / dt = OSR * fclk";
@@ -890,13 +890,13 @@ namespace ProcessBlockControls
 				// Read only props
 				_SetupGrid(
 					dgProp, 
-					_parent.Model.ModelProperties.FilterAgainst("GLOBAL", null, SimulationProperty.PermissionLevel.ReadOnly),
+					_parent.Model.ModelProperties.FilterAgainst("GLOBAL", null, SimulationProperty.PermissionLevel.Read),
 					true, false, true);
 
 				// Read/Write props
 				_SetupGrid(
 					dgSimSettings,
-					_parent.Model.ModelProperties.FilterAgainst("GLOBAL", null, SimulationProperty.PermissionLevel.Normal),
+					_parent.Model.ModelProperties.FilterAgainst("GLOBAL", null, SimulationProperty.PermissionLevel.ReadWrite),
 					true, true, false);
 			}
 		}

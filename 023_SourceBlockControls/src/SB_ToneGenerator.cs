@@ -167,7 +167,7 @@ namespace SourceBlockControls
           this.pnlResizer.MinBlockHeight = 240;
           this.pnlResizer.MinBlockWidth = 376;
           this.pnlResizer.Name = "pnlResizer";
-          this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.Height;
+          this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.Vertical;
           this.pnlResizer.Size = new System.Drawing.Size(360, 9);
           // 
           // pnlOutline
@@ -361,14 +361,14 @@ namespace SourceBlockControls
           get
           {
             // The text box holds MHz, and the property works in Hz.
-            return Convert.ToDouble(txtFSamp.Text) * Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega);
+            return Convert.ToDouble(txtFSamp.Text) * Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz);
           }
           [Scriptable(Description = "Sets the sample frequency (Hz).")]
           set
           {
             SendDouble d = delegate(double dlg_value)
             {
-              txtFSamp.Text = (dlg_value / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega)).ToString();
+              txtFSamp.Text = (dlg_value / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz)).ToString();
               _Refresh();
               this.NotifyDataChange();
             };
@@ -474,7 +474,7 @@ namespace SourceBlockControls
           AddToneDlg d = delegate(double dlg_freq, double dlg_amp, double dlg_phase)
           {
             // Scripts pass the frequency in Hz, and the tone is built with it converted to MHz.
-            AddTone(new WD_CWTone(mWaveOut.SampleFreq, dlg_freq / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega), dlg_amp, dlg_phase, Convert.ToInt32(Microsoft.VisualBasic.Conversion.Int(Microsoft.VisualBasic.Conversion.Val(cmbSamples.SelectedItem)))));
+            AddTone(new WD_CWTone(mWaveOut.SampleFreq, dlg_freq / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz), dlg_amp, dlg_phase, Convert.ToInt32(Microsoft.VisualBasic.Conversion.Int(Microsoft.VisualBasic.Conversion.Val(cmbSamples.SelectedItem)))));
             return;
           };
           if (this.InvokeRequired)
@@ -499,7 +499,7 @@ namespace SourceBlockControls
           {
             // Unlike AddTone, this works directly in Hz. An index outside the list throws on the
             // UI thread.
-            this.mToneList.Tones[dlg_index].SetFrequency(DotNETRoutines.Constants.FreqUnits.Hertz, dlg_freq);
+            this.mToneList.Tones[dlg_index].SetFrequency(DotNETRoutines.Constants.FreqUnits.Hz, dlg_freq);
             return;
           };
           if (this.InvokeRequired)
@@ -638,7 +638,8 @@ namespace SourceBlockControls
         private void _SetRowIndex(int row_index)
         {
           _tone_index = row_index;
-          dgTones.CurrentRowIndex = row_index;
+          // Mono's DataGrid refuses a current cell before its window exists; the row is kept in _tone_index.
+          if (dgTones.IsHandleCreated) dgTones.CurrentRowIndex = row_index;
         }
 
         //**********************************************************
@@ -812,8 +813,8 @@ namespace SourceBlockControls
           bool done = false;
           DotNETRoutines.SigGen.GeneratorParameters[] tone_params;
           long enabled_tone_count = 0;
-          CustomForms.StatusMessage old_sm = null;
-          old_sm = this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Parsing tone list...", CustomForms.StatusConstants.Start));
+          CustomForms.StatusMessage old_sm;
+          old_sm = this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Parsing tone list...", CustomForms.StatusConstants.Busy));
           // The array is sized for every tone, but only the first enabled_tone_count slots are
           // filled. That count is passed with the array, so the unfilled slots are not used.
           tone_params = new DotNETRoutines.SigGen.GeneratorParameters[mToneList.Tones.Count];
@@ -827,18 +828,18 @@ namespace SourceBlockControls
               {
                 // In coherent mode, each tone's frequency is replaced by its coherent value, so
                 // the generated tone completes a whole number of cycles over the record.
-                tone_params[Convert.ToInt32(enabled_tone_count)].freq = tone.GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hertz);
+                tone_params[Convert.ToInt32(enabled_tone_count)].freq = tone.GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hz);
               }
               enabled_tone_count = enabled_tone_count + 1;
             }
           }
           if (enabled_tone_count > 0)
           {
-            this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Generating " + enabled_tone_count + " user-defined, " + _num_samples + "-sample tone(s) at " + (_fs / 1000000) + " MHz...", CustomForms.StatusConstants.Start));
+            this.StatusNotify.SetMessage(new CustomForms.StatusMessage("Generating " + enabled_tone_count + " user-defined, " + _num_samples + "-sample tone(s) at " + (_fs / 1000000) + " MHz...", CustomForms.StatusConstants.Busy));
             // Change events are held back while the rate and data are replaced, then turned on
             // again. An exception inside this block leaves them off.
             mWaveOut.ThrowDataChangedEvent = false;
-            mWaveOut.set_SampleFreq(DotNETRoutines.Constants.FreqUnits.Mega, _fs / 1000000);
+            mWaveOut.set_SampleFreq(DotNETRoutines.Constants.FreqUnits.MHz, _fs / 1000000);
             mWaveOut.InitData(DotNETRoutines.SigGen.GetSineWave(tone_params, Convert.ToInt32(enabled_tone_count), _num_samples, _fs, _amp, _normalize, _complex, 0));
             mWaveOut.ThrowDataChangedEvent = true;
             done = true;
@@ -1073,7 +1074,7 @@ namespace SourceBlockControls
               // composite-amplitude flag, so chkAmp is forced on.
               if (xmlElem["settings"] == null)
               {
-                this.txtFSamp.Text = (Microsoft.VisualBasic.Conversion.Val(xmlElem["SampleFrequency"].FirstChild.Value) / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega)).ToString();
+                this.txtFSamp.Text = (Microsoft.VisualBasic.Conversion.Val(xmlElem["SampleFrequency"].FirstChild.Value) / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz)).ToString();
                 this.txtAmp.Text = Microsoft.VisualBasic.Conversion.Val(xmlElem["Amplitude"].FirstChild.Value).ToString();
                 int samples = Convert.ToInt32(xmlElem["Samples"].FirstChild.Value);
                 chkAmp.Checked = true;
@@ -1171,7 +1172,7 @@ namespace SourceBlockControls
               xmlElem2.AppendChild(xmlConfig.CreateElement("Enabled")).AppendChild(xmlConfig.CreateTextNode(tone.Enabled.ToString()));
               // The saved frequency is the tone's own Hz frequency, not the coherent one, so a
               // later change to the sample count or rate gives a different coherent value.
-              xmlElem2.AppendChild(xmlConfig.CreateElement("Frequency")).AppendChild(xmlConfig.CreateTextNode(tone.GetFrequency(DotNETRoutines.Constants.FreqUnits.Hertz).ToString()));
+              xmlElem2.AppendChild(xmlConfig.CreateElement("Frequency")).AppendChild(xmlConfig.CreateTextNode(tone.GetFrequency(DotNETRoutines.Constants.FreqUnits.Hz).ToString()));
               xmlElem2.AppendChild(xmlConfig.CreateElement("Amplitude")).AppendChild(xmlConfig.CreateTextNode(tone.Amplitude.ToString()));
               xmlElem2.AppendChild(xmlConfig.CreateElement("Phase")).AppendChild(xmlConfig.CreateTextNode(tone.Phase.ToString()));
             }

@@ -6,6 +6,7 @@ using Microsoft.VisualBasic;
 
 using DotNETRoutines;
 using CustomForms;
+using Math = System.Math;
 
 namespace SourceBlockControls
 {

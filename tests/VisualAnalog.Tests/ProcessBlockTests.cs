@@ -1,0 +1,189 @@
+using System;
+using System.Linq;
+using System.Xml;
+using BaseBlockControls;
+using ProcessBlockControls;
+using SourceBlockControls;
+using WireDataTypes;
+using Xunit;
+
+namespace VisualAnalog.Tests
+{
+    // The source and process blocks (021, 023) joined by wires as a canvas joins them, each refreshed
+    // in order as a canvas refresh runs them, with a results block reading what reaches it.
+    public class ProcessBlockTests
+    {
+        class Feed : SourceBlock
+        {
+            public WireData Out;
+            public Feed(WireData data) { Out = data; }
+            public override WireData GetOutputData(int Index) { return Out; }
+            public override Type GetOutputDataType(int Index) { return Out.GetType(); }
+            public override bool GetOutputDataReady(int Index) { return Out.DataReady; }
+            public override System.Drawing.Color GetOutputDataColor(int Index) { return Out.WireColor; }
+        }
+
+        class Probe : ResultsBlock
+        {
+            public double[] Data;
+            public override bool CheckInputDataType(int Index, Type DataType) { return true; }
+            public override bool ProcessData() { Data = ((WD_Array)pnlInput.Node(0).Data).Data; return true; }
+        }
+
+        static T Up<T>(T block) where T : BaseBlock { IntPtr h = block.Handle; block.SetNotify(new CustomForms.StatusBarPanelMsg()); return block; }
+
+        static void Join(BaseBlock from, int output, BaseBlock to, int input)
+        {
+            Assert.True(((IBlockInput)to).Node(input).ConnectNode(((IBlockOutput)from).Node(output), new Wire()));
+        }
+
+        static void Run(params BaseBlock[] blocks) { foreach (BaseBlock b in blocks) b.RefreshData(); }
+
+        // Sets saved settings as a canvas file does: save, change the named elements or attributes, load.
+        static void Configure(BaseBlock block, params string[] nameValues)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement e = (XmlElement)doc.AppendChild(doc.CreateElement("Block"));
+            block.SaveConfig(doc, e);
+            for (int i = 0; i < nameValues.Length; i += 2)
+                if (e.HasAttribute(nameValues[i])) e.SetAttribute(nameValues[i], nameValues[i + 1]);
+                else e[nameValues[i]].InnerText = nameValues[i + 1];
+            Assert.True(block.LoadConfig(doc, e));
+        }
+
+        static Feed Source(WD_Samples data) { return Up(new Feed(data)); }
+
+        [Fact]
+        public void ToneGivesItsFftPeakAtItsBinAndIfftGivesTheSamplesBack()
+        {
+            SB_ToneGenerator gen = Up(new SB_ToneGenerator());
+            PB_FFT fft = Up(new PB_FFT());
+            PB_Router router = Up(new PB_Router());
+            PB_IFFT ifft = Up(new PB_IFFT());
+            Probe spectrum = Up(new Probe()), wave = Up(new Probe());
+            Join(gen, 0, fft, 0); Join(fft, 0, router, 0); Join(router, 0, spectrum, 0); Join(router, 1, ifft, 0); Join(ifft, 0, wave, 0);
+            Run(gen, fft, router, spectrum, ifft, wave);
+
+            double[] x = ((WD_Samples)gen.GetOutputData(0)).Data;
+            WD_CWTone tone = ((WD_CWTone_List)gen.GetOutputData(1)).Tones[0];
+            double bin = tone.GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hz) / 100e6 * x.Length;
+            double[] power = Enumerable.Range(0, x.Length / 2).Select(k => spectrum.Data[2 * k] * spectrum.Data[2 * k] + spectrum.Data[2 * k + 1] * spectrum.Data[2 * k + 1]).ToArray();
+            Assert.Equal(1024, x.Length);
+            Assert.Equal(bin, Array.IndexOf(power, power.Max()), 6);
+            Assert.Equal(x.Length, wave.Data.Length);
+            for (int i = 0; i < x.Length; i++) Assert.Equal(x[i], wave.Data[i], 9);
+        }
+
+        [Fact]
+        public void WindowShapesTheWaveform()
+        {
+            double[] ones = Enumerable.Repeat(1.0, 64).ToArray();
+            Feed feed = Source(new WD_WaveformReal(ones, 100));
+            PB_Window window = Up(new PB_Window());
+            Probe probe = Up(new Probe());
+            Join(feed, 0, window, 0); Join(window, 0, probe, 0);
+            Assert.Equal("Blackman-Harris", window.WindowType);
+            Run(feed, window, probe);
+            Assert.Equal(0.00006, probe.Data[0], 8);
+            Assert.Equal(1.0, probe.Data[32], 8);
+            for (int k = 1; k < 32; k++) Assert.Equal(probe.Data[k], probe.Data[64 - k], 12);
+            Assert.True(probe.Data[16] > probe.Data[8] && probe.Data[8] > probe.Data[4]);
+        }
+
+        [Fact]
+        public void FormattersTurnCodesIntoValues()
+        {
+            Feed feed = Source(new WD_WaveformReal(new double[] { 0, 127, 128, 255 }, 100));
+            PB_InputFormatter input = Up(new PB_InputFormatter());
+            PB_OutputFormatter output = Up(new PB_OutputFormatter());
+            Probe probe = Up(new Probe());
+            input.NumberFormat = RALDAREN.Signal.NumberFormat.TwosComplement;
+            output.NumberFormat = RALDAREN.Signal.NumberFormat.OffsetBinary;
+            foreach (PB_NumberFormatter f in new PB_NumberFormatter[] { input, output }) { f.Resolution = 8; f.Alignment = 8; }
+            Join(feed, 0, input, 0); Join(input, 0, output, 0); Join(output, 0, probe, 0);
+            Run(feed, input, output, probe);
+            Assert.Equal(new double[] { 0, 127, -128, -1 }, ((WD_Array)input.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { 128, 255, 0, 127 }, probe.Data);
+        }
+
+        [Fact]
+        public void BitBlocksUseTheNumberFormatsConversions()
+        {
+            Feed feed = Source(new WD_WaveformReal(new double[] { 1, 4 }, 100));
+            PB_BitProcessor proc = Up(new PB_BitProcessor());
+            PB_BitShifter shift = Up(new PB_BitShifter());
+            Probe probe = Up(new Probe());
+            Configure(proc, "Process", "Invert", "Resolution", "4");
+            Configure(shift, "Process", "Up", "Resolution", "4", "Shift", "1");
+            Join(feed, 0, proc, 0); Join(proc, 0, shift, 0); Join(shift, 0, probe, 0);
+            Run(feed, proc, shift, probe);
+            Assert.Equal(new double[] { 14, 11 }, ((WD_Array)proc.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { 12, 6 }, probe.Data);
+        }
+
+        [Fact]
+        public void SplitMergeDecimationAndSubsetKeepTheRightSamples()
+        {
+            double[] iq = new double[32];
+            for (int n = 0; n < 16; n++) { iq[2 * n] = n; iq[2 * n + 1] = 100 + n; }
+            Feed feed = Source(new WD_WaveformComplex(iq, 100));
+            PB_ComplexSplitter split = Up(new PB_ComplexSplitter());
+            PB_ComplexMerger merge = Up(new PB_ComplexMerger());
+            PB_Decimation dec = Up(new PB_Decimation());
+            PB_Subset subset = Up(new PB_Subset());
+            Probe probe = Up(new Probe());
+            Join(feed, 0, split, 0); Join(split, 0, merge, 0); Join(split, 1, merge, 1); Join(merge, 0, dec, 0); Join(dec, 0, subset, 0); Join(subset, 0, probe, 0);
+            Configure(dec, "Decimation", "2", "Offset", "1");
+            Configure(subset, "Start", "2", "Samples", "3");
+            Run(feed, split, merge, dec, subset, probe);
+            Assert.Equal(Enumerable.Range(100, 16).Select(v => (double)v), ((WD_Array)split.GetOutputData(1)).Data);
+            Assert.Equal(iq, ((WD_Array)merge.GetOutputData(0)).Data);
+            Assert.Equal(50, ((WD_Samples)dec.GetOutputData(0)).SampleFreq);
+            Assert.Equal(new double[] { 5, 105, 7, 107, 9, 109 }, probe.Data);
+        }
+
+        [Fact]
+        public void ArrayAndScalarMathUseTheTaggedRoutines()
+        {
+            Feed a = Source(new WD_WaveformReal(new double[] { 1, 2, 3 }, 100)), b = Source(new WD_WaveformReal(new double[] { 10, 20, 30 }, 100));
+            PB_MathArrays sum = Up(new PB_MathArrays());
+            PB_MathArrayScalar scale = Up(new PB_MathArrayScalar());
+            Probe probe = Up(new Probe());
+            Configure(scale, "method", "Multiply", "i", "2");
+            Join(a, 0, sum, 0); Join(b, 0, sum, 1); Join(sum, 0, scale, 0); Join(scale, 0, probe, 0);
+            Run(a, b, sum, scale, probe);
+            Assert.Equal(new double[] { 11, 22, 33 }, ((WD_Array)sum.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { 22, 44, 66 }, probe.Data);
+        }
+
+        [Fact]
+        public void AverageAndPeakHoldRunOverRefreshes()
+        {
+            WD_WaveformReal data = new WD_WaveformReal(new double[] { 2, -4 }, 100);
+            Feed feed = Source(data);
+            PB_Router router = Up(new PB_Router());
+            PB_RunAvg avg = Up(new PB_RunAvg());
+            PB_PeakHold peak = Up(new PB_PeakHold());
+            Probe avgProbe = Up(new Probe()), peakProbe = Up(new Probe());
+            Join(feed, 0, router, 0); Join(router, 0, avg, 0); Join(router, 1, peak, 0); Join(avg, 0, avgProbe, 0); Join(peak, 0, peakProbe, 0);
+            Run(feed, router, avg, peak, avgProbe, peakProbe);
+            data.InitData(new double[] { 4, -8 });
+            Run(feed, router, avg, peak, avgProbe, peakProbe);
+            Assert.Equal(new double[] { 3, -6 }, avgProbe.Data);
+            Assert.Equal(2, avg.Count);
+            Assert.Equal(new double[] { 4, -4 }, peakProbe.Data);
+        }
+
+        [Fact]
+        public void ModelBlockQuantisesToTheModelBits()
+        {
+            Feed feed = Source(new WD_WaveformReal(new double[] { -1.5, -1, -0.25, 0, 0.3, 0.5, 0.9999, 1.2 }, 100));
+            PB_GenModel model = Up(new PB_GenModel());
+            Probe probe = Up(new Probe());
+            model.CreateModel(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ADC", "Ideal12BitADC.adc"));
+            Join(feed, 0, model, 0); Join(model, 0, probe, 0);
+            Run(feed, model, probe);
+            Assert.Equal(new double[] { -2048, -2048, -512, 0, 614, 1024, 2047, 2047 }, probe.Data);
+        }
+    }
+}
