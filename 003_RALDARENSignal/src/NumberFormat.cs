@@ -23,6 +23,11 @@ namespace RALDAREN.Signal
 		/// <summary>
 		/// Gray Code Number Format.
 		/// </summary>
-		GrayCode
+		GrayCode,
+
+		/// <summary>
+		/// Sign-Magnitude Number Format.
+		/// </summary>
+		SignedMagnitude
 	};
 }

@@ -500,7 +500,9 @@ namespace RALDAREN.Signal.Analysis
 					d[i] = 0;
 				for (int i = 0; i < System.Math.Min(src_length, 1L << align); i++)
 				{
-					long bin = _ToSigned((i >> shift) & _Mask(res), res, format) + half;
+					long code = (i >> shift) & _Mask(res);
+					// Sign-magnitude bins stay in code order: the negative codes follow the positive ones.
+					long bin = (format == (int)NumberFormat.SignedMagnitude) ? code : _ToSigned(code, res, format) + half;
 					if (bin < dest_length)
 						d[bin] += s[i];
 				}
@@ -530,6 +532,8 @@ namespace RALDAREN.Signal.Analysis
 					goto case NumberFormat.TwosComplement;
 				case NumberFormat.TwosComplement:
 					return (code >= half) ? code - 2 * half : code;
+				case NumberFormat.SignedMagnitude:
+					return (code >= half) ? half - code : code;
 				default:
 					return code;
 			}
@@ -547,6 +551,8 @@ namespace RALDAREN.Signal.Analysis
 				case NumberFormat.GrayCode:
 					value &= _Mask(res);
 					return value ^ (value >> 1);
+				case NumberFormat.SignedMagnitude:
+					return (value < 0) ? half - value : value;
 				default:
 					return value;
 			}
