@@ -3,18 +3,18 @@ using System;
 namespace DataTypes.PythonObjects
 {
 	/// <summary>
-	/// A double value; Index is its place among the provider's objects.
+	/// A named value shown to scripts; Type is the element type of the value.
 	/// </summary>
-	public class PythonDouble : IPythonObject
+	public abstract class PythonObjectBase : IPythonObject
 	{
 		private string mName;
-		private int mIndex;
-		private double mValue;
+		private Type mType;
+		protected object mValue;
 
-		public PythonDouble(string name, int index, double value)
+		protected PythonObjectBase(string name, Type type, object value)
 		{
 			mName = name;
-			mIndex = index;
+			mType = type;
 			mValue = value;
 		}
 
@@ -23,19 +23,27 @@ namespace DataTypes.PythonObjects
 			get { return mName; }
 		}
 
-		public int Index
-		{
-			get { return mIndex; }
-		}
-
 		public Type Type
 		{
-			get { return typeof(double); }
+			get { return mType; }
 		}
 
-		public object Value
+		public virtual object Value
 		{
 			get { return mValue; }
+			set { mValue = value; }
+		}
+	}
+
+	/// <summary>
+	/// A double value; index is its place among the provider's objects.
+	/// </summary>
+	public class PythonDouble : PythonObjectBase
+	{
+		public PythonDouble(string name, int index, double value) : base(name, typeof(double), value) { }
+
+		public override object Value
+		{
 			set { mValue = Convert.ToDouble(value); }
 		}
 	}
@@ -43,72 +51,22 @@ namespace DataTypes.PythonObjects
 	/// <summary>
 	/// An array of doubles; its Type is the element type, double.
 	/// </summary>
-	public class PythonDoubleArray : IPythonObject
+	public class PythonDoubleArray : PythonObjectBase
 	{
-		private string mName;
-		private int mIndex;
-		private double[] mValue;
+		public PythonDoubleArray(string name, int index, double[] value) : base(name, typeof(double), value) { }
 
-		public PythonDoubleArray(string name, int index, double[] value)
+		public override object Value
 		{
-			mName = name;
-			mIndex = index;
-			mValue = value;
-		}
-
-		public string Name
-		{
-			get { return mName; }
-		}
-
-		public int Index
-		{
-			get { return mIndex; }
-		}
-
-		public Type Type
-		{
-			get { return typeof(double); }
-		}
-
-		public object Value
-		{
-			get { return mValue; }
 			set { mValue = (double[])value; }
 		}
 	}
 
-	public class PythonString : IPythonObject
+	public class PythonString : PythonObjectBase
 	{
-		private string mName;
-		private PythonObjectAccess mAccess;
-		private string mValue;
+		public PythonString(string name, PythonObjectAccess access, string value) : base(name, typeof(string), value) { }
 
-		public PythonString(string name, PythonObjectAccess access, string value)
+		public override object Value
 		{
-			mName = name;
-			mAccess = access;
-			mValue = value;
-		}
-
-		public string Name
-		{
-			get { return mName; }
-		}
-
-		public PythonObjectAccess Access
-		{
-			get { return mAccess; }
-		}
-
-		public Type Type
-		{
-			get { return typeof(string); }
-		}
-
-		public object Value
-		{
-			get { return mValue; }
 			set { mValue = Convert.ToString(value); }
 		}
 	}
