@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using BaseBlockControls;
 using WireDataTypes;
 using CustomForms;
-using DotNETRoutines.Constants;
+using static DotNETRoutines.Constants;
 using CustomDrawing;
 
 namespace DataAnalysis.Blocks
@@ -301,7 +301,7 @@ namespace DataAnalysis.Blocks
             // Only checks that input port 0 is connected. It does not check whether that input's
             // data is ready.
             return
-                (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected);
+                (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
         }
 
         public override bool CheckInputDataType(int Index, Type DataType)
@@ -348,7 +348,7 @@ namespace DataAnalysis.Blocks
             StatusMessage oOldMsg;
 
             //data will be saved in wd_data_analysis
-            oOldMsg = StatusNotify.SetMessage(new StatusMessage("Analyzing data...", StatusConstants.Info));
+            oOldMsg = StatusNotify.SetMessage(new StatusMessage("Analyzing data...", StatusConstants.Normal));
 
             // The input is read even when loading from a file. The secondary parameter hook still
             // receives it.
@@ -420,7 +420,7 @@ namespace DataAnalysis.Blocks
 
             // The earlier message is restored only if nothing replaced "Analyzing data..." with a
             // non-Info status, so errors stay visible.
-            if (StatusNotify.Message.Code == StatusConstants.Info)
+            if (StatusNotify.Message.Code == StatusConstants.Normal)
                 StatusNotify.SetMessage(oOldMsg);
 
             // When the secondary ran, this is its result, not the primary's.

@@ -6,9 +6,10 @@ using System.Linq;
 
 using BaseBlockControls;
 using WireDataTypes;
-using DotNETRoutines.Constants;
+using static DotNETRoutines.Constants;
 using RALDAREN.Signal.Analysis;
 using Scripting = RALDAREN.Scripting;
+using FFT = RALDAREN.Signal.Analysis.FFT;
 
 namespace DataAnalysis.Blocks
 {

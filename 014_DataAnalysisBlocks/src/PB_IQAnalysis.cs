@@ -4,7 +4,7 @@ using System.Drawing;
 
 using BaseBlockControls;
 using WireDataTypes;
-using DotNETRoutines.Constants;
+using static DotNETRoutines.Constants;
 
 namespace DataAnalysis.Blocks
 {

@@ -7,12 +7,11 @@ using System.Xml;
 using RALDAREN;
 using RALDAREN.Scripting;
 using RALDAREN.Signal;
-using RALDAREN.Signal.Plot;
 using WireDataTypes;
 
 using DataAnalysis;
 
-using DotNETRoutines.Signal;
+using static DotNETRoutines.Signal;
 
 namespace DataAnalysis.Blocks
 {

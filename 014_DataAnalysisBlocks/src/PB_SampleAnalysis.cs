@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using RALDAREN;
 using RALDAREN.Scripting;
 using RALDAREN.Signal;
-using RALDAREN.Signal.Plot;
 using WireDataTypes;
 
 using DataAnalysis;

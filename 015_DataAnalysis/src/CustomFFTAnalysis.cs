@@ -298,13 +298,13 @@ namespace DataAnalysis
                     switch (pre_band.Method)
                     {
                         // Find fundamental
-                        case FrequencyBand.LocateMethod.Fundamental:
+                        case FrequencyBand.LocateMethod.MaxPower:
                             bg = adianalysis.FundamentalBins(ref dataCopy[0], szData, dataType, ssb, fs, ref all_bins[0], 0);
                             freq = calc.AdjustFoundFrequency(bg.Frequency, fs, this.Complex);
                             break;
 
                         // Find worst other not including harmonics
-                        case FrequencyBand.LocateMethod.WorstOthers:
+                        case FrequencyBand.LocateMethod.NextMaxPower:
                             bg = adianalysis.WorstOtherBins(ref dataCopy[0], szData, dataType, ssb, fs, lo_user, hi_user, ref all_bins[0], i);
                             freq = calc.AdjustFoundFrequency(bg.Frequency, fs, this.Complex);
                             break;
@@ -317,7 +317,7 @@ namespace DataAnalysis
 
                     // Once found, the band is frozen as a fixed frequency in MHz, so ConfigureBand
                     // and any later expression see the located value and not a search request.
-                    pre_band.Method = FrequencyBand.LocateMethod.FrequencyBin;
+                    pre_band.Method = FrequencyBand.LocateMethod.Frequency;
                     pre_band.Frequency = Convert.ToString(freq / (Double)Constants.FreqUnits.MHz);
                     pre_band.SingleSideBand = Convert.ToString(ssf);
                     
@@ -392,7 +392,7 @@ namespace DataAnalysis
             sb = 0;
             for (i = 0; i < this._calc_bands.Count; ++i)
             {
-                if (_calc_bands[i].Calc == FrequencyBand.Calculation.Exclude)
+                if (_calc_bands[i].Calc == FrequencyBand.Calculation.Remove)
                 {
                     part_bins[sb] = all_bins[i];
                     sb++;
@@ -406,10 +406,10 @@ namespace DataAnalysis
             sb = 0;
             for (i = 0; i < this._calc_bands.Count; ++i)
             {
-                if ((_calc_bands[i].Calc == FrequencyBand.Calculation.None) ||
+                if ((_calc_bands[i].Calc == FrequencyBand.Calculation.Reference) ||
                     (_calc_bands[i].Calc == FrequencyBand.Calculation.Harmonic) ||
-                    (_calc_bands[i].Calc == FrequencyBand.Calculation.SinadNoSpur) ||
-                    (_calc_bands[i].Calc == FrequencyBand.Calculation.Exclude))
+                    (_calc_bands[i].Calc == FrequencyBand.Calculation.SpurExclude) ||
+                    (_calc_bands[i].Calc == FrequencyBand.Calculation.Remove))
                 {
                     part_bins[sb] = all_bins[i];
                     sb++;
@@ -425,13 +425,13 @@ namespace DataAnalysis
             // per bin with 4096 points at 100 MHz gives about 4.1e-14 per Hz.
             this._noise_per_hz = this._avg_bin_noise * szData / fs;
 
-            // Sum the linear powers of all fundamentals (bands with Calculation.None) and scale by
+            // Sum the linear powers of all fundamentals (bands with Calculation.Reference) and scale by
             // their count, e.g. 0.5 and 0.25 give (0.5 + 0.25) × 2 = 1.5.
             num_fund = 0;
             psindx = 0.0;
             for (i = 0; i < _calc_bands.Count; ++i)
             {
-                if (_calc_bands[i].Calc == FrequencyBand.Calculation.None)
+                if (_calc_bands[i].Calc == FrequencyBand.Calculation.Reference)
                 {
                     adianalysis.Power(ref dataCopy[0], ref all_bins[i], this._avg_bin_noise);
                     psindx += all_bins[i].Power;
@@ -451,24 +451,24 @@ namespace DataAnalysis
             // so a band placed after an Exclude band sees the data without it.
             for (i = 0; i < this._calc_bands.Count; ++i)
             {
-                if (_calc_bands[i].Calc == FrequencyBand.Calculation.Exclude)
+                if (_calc_bands[i].Calc == FrequencyBand.Calculation.Remove)
                 {
                     adianalysis.Power(ref dataCopy[0], ref all_bins[i], this._avg_bin_noise);
                     adianalysis.RemoveBins(ref dataCopy[0], szData, dataType, ref all_bins[i]);
                 }
-                else if (_calc_bands[i].Calc == FrequencyBand.Calculation.FrequencyNoise)
+                else if (_calc_bands[i].Calc == FrequencyBand.Calculation.Noise)
                 {
                     // Noise inside the band's own bin range, masking the same subset as the second
                     // noise pass, since sb still holds that count here.
                     all_bins[i].Power = adianalysis.CalculateNoise(ref dataCopy[0], all_bins[i].LowBin, all_bins[i].HighBin, ref part_bins[0], sb).NoisePower;
                 }
-                else if (_calc_bands[i].Calc == FrequencyBand.Calculation.FormulaOnly)
+                else if (_calc_bands[i].Calc == FrequencyBand.Calculation.Custom)
                 {
                     // Formula results are raw values of the expression; they may use the powers of
                     // bands listed earlier, which are still linear at this point.
                     all_bins[i].Power = this._eval.Evaluate(this._calc_bands[i].Power);
                 }
-                else if (_calc_bands[i].Calc != FrequencyBand.Calculation.None)
+                else if (_calc_bands[i].Calc != FrequencyBand.Calculation.Reference)
                 {
                     adianalysis.Power(ref dataCopy[0], ref all_bins[i], this._avg_bin_noise);
                 }
@@ -499,9 +499,9 @@ namespace DataAnalysis
                 sb = 0;
                 for (i = 0; i < this._calc_bands.Count; ++i)
                 {
-                    if ((_calc_bands[i].Calc == FrequencyBand.Calculation.None) ||
-                        (_calc_bands[i].Calc == FrequencyBand.Calculation.SinadNoSpur) ||
-                        (_calc_bands[i].Calc == FrequencyBand.Calculation.Exclude))
+                    if ((_calc_bands[i].Calc == FrequencyBand.Calculation.Reference) ||
+                        (_calc_bands[i].Calc == FrequencyBand.Calculation.SpurExclude) ||
+                        (_calc_bands[i].Calc == FrequencyBand.Calculation.Remove))
                     {
                         part_bins[sb] = all_bins[i];
                         sb++;
@@ -516,7 +516,7 @@ namespace DataAnalysis
                 for (i = 0; i < this._calc_bands.Count; ++i)
                 {
                     if ((this._calc_bands[i].Calc == FrequencyBand.Calculation.Harmonic) ||
-                        (this._calc_bands[i].Calc == FrequencyBand.Calculation.Spur))
+                        (this._calc_bands[i].Calc == FrequencyBand.Calculation.SpurInclude))
                     {
                         if (this._sfdr > (1.0 / all_bins[i].Power))
                         {
@@ -621,7 +621,7 @@ namespace DataAnalysis
             data_array = data_buff;
 
             panel_data.CreateIntervalData(xo, dx, ref data_array, data_array.Length,
-                    BlockGraphCtls.GraphDataTypeConstants.TYPE_NORMAL, -1, "", true, 255, false, 255, 1,
+                    BlockGraphCtls.GraphDataTypeConstants.gdtLine, -1, "", true, 255, false, 255, 1,
                     VBRUN.DrawStyleConstants.vbSolid, VBRUN.DrawModeConstants.vbCopyPen);
         }
 
@@ -639,7 +639,7 @@ namespace DataAnalysis
 
             if ((this._standard_calc & StandardCalculations.ABN) != 0)
             {
-                BlockGraphCtls.GraphShapeTypeConstants line_shape = BlockGraphCtls.GraphShapeTypeConstants.GRAPH_LINE;
+                BlockGraphCtls.GraphShapeTypeConstants line_shape = BlockGraphCtls.GraphShapeTypeConstants.gstLine;
                 // Horizontal line across the whole plot at the average bin noise, which Analyze
                 // leaves in dB.
                 panel_data.CreateShape(ref line_shape, ref x_min, ref this._avg_bin_noise, ref x_max, ref this._avg_bin_noise,
@@ -656,7 +656,7 @@ namespace DataAnalysis
                 band = _calc_bands[i];
                 if (!band.ShowPlot)
                     continue;
-                if (band.Calc == FrequencyBand.Calculation.FormulaOnly)
+                if (band.Calc == FrequencyBand.Calculation.Custom)
                     continue;
 
                 bins = band.Bins;
@@ -667,10 +667,10 @@ namespace DataAnalysis
                 start = adianalysis.BinToFrequency(dataType, bins.LowBin, buff_len, fs);
                 end = adianalysis.BinToFrequency(dataType, bins.HighBin, buff_len, fs);
 
-                if (band.Calc == FrequencyBand.Calculation.FrequencyNoise)
+                if (band.Calc == FrequencyBand.Calculation.Noise)
                 {
                     Double noise_top, noise_bottom;
-                    BlockGraphCtls.GraphShapeTypeConstants shape_type = BlockGraphCtls.GraphShapeTypeConstants.GRAPH_LINE;
+                    BlockGraphCtls.GraphShapeTypeConstants shape_type = BlockGraphCtls.GraphShapeTypeConstants.gstLine;
 
                     // Noise bands are marked by two dotted vertical lines spanning the full plot
                     // height of -150 to 10 dB used in SetBounds.
@@ -684,7 +684,7 @@ namespace DataAnalysis
                 else
                 {
                     Double shape_bottom = -150.0;
-                    BlockGraphCtls.GraphShapeTypeConstants shape_type = BlockGraphCtls.GraphShapeTypeConstants.GRAPH_RECTANGLE;
+                    BlockGraphCtls.GraphShapeTypeConstants shape_type = BlockGraphCtls.GraphShapeTypeConstants.gstRectangle;
                     // Other bands are drawn as filled boxes from the bottom of the plot up to
                     // their summed power.
                     panel_data.CreateShape(ref shape_type, ref start, ref shape_bottom, ref end, ref pow_data,
@@ -715,15 +715,15 @@ namespace DataAnalysis
 
         public override void UpdateAxes(BlockGraphCtls.Axis XAxis, BlockGraphCtls.Axis YAxis, BlockGraphCtls.GraphBounds Bounds)
         {
-            XAxis.AxisType = BlockGraphCtls.GraphAxisTypeConstants.GRAPH_AXIS_LINEAR;
-            XAxis.Format.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.GRAPH_AXIS_FORMAT_ENGINEERING;
+            XAxis.AxisType = BlockGraphCtls.GraphAxisTypeConstants.gatLinear;
+            XAxis.Format.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavPrefix;
             XAxis.Format.Origin = 0.0;
             XAxis.Format.ValuePrecision = 3;
             XAxis.Format.Units = "Hz";
             XAxis.Format.Name = "Frequency";
 
-            YAxis.AxisType = BlockGraphCtls.GraphAxisTypeConstants.GRAPH_AXIS_LINEAR;
-            YAxis.Format.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.GRAPH_AXIS_FORMAT_AUTO_NUMERIC;
+            YAxis.AxisType = BlockGraphCtls.GraphAxisTypeConstants.gatLinear;
+            YAxis.Format.ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavNormal;
             YAxis.Format.Origin = 0.0;
             YAxis.Format.ValuePrecision = 3;
             YAxis.Format.Units = "dB";
@@ -770,18 +770,18 @@ namespace DataAnalysis
                         KeyValuePairs.Add(new KeyValueUnit(band.Name + " Power", Round(bin.Power).ToString(), sdbc));
                         break;
 
-                    case FrequencyBand.Calculation.FrequencyNoise:
+                    case FrequencyBand.Calculation.Noise:
                         KeyValuePairs.Add(new KeyValueUnit(band.Name + " Power", Round(bin.Power).ToString(), "dBFS"));
                         break;
 
-                    case FrequencyBand.Calculation.None:
+                    case FrequencyBand.Calculation.Reference:
                         KeyValuePairs.Add(new KeyValueUnit(band.Name + " Frequency", Round(bin.Frequency / (Double)Constants.FreqUnits.MHz).ToString(), "MHz"));
                         KeyValuePairs.Add(new KeyValueUnit(band.Name + " Power", Round(bin.Power).ToString(), "dBFS"));
                         // Band width in bins, both ends included.
                         KeyValuePairs.Add(new KeyValuePair(band.Name + " Bins", Convert.ToString(bin.HighBin - bin.LowBin + 1)));
                         break;
 
-                    case FrequencyBand.Calculation.FormulaOnly:
+                    case FrequencyBand.Calculation.Custom:
                         KeyValuePairs.Add(new KeyValueUnit(band.Name, Round(bin.Power).ToString(), "dB"));
                         break;
 
@@ -889,10 +889,10 @@ namespace DataAnalysis
                     {
                         try
                         {
-                            if (band.Method == FrequencyBand.LocateMethod.FrequencyBin)
+                            if (band.Method == FrequencyBand.LocateMethod.Frequency)
                                 this._eval.Evaluate(band.Frequency);
                             
-                            if (band.Calc == FrequencyBand.Calculation.FormulaOnly)
+                            if (band.Calc == FrequencyBand.Calculation.Custom)
                                 this._eval.Evaluate(band.Power);
                             
                             this._eval.Evaluate(band.SingleSideBand);
@@ -1035,14 +1035,14 @@ namespace DataAnalysis
                 this._eval.Variables.Add("fs", 1.0);
                 foreach (FrequencyBand band in _frm_settings.UserBands)
                 {
-                    if (band.Method == FrequencyBand.LocateMethod.FrequencyBin)
+                    if (band.Method == FrequencyBand.LocateMethod.Frequency)
                     {
                         _eval.Evaluate(band.Frequency);
                     }
 
                     _eval.Evaluate(band.SingleSideBand);
 
-                    if (band.Calc == FrequencyBand.Calculation.FormulaOnly)
+                    if (band.Calc == FrequencyBand.Calculation.Custom)
                     {
                         _eval.Evaluate(band.Power);
                     }
@@ -1111,21 +1111,21 @@ namespace DataAnalysis
                         this._standard_calc = StandardCalculations.All;
 
                         _user_bands.Add(new FrequencyBand("DC", "", "0", "6", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.SinadNoSpur, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.SpurExclude, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("Fund", "", "", "10", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.None, "", FrequencyBand.LocateMethod.WorstOthers, "fund"));
+                            FrequencyBand.Calculation.Reference, "", FrequencyBand.LocateMethod.NextMaxPower, "fund"));
                         // Harmonics 2 to 6, each 3 bins wide, at multiples of the fundamental,
                         // e.g. "3 * fund".
                         for (int k = 2; k <= 6; ++k)
                         {
                             String s = k.ToString();
                             _user_bands.Add(new FrequencyBand("Harm " + s, s, s + " * fund", "3", FrequencyBand.Units.Bins,
-                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         }
                         // Worst Other is listed last so that its search skips the DC, fundamental
                         // and harmonic bins located before it.
                         _user_bands.Add(new FrequencyBand("Worst Other", "+", "", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Spur, "", FrequencyBand.LocateMethod.WorstOthers, ""));
+                            FrequencyBand.Calculation.SpurInclude, "", FrequencyBand.LocateMethod.NextMaxPower, ""));
                         break;
                     }
 
@@ -1137,43 +1137,43 @@ namespace DataAnalysis
                             StandardCalculations.SFDR;
 
                         _user_bands.Add(new FrequencyBand("DC", "", "0", "6", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.SinadNoSpur, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.SpurExclude, "", FrequencyBand.LocateMethod.Frequency, ""));
                         // Only the first tone is a fundamental, so it alone sets the carrier
                         // reference; the second tone is masked as SinadNoSpur.
                         _user_bands.Add(new FrequencyBand("Fund 1", "", "", "10", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.None, "", FrequencyBand.LocateMethod.WorstOthers, "f1"));
+                            FrequencyBand.Calculation.Reference, "", FrequencyBand.LocateMethod.NextMaxPower, "f1"));
                         _user_bands.Add(new FrequencyBand("Fund 2", "", "", "10", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.SinadNoSpur, "", FrequencyBand.LocateMethod.WorstOthers, "f2"));
+                            FrequencyBand.Calculation.SpurExclude, "", FrequencyBand.LocateMethod.NextMaxPower, "f2"));
                         for (int k = 2; k <= 6; ++k)
                         {
                             String s = k.ToString();
                             _user_bands.Add(new FrequencyBand("", "", s + " * f1", "3", FrequencyBand.Units.Bins,
-                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         }
                         for (int k = 2; k <= 6; ++k)
                         {
                             String s = k.ToString();
                             _user_bands.Add(new FrequencyBand("", "", s + " * f2", "3", FrequencyBand.Units.Bins,
-                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                                FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         }
 
                         // Intermodulation products are treated as harmonics, so they count in THD
                         // and are reported relative to the carrier.
                         _user_bands.Add(new FrequencyBand("F1 + F2", "F1 + F2", "f1 + f2", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("F2 - F1", "F2 - F1", "f2 - f1", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("2F1 - F2", "2F1 - F2", "2 * f1 - f2", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("2F1 + F2", "2F1 + F2", "2 * f1 + f2", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("2F2 - F1", "2F2 - F1", "2 * f2 - f1", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("2F2 + F1", "2F2 + F1", "2 * f2 + f1", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.Harmonic, "", FrequencyBand.LocateMethod.Frequency, ""));
 
                         _user_bands.Add(new FrequencyBand("Worst Other", "+", "", "3", FrequencyBand.Units.Bins,
-                            FrequencyBand.Calculation.Spur, "", FrequencyBand.LocateMethod.WorstOthers, ""));
+                            FrequencyBand.Calculation.SpurInclude, "", FrequencyBand.LocateMethod.NextMaxPower, ""));
                         break;
                     }
 
@@ -1187,22 +1187,22 @@ namespace DataAnalysis
                             // Tones at 150, 155 and 160 MHz (145 + 5k), each 2.5 MHz wide,
                             // published as f1 to f3.
                             _user_bands.Add(new FrequencyBand("Tone " + k, "t" + k, Convert.ToString(145 + (k*5)), "2.5", 
-                                FrequencyBand.Units.MHz, FrequencyBand.Calculation.None, "", 
-                                FrequencyBand.LocateMethod.FrequencyBin, "f" + k));
+                                FrequencyBand.Units.MHz, FrequencyBand.Calculation.Reference, "", 
+                                FrequencyBand.LocateMethod.Frequency, "f" + k));
                         }
 
                         for (int k = 1; k <= 2; ++k)
                         {
                             _user_bands.Add(new FrequencyBand("Spur " + k, "s" + k, "", "1", FrequencyBand.Units.Bins,
-                                FrequencyBand.Calculation.Spur, "", FrequencyBand.LocateMethod.WorstOthers, ""));
+                                FrequencyBand.Calculation.SpurInclude, "", FrequencyBand.LocateMethod.NextMaxPower, ""));
                         }
 
                         // Adjacent channels one tone spacing outside the outer tones: 150 - 5 =
                         // 145 MHz and 160 + 5 = 165 MHz with the default tones.
                         _user_bands.Add(new FrequencyBand("ACLR-", "a-", "f1 - (f2 - f1)", "2.5", FrequencyBand.Units.MHz,
-                            FrequencyBand.Calculation.Spur, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.SpurInclude, "", FrequencyBand.LocateMethod.Frequency, ""));
                         _user_bands.Add(new FrequencyBand("ACLR+", "a+", "f3 + (f3 - f2)", "2.5", FrequencyBand.Units.MHz,
-                            FrequencyBand.Calculation.Spur, "", FrequencyBand.LocateMethod.FrequencyBin, ""));
+                            FrequencyBand.Calculation.SpurInclude, "", FrequencyBand.LocateMethod.Frequency, ""));
                         break;
                     }
 

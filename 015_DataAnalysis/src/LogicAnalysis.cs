@@ -77,7 +77,7 @@ namespace DataAnalysis
 
                     ((_PanelData)panel_data).CreateIntervalData(0, 1, 
                         ref values, values.Length, 
-                        GraphDataTypeConstants.graphLogicArray, -1, "", true,
+                        GraphDataTypeConstants.gdtDiscreteLine, -1, "", true,
                         255, false, 255, 1,
                         DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
 				}
@@ -99,18 +99,18 @@ namespace DataAnalysis
             GraphBounds Bounds)
 		{
             ((_Axis)XAxis).AxisType =
-                GraphAxisTypeConstants.graphLinear;
+                GraphAxisTypeConstants.gatLinear;
             AxisFormat xformat = ((_Axis)XAxis).Format;
-            ((_AxisFormat)xformat).ValueFormat = GraphAxisValueFormatConstants.graphDecimal;
+            ((_AxisFormat)xformat).ValueFormat = GraphAxisValueFormatConstants.gavNormal;
             ((_AxisFormat)xformat).Origin = 0;
             ((_AxisFormat)xformat).ValuePrecision = 0;
             ((_AxisFormat)xformat).Units = "";
             ((_AxisFormat)xformat).Name = "Samples";
 
             ((_Axis)YAxis).AxisType =
-                GraphAxisTypeConstants.graphLinear;
+                GraphAxisTypeConstants.gatLinear;
             AxisFormat yformat = ((_Axis)YAxis).Format;
-            ((_AxisFormat)yformat).ValueFormat = GraphAxisValueFormatConstants.graphDecimal;
+            ((_AxisFormat)yformat).ValueFormat = GraphAxisValueFormatConstants.gavNormal;
             ((_AxisFormat)yformat).Origin = 0;
             ((_AxisFormat)yformat).ValuePrecision = 0;
             ((_AxisFormat)yformat).Units = "";

@@ -130,7 +130,7 @@ namespace DataAnalysis
                     // These are the defaults for a shape tuple that omits an element or gives
                     // None: rectangle, then the values for the color and flag arguments, then
                     // width 1, solid style and mask-pen mode.
-                    int [] programmable_attributes = new int [9] {(int)GraphShapeTypeConstants.gsRect,-1,255,0,255,-1,1,(int)DrawStyleConstants.vbSolid,(int)DrawModeConstants.vbMaskPen};
+                    int [] programmable_attributes = new int [9] {(int)GraphShapeTypeConstants.gstRectangle,-1,255,0,255,-1,1,(int)DrawStyleConstants.vbSolid,(int)DrawModeConstants.vbMaskPen};
                     string [] label_text = new string [1] {""};
                     try
                     {
@@ -184,19 +184,19 @@ namespace DataAnalysis
                                 string type_name = tuple[0].ToString();
                                 if(type_name.StartsWith("rect",StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gsRect;
+                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gstRectangle;
                                 }
                                 else if(type_name.StartsWith("point",StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gsPoint;
+                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gstPoint;
                                 }
                                 else if(type_name.StartsWith("ellipse",StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gsCircle;
+                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gstEllipse;
                                 }
                                 else if(type_name.StartsWith("line",StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gsLine;
+                                    programmable_attributes[0] = (int)GraphShapeTypeConstants.gstLine;
                                 }
                                 else
                                 {
@@ -261,7 +261,7 @@ namespace DataAnalysis
 			Array _y_axis = this._y_data;
 			// Only as many points as the shorter series holds are plotted. For example, 100 x
 			// values and 98 y values give 98 dots.
-			panel_data.CreateData(ref _x_axis, ref _y_axis, System.Math.Min(_x_axis.Length, _y_axis.Length), GraphDataTypeConstants.gdDots, -1, "", true, 255, false, 255, 1, DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
+			panel_data.CreateData(ref _x_axis, ref _y_axis, System.Math.Min(_x_axis.Length, _y_axis.Length), GraphDataTypeConstants.gdtDotted, -1, "", true, 255, false, 255, 1, DrawStyleConstants.vbSolid, DrawModeConstants.vbCopyPen);
 		}
 		[System.CLSCompliant(false)]
 		protected override void SetBounds(GraphBounds graph_bounds)

@@ -66,7 +66,7 @@ namespace DataAnalysis
                     Array values = _data_set[index];
                     ((BlockGraphCtls._PanelData)panel_data).CreateIntervalData(0, 1, 
                         ref values, values.Length, 
-                        BlockGraphCtls.GraphDataTypeConstants.graphDoubleArray, -1, "", true,
+                        BlockGraphCtls.GraphDataTypeConstants.gdtLine, -1, "", true,
                         255, false, 255, 1,
                         VBRUN.DrawStyleConstants.vbSolid, VBRUN.DrawModeConstants.vbCopyPen);
 				}
@@ -79,18 +79,18 @@ namespace DataAnalysis
             BlockGraphCtls.GraphBounds Bounds)
 		{
             // X-Axis
-            ((BlockGraphCtls._Axis)XAxis).AxisType = BlockGraphCtls.GraphAxisTypeConstants.graphLinear;
+            ((BlockGraphCtls._Axis)XAxis).AxisType = BlockGraphCtls.GraphAxisTypeConstants.gatLinear;
             BlockGraphCtls.AxisFormat xformat = ((BlockGraphCtls._Axis)XAxis).Format;
-            ((BlockGraphCtls._AxisFormat)xformat).ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.graphDecimal;
+            ((BlockGraphCtls._AxisFormat)xformat).ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavNormal;
             ((BlockGraphCtls._AxisFormat)xformat).Origin = 0;
             ((BlockGraphCtls._AxisFormat)xformat).ValuePrecision = 0;
             ((BlockGraphCtls._AxisFormat)xformat).Units = "";
             ((BlockGraphCtls._AxisFormat)xformat).Name = "Samples";
 
             // Y-Axis
-            ((BlockGraphCtls._Axis)YAxis).AxisType = BlockGraphCtls.GraphAxisTypeConstants.graphLinear;
+            ((BlockGraphCtls._Axis)YAxis).AxisType = BlockGraphCtls.GraphAxisTypeConstants.gatLinear;
             BlockGraphCtls.AxisFormat yformat = ((BlockGraphCtls._Axis)YAxis).Format;
-            ((BlockGraphCtls._AxisFormat)yformat).ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.graphDecimal;
+            ((BlockGraphCtls._AxisFormat)yformat).ValueFormat = BlockGraphCtls.GraphAxisValueFormatConstants.gavNormal;
             ((BlockGraphCtls._AxisFormat)yformat).Origin = 0;
             ((BlockGraphCtls._AxisFormat)yformat).ValuePrecision = 3;
             ((BlockGraphCtls._AxisFormat)yformat).Units = "";

@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using BaseBlockControls;
+using Collections;
+using CustomForms;
+using DataAnalysis;
+using DataAnalysis.Blocks;
+using RALDAREN.App;
+using RALDAREN.Signal.Analysis.FFT;
+using WireDataTypes;
+using Xunit;
+
+namespace VisualAnalog.Tests
+{
+	/// <summary>The analysis blocks (014) and their analyses (015): a source feeds an analysis block on a canvas.</summary>
+	public class AnalysisTests
+	{
+		public class DataSource : SourceBlock
+		{
+			public WireData Out;
+			public override WireData GetOutputData(int Index) { return Out; }
+			public override Type GetOutputDataType(int Index) { return Out.GetType(); }
+			public override bool GetOutputDataReady(int Index) { return true; }
+			public override bool ProcessData() { return true; }
+		}
+
+		/// <summary>A calculator for the ini's fft_calc_list, which the FFT analysis needs at least one of.</summary>
+		public class ListedCalc : FrequencyBandCalculator
+		{
+			public ListedCalc(XmlElement elem) : base(elem) { }
+		}
+
+		static WD_DataAnalysis Run(WireData input, PB_AnalysisBase block)
+		{
+			using (Form form = new Form())
+			{
+				BlockView view = new BlockView();
+				view.Dock = DockStyle.Fill;
+				view.SetNotify(new StatusBarPanelMsg());
+				form.Controls.Add(view);
+				form.Show();
+				DataSource src = new DataSource { Out = input };
+				view.Blocks.Add(src, 40, 40);
+				view.Blocks.Add(block, 220, 40);
+				Assert.True(view.Connect(src, 0, block, 0));
+				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				WD_DataAnalysis result = (WD_DataAnalysis)block.GetOutputData(0);
+				Assert.True(result.DataReady);
+				return result;
+			}
+		}
+
+		static double Result(WD_DataAnalysis result, string key)
+		{
+			foreach (KeyValuePair pair in result.GetKeyValuePairs(-1))
+				if (pair.Key == key) return Math.Round(double.Parse(pair.SimpleValue), 9);
+			throw new ArgumentException(key);
+		}
+
+		/// <summary>Real FFT (as PB_FFT makes it) of 4096 samples at 100 MHz: tones (bin, amplitude) plus white noise of sigma.</summary>
+		static WD_FFT_Real Spectrum(double sigma, params double[] tones)
+		{
+			const int n = 4096;
+			Random rnd = new Random(7);
+			double[] x = new double[n];
+			for (int i = 0; i < n; i++)
+			{
+				x[i] = sigma * Math.Sqrt(-2 * Math.Log(1 - rnd.NextDouble())) * Math.Cos(2 * Math.PI * rnd.NextDouble());
+				for (int t = 0; t < tones.Length; t += 2)
+					x[i] += tones[t + 1] * Math.Sin(2 * Math.PI * tones[t] * i / n);
+			}
+			return new WD_FFT_Real(DotNETRoutines.Signal.RealFFT(x), 100);
+		}
+
+		static PB_FFTAnalysis NewFftBlock()
+		{
+			string file = Path.GetTempFileName(), dir = Environment.CurrentDirectory;
+			File.WriteAllText(file, "<configuration><object_list name='fft_calc_list'><object name='Listed' assembly='" + typeof(ListedCalc).Assembly.Location +
+				"' type='" + typeof(ListedCalc).FullName + "'/></object_list></configuration>");
+			Assert.True(Ini.Load(file));
+			PB_FFTAnalysis block = new PB_FFTAnalysis();
+			Environment.CurrentDirectory = dir;
+			return block;
+		}
+
+		[Fact]
+		public void FftAnalysisGivesSnrThdAndSfdrOfTheSpectrum()
+		{
+			// 0.5 tone, noise sigma 1e-4: SNR = (0.5^2 / 2) / 1e-8 = 70.97 dB
+			WD_DataAnalysis snr = Run(Spectrum(1e-4, 101, 0.5), NewFftBlock());
+			Assert.InRange(Result(snr, "SNR"), 70.97 - 1, 70.97 + 1);
+			Assert.Equal(2.466, Result(snr, "Fund Frequency"), 3);
+
+			// 2nd harmonic at 1/100 of the tone: THD -40 dBc; a spur at 1/50 (-34 dBc) is the largest, so SFDR 34 dBc
+			WD_DataAnalysis dist = Run(Spectrum(1e-6, 101, 0.5, 202, 5e-3, 777, 1e-2), NewFftBlock());
+			Assert.Equal(-40, Result(dist, "THD"), 1);
+			Assert.Equal(20 * Math.Log10(50), Result(dist, "SFDR"), 1);
+		}
+
+		[Fact]
+		public void SampleAnalysisGivesMinMaxMeanAndRms()
+		{
+			WD_DataAnalysis real = Run(new WD_WaveformReal(new double[] { 1, -3, 4, 2 }, 1), new PB_SampleAnalysis());
+			Assert.Equal(new double[] { -3, 4, 7, 1, Math.Round(Math.Sqrt(7.5), 9) },
+				new[] { Result(real, "Min."), Result(real, "Max."), Result(real, "Range"), Result(real, "Average"), Result(real, "RMS") });
+
+			// complex data: I and Q apart, RMS of both together
+			WD_DataAnalysis iq = Run(new WD_WaveformComplex(new double[] { 1, 2, 3, -4 }, 1), new PB_SampleAnalysis());
+			Assert.Equal(new double[] { 2, 1, -1, Math.Round(Math.Sqrt(5 + 10), 9) },
+				new[] { Result(iq, "Samples"), Result(iq, "I - Min."), Result(iq, "Q - Average"), Result(iq, "RMS") });
+		}
+
+		[Fact]
+		public void LogicAnalysisSplitsCodesIntoBitTraces()
+		{
+			PB_LogicAnalysis block = new PB_LogicAnalysis();
+			((LogicAnalysis)block.Analysis).HighBit = 2;
+			WD_DataAnalysis result = Run(new WD_WaveformReal(new double[] { 5, 2, 7, 0 }, 1), block);
+			// trace k (bits 0..2 of 5, 2, 7, 0) sits at k, raised by 0.5 where the bit is set
+			Assert.Equal(new double[] { 0.5, 0, 0.5, 0 }, (double[])result.GetPanel().get_Data(1).YArray);
+			Assert.Equal(new double[] { 1, 1.5, 1.5, 1 }, (double[])result.GetPanel().get_Data(2).YArray);
+			Assert.Equal(new double[] { 2.5, 2, 2.5, 2 }, (double[])result.GetPanel().get_Data(3).YArray);
+			Assert.Equal(4, Result(result, "Length"));
+		}
+
+		[Fact]
+		public void IQAnalysisGivesAmplitudesOffsetsAndPhase()
+		{
+			// I = 0.1 + 0.8 cos(wt), Q = -0.05 + 0.6 sin(wt + 10 deg): Q lags I by 80 degrees
+			double[] data = new double[2 * 256];
+			for (int i = 0; i < 256; i++)
+			{
+				data[2 * i] = 0.1 + 0.8 * Math.Cos(2 * Math.PI * 5 * i / 256);
+				data[2 * i + 1] = -0.05 + 0.6 * Math.Sin(2 * Math.PI * 5 * i / 256 + Math.PI / 18);
+			}
+			WD_DataAnalysis result = Run(new WD_WaveformComplex(data, 1), new PB_IQAnalysis());
+			Assert.Equal(0.8, Result(result, "I - Amplitude"), 6);
+			Assert.Equal(0.6, Result(result, "Q - Amplitude"), 6);
+			Assert.Equal(80, Result(result, "Phase"), 6);
+			Assert.Equal(-0.05, Result(result, "Q - Offset"), 6);
+			Assert.Equal(256, result.GetPanel().get_Data(1).Length);
+		}
+	}
+}
