@@ -199,10 +199,43 @@ namespace CustomForms
 				// / 2 = 4.
 				Rect.X = Convert.ToInt32((Width - Rect.Width) / 2);
 				Rect.Y = Convert.ToInt32((Height - Rect.Height) / 2);
+				if ( ImageHoverStyle == FlatButtonImageHoverStyle.ColorizedImage && Hovered )
+				{
+					// A hovered image takes the hover colour, keeping each pixel's alpha.
+					for ( int i = 0; i < Image.Width; i++ )
+						for ( int j = 0; j < Image.Height; j++ )
+							if ( Image.GetPixel(i,j).A != 0 )
+								Image.SetPixel( i, j, Color.FromArgb( Image.GetPixel(i,j).A, ImageHoverColor ) );
+				}
 				e.Graphics.DrawImage( Image, Rect );
+			}
+			if ( mImage == null && Text.Length > 0 )
+			{
+				Color TextColor = ( TextHoverStyle == FlatButtonTextHoverStyle.ColorizedText && Hovered ) ? TextHoverColor : ForeColor;
+				StringFormat Format = new StringFormat();
+				int Align = (int)TextAlign;
+				Format.Alignment = ( Align & 0x111 ) != 0 ? StringAlignment.Near : ( Align & 0x222 ) != 0 ? StringAlignment.Center : StringAlignment.Far;
+				Format.LineAlignment = Align < 0x010 ? StringAlignment.Near : Align < 0x100 ? StringAlignment.Center : StringAlignment.Far;
+				using ( Brush TextBrush = new SolidBrush( TextColor ) )
+					e.Graphics.DrawString( Text, TextFont ?? Font, TextBrush, ClientRectangle, Format );
 			}
 		}
 		private Image mImage;
+
+		private bool Hovered
+		{
+			get { return State == ButtonState.Normal || State == ButtonState.Pushed; }
+		}
+
+		public enum FlatButtonImageHoverStyle { None, ColorizedImage }
+		public enum FlatButtonTextHoverStyle { None, ColorizedText }
+
+		public Color ImageHoverColor { get; set; }
+		public FlatButtonImageHoverStyle ImageHoverStyle { get; set; }
+		public ContentAlignment TextAlign { get; set; } = ContentAlignment.MiddleCenter;
+		public Font TextFont { get; set; }
+		public Color TextHoverColor { get; set; }
+		public FlatButtonTextHoverStyle TextHoverStyle { get; set; }
 
 		#endregion
 	}

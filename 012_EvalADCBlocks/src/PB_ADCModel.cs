@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Diagnostics;
 
-using DotNETRoutines.Constants;
-using DotNETRoutines.Routines;
+using static DotNETRoutines.Constants;
 
 using WireDataTypes;
 
@@ -262,7 +261,7 @@ namespace EvalADC.Blocks {
         #region Public Methods...
         public override bool CheckInputData() {
             // Only the waveform input needs to be connected; the tone-list input is optional.
-            return ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.Connected;
+            return ((PortNode)pnlInput.Node(0)).ConnectState == PortNode.NodeConnectState.ConnectValid;
         }
         public override bool CheckInputDataType(int Index, Type DataType) {
             // Input 1 takes only a tone list, which sets the centre frequency; input 0 takes a
@@ -292,12 +291,12 @@ namespace EvalADC.Blocks {
             // BeginInvoke queues the model run on the thread that owns this control and EndInvoke
             // blocks until it finishes, so the run and its updates to the settings window happen
             // on the UI thread even when ProcessData is called from another thread.
-            EndInvoke(BeginInvoke(_CallRunModel)); return _output_samples.DataReady;
+            if (InvokeRequired) EndInvoke(BeginInvoke(_CallRunModel)); else _RunModel(); return _output_samples.DataReady;
         }
         void _RunModel() {
             WD_Samples input = (WD_Samples)pnlInput.Node(0).Data;
             SignalFormat fmt;
-            var sm = StatusNotify.SetMessage(new StatusMessage("Running " + _model.Name + " ADC model...", StatusConstants.Wait));
+            var sm = StatusNotify.SetMessage(new StatusMessage("Running " + _model.Name + " ADC model...", StatusConstants.Busy));
             if (input is WD_WaveformComplex) fmt = SignalFormat.Complex; 
             else fmt = SignalFormat.Real;
             try {
@@ -333,7 +332,7 @@ namespace EvalADC.Blocks {
                     // they are converted in place, with the same array as source and destination,
                     // using the output resolution read from the model.
                     RALDAREN.Signal.Analysis.adianalysis.ConvertNumberFormat(ref output_values[0], ref output_values[0], output_values.Length, _res, 
-                        Convert.ToInt32(NumberFormat.SignedMagnitude), Convert.ToInt32(NumberFormat.TwosComplement));
+                        Convert.ToInt32(NumberFormat.Signed), Convert.ToInt32(NumberFormat.TwosComplement));
                 }
                 _output_samples.InitData(WD_Array.ToDouble(output_values));
                 _output_samples.ThrowDataChangedEvent = true;
@@ -374,7 +373,7 @@ namespace EvalADC.Blocks {
             RALDAREN.Signal.Analysis.adianalysis.NumberFormatProvider fmt;
             if (_model != null) {
                 // Only properties that can be set go out on the key-value output.
-                plist = _model.ADCProperties.FilterFor(null, null, SimulationProperty.PermissionLevel.Settable);
+                plist = _model.ADCProperties.FilterFor(null, null, SimulationProperty.PermissionLevel.ReadWrite);
                 fmt = new RALDAREN.Signal.Analysis.adianalysis.NumberFormatProvider();
                 _output_values.Items.Clear();
                 foreach (SimulationProperty prop in plist) { _output_values.Items.Add(new Collections.KeyValuePair(prop.Name, prop.Value)); }
@@ -403,7 +402,7 @@ namespace EvalADC.Blocks {
                         SimulationPropertyList plist = _model.ChipProperties;
                         for (int i = 0; i <= plist.Count - 1; i++) {
                             SimulationProperty prop = tmp_mdl.ChipProperties[i];
-                            if (prop.Permission == SimulationProperty.PermissionLevel.Store)
+                            if (prop.Permission == SimulationProperty.PermissionLevel.ReadWrite)
                                 prop.Value = plist[i].Value;
                         }
                     }
@@ -440,7 +439,7 @@ namespace EvalADC.Blocks {
                     // The saved centre choice is applied only when no tone list is connected,
                     // because a connected tone list sets the centre itself through the node-change
                     // handler.
-                    if (((PortNode)pnlInput.Node(1)).ConnectState == PortNode.NodeConnectState.Disconnected)
+                    if (((PortNode)pnlInput.Node(1)).ConnectState == PortNode.NodeConnectState.NoConnect)
                         _use_tessitura = xmlElem["Center"].FirstChild.Value.Equals("Frequency");
                     if (_allow_debug) {
                         XmlElement dbg = xmlElem["debug"]; 
@@ -511,7 +510,7 @@ namespace EvalADC.Blocks {
 
         protected override void OnNodeDataChange(object Sender, NodeEventArgs e) {
             if (_model == null) return;
-            if (Sender == pnlInput && e.Index == 1 && e.Node.ConnectState != PortNode.NodeConnectState.Disconnected && e.Node.Data is WD_CWTone_List) {
+            if (Sender == pnlInput && e.Index == 1 && e.Node.ConnectState != PortNode.NodeConnectState.NoConnect && e.Node.Data is WD_CWTone_List) {
                 var tones = (WD_CWTone_List)e.Node.Data;
                 var f = 0.0;
                 // The centre is the enabled tone with the largest magnitude. A coherent list uses

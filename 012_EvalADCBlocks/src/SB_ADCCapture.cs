@@ -106,11 +106,11 @@ namespace EvalADC.Blocks
                 adc.UpdateLog += new BaseBlockControls.LogEventHandler(this.UpdateLogData);
             }
 			// Histogram of 2^20 (1048576) entries with a 32768-sample buffer.
-			_hist				= new RALDAREN.Signal.Capture.Histogram(Convert.ToInt32(Math.Pow(2, 20)), 32768);
+			_hist				= new RALDAREN.Signal.Capture.Histogram(Convert.ToInt32(System.Math.Pow(2, 20)), 32768);
 			// 100 × MEGA, i.e. a 100 MHz default sample clock unless a loaded ADC or saved setup
 			// overrides it.
-			_fs					= 100 * Convert.ToInt32(Constants.FreqUnits.MEGA);
-			_fill_mode			= ADCEvalBase.FIFOFillMode.CyclicalFIFO;
+			_fs					= 100 * Convert.ToInt32(Constants.FreqUnits.MHz);
+			_fill_mode			= ADCEvalBase.FIFOFillMode.NoSuspend;
 			_poll_time			= 1000;
 			_fpga_file			= string.Empty;
 			_fpga_control		= true;
@@ -153,7 +153,7 @@ namespace EvalADC.Blocks
 			// Without the fill_fifo feature the block always starts in SPI status register
 			// polling.
 			if (_allow_fill_fifos == false)
-				_fill_mode = ADCEvalBase.FIFOFillMode.SPIStatusRegister;
+				_fill_mode = ADCEvalBase.FIFOFillMode.PollFullFlag;
 
 			usb_event.usb_event_handler += new System.EventHandler(this.refresh_usb);
 
@@ -172,7 +172,7 @@ namespace EvalADC.Blocks
 		private void adc_UpdateClockFrequency(object sender, FrequencyEventArgs e)
 		{
 			// Expects the settings form to be open; the clock is shown in MHz.
-			_frm_settings.txtClock.Text = (e.Frequency / Convert.ToDouble(Constants.FreqUnits.MEGA)).ToString();
+			_frm_settings.txtClock.Text = (e.Frequency / Convert.ToDouble(Constants.FreqUnits.MHz)).ToString();
 		}
 
 		private void adc_UpdateLogData(object sender, LogEventArgs e)
@@ -344,7 +344,7 @@ namespace EvalADC.Blocks
 			_adc = (ADCBase) _adc_list[_adc_index];
 			// Loading an ADC resets it to Capture mode and takes its clock as the block sample
 			// frequency.
-			_adc.OpModeID = OperationModeID.Capture;
+			_adc.OpModeID = OperationModeID.Normal;
 
 			_fs = _adc.ClockFrequency;
 
@@ -483,7 +483,7 @@ namespace EvalADC.Blocks
 			}
             // The output stores its sample frequency in MEGA units taken from the captured signal,
             // not from _fs.
-            wdOut.set_SampleFreq(Constants.FreqUnits.MEGA, sdIn.SampleFrequency);
+            wdOut.set_SampleFreq(Constants.FreqUnits.MHz, sdIn.SampleFrequency);
 			wdOut.InitData(sdIn.Data);
 			wdOut.ThrowDataChangedEvent = false;
 			wdOut.SetDataReady(true);
@@ -508,12 +508,12 @@ namespace EvalADC.Blocks
 
 					// These three board types are driven by polling the SPI status register; every
 					// other board uses the cyclical FIFO.
-					if ((new_adc_board.BoardType == ADCEvalBase.EvalBoardType.HSC_ADC_EVALC) || 
-						(new_adc_board.BoardType == ADCEvalBase.EvalBoardType.ADS_V6) ||
-						(new_adc_board.BoardType == ADCEvalBase.EvalBoardType.ADS_V7))
-						_fill_mode = ADCEvalBase.FIFOFillMode.SPIStatusRegister;
+					if ((new_adc_board.BoardType == ADCEvalBase.EvalBoardType.C) || 
+						(new_adc_board.BoardType == ADCEvalBase.EvalBoardType.HADv6) ||
+						(new_adc_board.BoardType == ADCEvalBase.EvalBoardType.ADS7V1) || (new_adc_board.BoardType == ADCEvalBase.EvalBoardType.ADS7V2))
+						_fill_mode = ADCEvalBase.FIFOFillMode.PollFullFlag;
 					else 
-						_fill_mode = ADCEvalBase.FIFOFillMode.CyclicalFIFO;
+						_fill_mode = ADCEvalBase.FIFOFillMode.NoSuspend;
 				}
 				
                 _SetBoard(new_adc_board);
@@ -523,9 +523,9 @@ namespace EvalADC.Blocks
                 // and poll flag.
                 if ((_last_board == null) && (_board != null))
                 {
-                    if ((_board.BoardType == ADCEvalBase.EvalBoardType.HSC_ADC_EVALC) || 
-						(_board.BoardType == ADCEvalBase.EvalBoardType.ADS_V6) ||
-						(_board.BoardType == ADCEvalBase.EvalBoardType.ADS_V7))
+                    if ((_board.BoardType == ADCEvalBase.EvalBoardType.C) || 
+						(_board.BoardType == ADCEvalBase.EvalBoardType.HADv6) ||
+						(_board.BoardType == ADCEvalBase.EvalBoardType.ADS7V1) || (_board.BoardType == ADCEvalBase.EvalBoardType.ADS7V2))
 						_board_support_poll_flag = true;
                     else
                         _board_support_poll_flag = false;
@@ -540,7 +540,7 @@ namespace EvalADC.Blocks
 					if (_adc != null)
 						adc_mode = _adc.OpModeID;
 					else
-						adc_mode = OperationModeID.Capture;
+						adc_mode = OperationModeID.Normal;
 
 					// The ADC is re-picked for the new board, and the previous operation mode is
 					// kept only if the new ADC supports it; otherwise it falls back to Capture.
@@ -550,7 +550,7 @@ namespace EvalADC.Blocks
 					if (_adc.SupportsOpModeID(adc_mode))
 						_adc.OpModeID = adc_mode;
 					else
-						_adc.OpModeID = OperationModeID.Capture;
+						_adc.OpModeID = OperationModeID.Normal;
 
 
                     _last_board = _board;
@@ -644,8 +644,8 @@ namespace EvalADC.Blocks
 					_frm_settings.Closed += new EventHandler(_frm_settings_Closed);
                     updateBoards += new UsbEventHandler(_frm_settings.UpdateBoardList);
 					updateBoards += new BaseBlockControls.UsbEventHandler(_update_VadjSettings);
-                    _frm_settings.LoadingSettings += new SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
-					_frm_settings.ValidatingSettings += new SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
+                    _frm_settings.LoadingSettings += new CustomForms.SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
+					_frm_settings.ValidatingSettings += new CustomForms.SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
 					
 					_frm_settings.Show();
 				}
@@ -682,8 +682,8 @@ namespace EvalADC.Blocks
 			// Handlers are removed before disposal so USB events no longer reach the disposed
 			// form.
 			_frm_settings.Closed -= new System.EventHandler(_frm_settings_Closed);
-			_frm_settings.LoadingSettings -= new SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
-			_frm_settings.ValidatingSettings -= new SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
+			_frm_settings.LoadingSettings -= new CustomForms.SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
+			_frm_settings.ValidatingSettings -= new CustomForms.SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
             updateBoards -= new UsbEventHandler(_frm_settings.UpdateBoardList);
 			updateBoards -= new BaseBlockControls.UsbEventHandler(_update_VadjSettings);
             _frm_settings.Dispose();
@@ -691,12 +691,12 @@ namespace EvalADC.Blocks
 		}
 		private void _frm_settings_LoadingSettings(object sender, CancelEventArgs e)
 		{
-			_frm_settings.txtClock.Text         = (_fs / Convert.ToDouble(Constants.FreqUnits.MEGA)).ToString();
+			_frm_settings.txtClock.Text         = (_fs / Convert.ToDouble(Constants.FreqUnits.MHz)).ToString();
 			_frm_settings.cmbHistSize.SelectedItem = _hist.HistogramSize;
 			_frm_settings.cmbBufferSize.SelectedItem = _hist.BufferSize;
 			// Poll is shown as checked when the SPIStatusRegister bit is set in the fill mode,
 			// whatever other bits are set.
-			_frm_settings.chkPoll.Checked		 = ((_fill_mode & ADCEvalBase.FIFOFillMode.SPIStatusRegister) == ADCEvalBase.FIFOFillMode.SPIStatusRegister);
+			_frm_settings.chkPoll.Checked		 = ((_fill_mode & ADCEvalBase.FIFOFillMode.PollFullFlag) == ADCEvalBase.FIFOFillMode.PollFullFlag);
 			_frm_settings.txtDelay.Text			 = _fill_delay.ToString();
 			_frm_settings.txtPoll.Text           = _poll_time.ToString();
 			_frm_settings.txtFPGAFile.Text       = _fpga_file;
@@ -743,7 +743,7 @@ namespace EvalADC.Blocks
 			{
 				// The dialog shows MHz; the clock is converted back to Hz here. Zero or negative
 				// values are rejected, while fill delay and poll time accept zero.
-				clock = Convert.ToDouble(_frm_settings.txtClock.Text) * Convert.ToDouble(Constants.FreqUnits.MEGA);
+				clock = Convert.ToDouble(_frm_settings.txtClock.Text) * Convert.ToDouble(Constants.FreqUnits.MHz);
 				fill_delay = Convert.ToInt32(_frm_settings.txtDelay.Text);
 				poll_time = Convert.ToInt32(_frm_settings.txtPoll.Text);
 				
@@ -763,7 +763,7 @@ namespace EvalADC.Blocks
 				// The stored mode always carries CyclicalFIFO; the poll box only chooses whether
 				// SPIStatusRegister or NoEXTTrigger is OR'd in, and the same formula is used when
 				// loading a saved setup so both paths agree.
-				_fill_mode = (ADCEvalBase.FIFOFillMode)((int)ADCEvalBase.FIFOFillMode.CyclicalFIFO | (int)(_frm_settings.chkPoll.Checked ? ADCEvalBase.FIFOFillMode.SPIStatusRegister : ADCEvalBase.FIFOFillMode.NoEXTTrigger));
+				_fill_mode = (ADCEvalBase.FIFOFillMode)((int)ADCEvalBase.FIFOFillMode.NoSuspend | (int)(_frm_settings.chkPoll.Checked ? ADCEvalBase.FIFOFillMode.PollFullFlag : (ADCEvalBase.FIFOFillMode)0));
 				_board_index = _frm_settings.BoardIndex;
 				if (_frm_settings.BoardList.Count > 0)
 				{
@@ -880,11 +880,11 @@ namespace EvalADC.Blocks
                         if (Enum.IsDefined(typeof(OperationModeID), mode_str))
                             mode = (OperationModeID)Enum.Parse(typeof(OperationModeID), mode_str);
                         else
-                            mode = OperationModeID.Capture;
+                            mode = OperationModeID.Normal;
                     }
                     else
                     {
-                        mode = OperationModeID.Capture;
+                        mode = OperationModeID.Normal;
                     }
 
                     _fs = Convert.ToDouble(xmlElem["clock_frequency"].FirstChild.Value);
@@ -897,7 +897,7 @@ namespace EvalADC.Blocks
                         // "poll" flag picks SPIStatusRegister or NoEXTTrigger. A missing or
                         // non-boolean "poll" attribute makes Convert.ToBoolean throw, which aborts
                         // the rest of the load through the empty catch below.
-                        _fill_mode = (ADCEvalBase.FIFOFillMode)((int)ADCEvalBase.FIFOFillMode.CyclicalFIFO | (int)(Convert.ToBoolean(ei.GetAttribute("poll")) ? ADCEvalBase.FIFOFillMode.SPIStatusRegister : ADCEvalBase.FIFOFillMode.NoEXTTrigger));
+                        _fill_mode = (ADCEvalBase.FIFOFillMode)((int)ADCEvalBase.FIFOFillMode.NoSuspend | (int)(Convert.ToBoolean(ei.GetAttribute("poll")) ? ADCEvalBase.FIFOFillMode.PollFullFlag : (ADCEvalBase.FIFOFillMode)0));
                         _fill_delay = Convert.ToInt32(ei.GetAttribute("fill_delay"));
                         _poll_time = Convert.ToInt32(ei.GetAttribute("poll_time"));
                     }
@@ -947,7 +947,7 @@ namespace EvalADC.Blocks
                         if (_adc.SupportsOpModeID(mode))
                             _adc.OpModeID = mode;
                         else
-                            _adc.OpModeID = OperationModeID.Capture;
+                            _adc.OpModeID = OperationModeID.Normal;
 
                         // The handler is added each time a setup is loaded or settings are
                         // accepted, so repeated loads on the same ADC stack further subscriptions.
@@ -989,7 +989,7 @@ namespace EvalADC.Blocks
 			if (_board != null)
 			{
 				ADCEvalBase.EvalBoardType board_type = _board.BoardType;
-				if (board_type == ADCEvalBase.EvalBoardType.ADS_V6 || board_type == ADCEvalBase.EvalBoardType.ADS_V7)
+				if (board_type == ADCEvalBase.EvalBoardType.HADv6 || board_type == ADCEvalBase.EvalBoardType.ADS7V1 || board_type == ADCEvalBase.EvalBoardType.ADS7V2)
 				{
 					_fill_delay = (int) _FillDelay.FILL_ADSV7;
 				}
@@ -1028,7 +1028,7 @@ namespace EvalADC.Blocks
 
 			if (_board != null)
 			{
-				vadjControllable = _board.BoardType == ADCEvalBase.EvalBoardType.ADS_V6 || _board.BoardType == ADCEvalBase.EvalBoardType.ADS_V7 || _board.BoardType == ADCEvalBase.EvalBoardType.HSC_ADC_EVALB;
+				vadjControllable = _board.BoardType == ADCEvalBase.EvalBoardType.HADv6 || _board.BoardType == ADCEvalBase.EvalBoardType.ADS7V1 || _board.BoardType == ADCEvalBase.EvalBoardType.ADS7V2 || _board.BoardType == ADCEvalBase.EvalBoardType.B;
 			}
 			
 			// The override box stays checked only on boards whose Vadj can be set: ADS_V6, ADS_V7
@@ -1067,7 +1067,7 @@ namespace EvalADC.Blocks
 			else
 			{
 				eo = xmlConfig.CreateElement("mode");
-				eo.AppendChild(xmlConfig.CreateTextNode(OperationModeID.Capture.ToString()));
+				eo.AppendChild(xmlConfig.CreateTextNode(OperationModeID.Normal.ToString()));
 				xmlElem.AppendChild(eo);
 			}
 
@@ -1078,7 +1078,7 @@ namespace EvalADC.Blocks
 			XmlElement ef = xmlConfig.CreateElement("fill");
 			// Saves only whether polling is on; other fill-mode bits are rebuilt on load as
 			// CyclicalFIFO plus poll or NoEXTTrigger.
-			ef.SetAttribute("poll", ((_fill_mode & ADCEvalBase.FIFOFillMode.SPIStatusRegister) == ADCEvalBase.FIFOFillMode.SPIStatusRegister).ToString());
+			ef.SetAttribute("poll", ((_fill_mode & ADCEvalBase.FIFOFillMode.PollFullFlag) == ADCEvalBase.FIFOFillMode.PollFullFlag).ToString());
 			ef.SetAttribute("fill_delay", _fill_delay.ToString());
 			ef.SetAttribute("poll_time", _poll_time.ToString());
 			xmlElem.AppendChild(ef);

@@ -37,7 +37,7 @@ namespace EvalADC.Blocks
             chkChannelB.Checked = Convert.ToBoolean(Convert.ToInt32(mFIFO.Channel) & Convert.ToInt32(true));
             mO_Samples[0] = new WD_WaveformReal();
             mO_Samples[1] = new WD_WaveformReal();
-            txtFSamp.Text = mO_Samples[0].get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Mega).ToString();
+            txtFSamp.Text = mO_Samples[0].get_SampleFreq(DotNETRoutines.Constants.FreqUnits.MHz).ToString();
             // The list starts at 2^SAMPLE_MIN_POW, which is 1024 samples, selected.
             SetupCombo(cmbSamples, Convert.ToInt32(System.Math.Pow(2, SAMPLE_MIN_POW)), SAMPLE_MIN_POW, SAMPLE_MAX_POW, true);
         }
@@ -279,7 +279,7 @@ namespace EvalADC.Blocks
         protected override void pnlClient_Paint(System.Object sender, System.Windows.Forms.PaintEventArgs e)
         {
             // Draws a divider 8 pixels above the device group, spanning its width.
-            Routines.DrawDividerLine(e.Graphics, new Point(gbDevice.Left, gbDevice.Top - 8), new Point(gbDevice.Right - 1, gbDevice.Top - 8), Color.Gray, LineStyle.ThreeD);
+            Routines.DrawDividerLine(e.Graphics, new Point(gbDevice.Left, gbDevice.Top - 8), new Point(gbDevice.Right - 1, gbDevice.Top - 8), Color.Gray, LineStyle.Fixed3DThin);
             base.pnlClient_Paint(sender, e);
         }
 
@@ -467,7 +467,7 @@ namespace EvalADC.Blocks
             {
                 mFIFO.Channel = GetChannelID();
                 mFIFO.SetNotify(StatusNotify);
-                StatusMessage tmp = StatusNotify.SetMessage(new StatusMessage("Filling FIFO(s)...", StatusConstants.Ellipsis));
+                StatusMessage tmp = StatusNotify.SetMessage(new StatusMessage("Filling FIFO(s)...", StatusConstants.Busy));
                 if (retVal = mFIFO.FillFIFOs())
                 {
                     // Change events are held off while the frequency and samples are written. They
@@ -479,7 +479,7 @@ namespace EvalADC.Blocks
                     }
                     for (i = minChannel; i <= maxChannel; i++)
                     {
-                        StatusNotify.SetMessage(new StatusMessage("Capturing " + cmbSamples.Text + " samples from FIFO Channel " + (i == Convert.ToInt32(FIFO4x.FIFOChannel.A) ? "A" : "B") + "...", StatusConstants.Ellipsis));
+                        StatusNotify.SetMessage(new StatusMessage("Capturing " + cmbSamples.Text + " samples from FIFO Channel " + (i == Convert.ToInt32(FIFO4x.FIFOChannel.A) ? "A" : "B") + "...", StatusConstants.Busy));
                         // The board is told about all selected channels for the fill. Each capture
                         // then reads one channel at a time.
                         mFIFO.Channel = (FIFO4x.FIFOChannel)i;
@@ -526,8 +526,8 @@ namespace EvalADC.Blocks
                 try
                 {
                     // The file stores the frequency in Hz while the box shows MHz. The value is
-                    // divided by FreqUnits.Mega here and multiplied by it on save.
-                    txtFSamp.Text = (Conversion.Val(xmlElem["SampleFrequency"].FirstChild.Value) / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega)).ToString();
+                    // divided by FreqUnits.MHz here and multiplied by it on save.
+                    txtFSamp.Text = (Conversion.Val(xmlElem["SampleFrequency"].FirstChild.Value) / Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz)).ToString();
                     int Samples = Convert.ToInt32(xmlElem["Samples"].FirstChild.Value);
                     SetupCombo(cmbSamples, Convert.ToInt32(System.Math.Min(System.Math.Max(Samples, 1), System.Math.Pow(2, SAMPLE_MAX_POW))), SAMPLE_MIN_POW, SAMPLE_MAX_POW, false);
                     SetChannelChecks((FIFO4x.FIFOChannel)Enum.Parse(typeof(FIFO4x.FIFOChannel), xmlElem["Channel"].FirstChild.Value));
@@ -553,7 +553,7 @@ namespace EvalADC.Blocks
             XmlElement node;
             base.OnSaveConfig(xmlConfig, xmlElem);
             node = (XmlElement)xmlElem.AppendChild(xmlConfig.CreateElement("SampleFrequency"));
-            node.AppendChild(xmlConfig.CreateTextNode((Conversion.Val(txtFSamp.Text) * Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.Mega)).ToString()));
+            node.AppendChild(xmlConfig.CreateTextNode((Conversion.Val(txtFSamp.Text) * Convert.ToDouble(DotNETRoutines.Constants.FreqUnits.MHz)).ToString()));
             node = (XmlElement)xmlElem.AppendChild(xmlConfig.CreateElement("Samples"));
             // This writes the selected list entry and not the text. Validating must have run first
             // so the two agree.

@@ -6,8 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using RALDAREN.ADC.Device;
-using RALDAREN.SigTools.Blocks.Routines;
-using RALDAREN.WireData;
 
 namespace EvalADC.Blocks
 {

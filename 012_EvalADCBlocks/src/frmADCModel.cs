@@ -810,7 +810,7 @@ namespace EvalADC.Blocks
 					_parent.Model.ADCProperties.FilterFor(
 						null,
 						null,
-						RALDAREN.Signal.Simulation.SimulationProperty.PermissionLevel.Hidden),
+						RALDAREN.Signal.Simulation.SimulationProperty.PermissionLevel.Read),
 					false,
 					false,
 					true);
@@ -820,7 +820,7 @@ namespace EvalADC.Blocks
 					_parent.Model.ChipProperties.FilterFor(
 						null,
 						null,
-						RALDAREN.Signal.Simulation.SimulationProperty.PermissionLevel.User),
+						RALDAREN.Signal.Simulation.SimulationProperty.PermissionLevel.ReadWrite),
 					true,
 					true,
 					false);

@@ -222,7 +222,7 @@ namespace EvalADC.Blocks
 		{
 			// With the group box at (8, 8) and size 216x96, the dashed line runs at y = 112 from x
 			// = 8 to x = 223, above the buttons at y = 120.
-			CustomDrawing.Routines.DrawDividerLine( e.Graphics, new Point( gbDataCapture.Left, gbDataCapture.Bottom + 8 ), new Point( gbDataCapture.Right - 1, gbDataCapture.Bottom + 8 ), Color.DarkGray, CustomDrawing.LineStyle.Dash );
+			CustomDrawing.Routines.DrawDividerLine( e.Graphics, new Point( gbDataCapture.Left, gbDataCapture.Bottom + 8 ), new Point( gbDataCapture.Right - 1, gbDataCapture.Bottom + 8 ), Color.DarkGray, CustomDrawing.LineStyle.FixedSingle );
 		}
 
 		private void btnOK_Click(object sender, System.EventArgs e)

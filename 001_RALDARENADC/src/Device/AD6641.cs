@@ -6,7 +6,6 @@ using RALDAREN.Math;
 using RALDAREN.Scripting;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using raldarenCore.IOClasses;
 /**************************************************************************************************
 * @file      AD6641.cs
 *
@@ -152,7 +151,7 @@ namespace RALDAREN.ADC.Device
             Name = name;
             // 100 times the Mega prefix gives a default clock of 100 MHz, assuming the SI helper
             // returns 1e6.
-            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.Mega);
+            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 
             SourceList.AddRange(new SourceHeader[] { new SourceHeader((int)SourceID.A) });
 
@@ -522,7 +521,7 @@ namespace RALDAREN.ADC.Device
             // Key 0 gets a header labelled by the custom formatter with signed 32-bit samples. Any
             // other key returns null, which callers must handle.
             if (Enum.IsDefined(typeof(CaptureKey), key))
-                return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, (int)DigitalDataFormatFlags.Signed32);
+                return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, 1 << 14);
             else
                 return null;
         }

@@ -42,7 +42,7 @@ namespace RALDAREN.ADC.Device
             base(device_id, ParserDeviceID.Default, program_method)
         {
             Name = name;
-            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.Mega);
+            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
             SourceList.AddRange(new SourceHeader[]
             {
                 new SourceHeader((int)SourceID.A),

@@ -6,7 +6,6 @@ using RALDAREN.Math;
 using RALDAREN.Scripting;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using raldarenCore.IOClasses;
 /**************************************************************************************************
 * @file      AD6657.cs
 *
@@ -151,7 +150,7 @@ namespace RALDAREN.ADC.Device
         {
             Name = name;
             // The default clock is 100 MHz, assuming the SI helper returns 1e6 for Mega.
-            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.Mega);
+            ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 
             SourceList.AddRange(new SourceHeader[]{ new SourceHeader((int)SourceID.A), new SourceHeader((int)SourceID.B),
                                                     new SourceHeader((int)SourceID.C), new SourceHeader((int)SourceID.D)});
@@ -548,7 +547,7 @@ namespace RALDAREN.ADC.Device
         {
             // Valid keys produce signed 16-bit headers. An invalid key returns null.
             if (Enum.IsDefined(typeof(CaptureKey), key))
-                return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, (int)DigitalDataFormatFlags.Signed16);
+                return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, 1 << 14);
             else
                 return null;
         }

@@ -20,7 +20,7 @@ namespace RALDAREN.ADC.Device
 		{
 			// Need to do this first 
 			_normal_mode = new _NormalOpMode();
-			this.OpModeID = OperationModeID.NormalMode;
+			this.OpModeID = OperationModeID.Normal;
 
 			// Don't use SPI format
 			this.SPIFormat = false;
@@ -42,7 +42,7 @@ namespace RALDAREN.ADC.Device
 		{
 			switch (op_mode_id)
 			{
-				case OperationModeID.NormalMode:
+				case OperationModeID.Normal:
 					return _normal_mode;
 				default:
 					// Fall through

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using RALDAREN.Instruments;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
 using System.Reflection;
 using System.Windows.Forms;
-using RALDAREN.Devices;
 using System.ComponentModel;
 
 
@@ -35,10 +33,10 @@ namespace RALDAREN.ADC.Device
         _NormalOpMode _normal_mode;
 
         public AD9230(string name, int device_id, DeviceProgramMethod program_method)
-            : base(device_id, RALDAREN.Signal.Parser.ParserDeviceID.Default, program_method)
+            : base(device_id, ParserDeviceID.Default, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.MEGA);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
 
             // Source IDs start at 1 so that they match SourceID.ChannelA = 1 and ChannelB = 2.
             // Building these with 0-based IDs would send every source to the channel B branch.

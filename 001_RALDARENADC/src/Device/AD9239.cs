@@ -8,12 +8,8 @@ using System.Reflection;
 using System.Collections;
 using System.Windows.Forms;
 
-using RALDAREN.Instruments;
 using RALDAREN.Signal;
-using RALDAREN.Signal.Parser;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Xml;
-using RALDAREN.Devices;
 
 namespace RALDAREN.ADC.Device
 {
@@ -244,7 +240,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.AD9239, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.MEGA);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
 
             // Source IDs 0 to 3 match SourceID A to D.
             this.SourceList.AddRange(new SourceHeader[] { new SourceHeader(0), new SourceHeader(1), new SourceHeader(2), new SourceHeader(3) });

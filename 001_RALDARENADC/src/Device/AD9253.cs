@@ -47,7 +47,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.Default, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.mega);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
             this.SourceList.AddRange(new SourceHeader[]
 				{
 					new SourceHeader((int)SourceID.A),
@@ -64,7 +64,7 @@ namespace RALDAREN.ADC.Device
             //setup default parse mode
             _parse_method = ParseMethods._16BitWords;
             _resolution = 16;
-            this.OpModeID = OperationModeID.Capture;
+            this.OpModeID = OperationModeID.Normal;
             this._output_mode = Settings.AD9253Control.DataOutputMode.Normal;
             //setup debug usage
             _allow_debug = false;

@@ -27,7 +27,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.Default, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.mega);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
             //We have two sources
             this.SourceList.AddRange(new SourceHeader[]
 				{

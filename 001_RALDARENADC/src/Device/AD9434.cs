@@ -45,7 +45,7 @@ namespace RALDAREN.ADC.Device
 			: base(device_id, ParserDeviceID.AD9434, program_method)
 		{
 			Name = name;
-			ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M);
+			ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 			SourceList.AddRange(new SourceHeader[] {
 				new SourceHeader((int)SourceID.A)
 			});

@@ -34,7 +34,7 @@ namespace RALDAREN.ADC.Device {
 			: base(name, device_id, program_method)
 		{
 			Name = name;
-			ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M);
+			ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 			SourceList.Add(new SourceHeader((int)_SourceID.ChannelA));
 
 			KeyFormatter = new _KeyFormatProvider();
@@ -89,7 +89,7 @@ namespace RALDAREN.ADC.Device {
         {
             // The debug op mode keeps its own board reference, so it has to follow every change of
             // board.
-            if (OpModeID == OperationModeID.AD9467_DEBUG_MODE)
+            if (OpModeID == OperationModeID.Debug)
             {
                 (this.OpMode as IADCEvalUser).Board = Board;
             }
@@ -100,7 +100,7 @@ namespace RALDAREN.ADC.Device {
         {
             // In debug mode, data settings come from the loaded op mode instead of the base
             // device.
-            if (OpModeID == OperationModeID.AD9467_DEBUG_MODE)
+            if (OpModeID == OperationModeID.Debug)
             {
                 return OpMode.GetDataSettings(key);
             }
@@ -321,12 +321,12 @@ namespace RALDAREN.ADC.Device {
 
 		public override bool SupportsOpModeID(OperationModeID op_mode_id)
 		{
-			return (op_mode_id == OperationModeID.AD9467_DEBUG_MODE) || base.SupportsOpModeID(op_mode_id);
+			return (op_mode_id == OperationModeID.Debug) || base.SupportsOpModeID(op_mode_id);
 		}
 
 		protected override OpModeBase GetOpMode(OperationModeID op_mode_id)
 		{
-			if (op_mode_id == OperationModeID.AD9467_DEBUG_MODE)
+			if (op_mode_id == OperationModeID.Debug)
 			{
 				try
 				{

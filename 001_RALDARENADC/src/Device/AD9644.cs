@@ -11,7 +11,6 @@ using RALDAREN.Scripting;
 using RALDAREN.Forms;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Signal.Source;
 
 namespace RALDAREN.ADC.Device
 {
@@ -91,7 +90,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.AD9644, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.Mega);
+            this.ClockFrequency = 100 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 
             base.SourceList.AddRange(new SourceHeader[]
             {

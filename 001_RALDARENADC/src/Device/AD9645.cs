@@ -32,7 +32,7 @@ namespace RALDAREN.ADC.Device
 
         public override ISettingsControl SettingsControl {
             get {
-                var control = new Settings.ADCStandardFPGAControl();
+                var control = new Settings.DefaultADCStandardFPGAControl(IsInternal);
                 InitializeStandardSettings(control);
                 control.DataCaptureControls = Settings.ADCStandardFPGAControl.DataCaptureControlsType.FIFO5Internal;
 

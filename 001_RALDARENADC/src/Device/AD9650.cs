@@ -7,7 +7,6 @@ using RALDAREN.Scripting;
 using RALDAREN.Forms;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Signal.Source;
 
 using HadBoardApi;
 

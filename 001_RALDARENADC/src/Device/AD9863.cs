@@ -264,7 +264,7 @@ namespace RALDAREN.ADC.Device
             // initialize default properties
             this.Name = name;
             // Default clock is 100 MHz: 100 times the SI mega prefix value.
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.mega);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
 
             // add sources
             this.SourceList.AddRange(new SourceHeader[] { new SourceHeader((int)SourceID.ChannelA),

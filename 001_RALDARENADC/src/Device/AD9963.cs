@@ -117,7 +117,7 @@ namespace RALDAREN.ADC.Device
         {
             // initialize default properties
             this.Name = name;
-			this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.mega);
+			this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
 
 			// add sources
 			this.SourceList.Add(new SourceHeader((int)SourceID.ChannelA));

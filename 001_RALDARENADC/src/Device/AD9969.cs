@@ -228,7 +228,7 @@ namespace RALDAREN.ADC.Device
 		{
 			Name = name;
 			// Default clock of 100 MHz.
-			ClockFrequency = 100.0 * SI.GetPrefixValue(SI.Prefixes.M);
+			ClockFrequency = 100.0 * SI.GetPrefixValue(SI.Prefixes.M_mega);
 			SourceList.AddRange(new SourceHeader[] { new SourceHeader((int)SourceID.ChannelA), new SourceHeader((int)SourceID.ChannelB) });
 
 			// Must be set before GetHeader, which formats header names with it.
@@ -292,7 +292,7 @@ namespace RALDAREN.ADC.Device
 		public override SignalHeader GetHeader(int key)
 		{
 			if (Enum.IsDefined(typeof(CaptureKey), key))
-				return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, (int)DataTypeAttributes.Signed);
+				return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, 1 << 14);
 			else
 				return null;
 		}

@@ -27,7 +27,7 @@ namespace RALDAREN.ADC.Device
 		/// <summary>
 		/// A new control is built on every get, configured for FIFO5 internal capture.
 		/// </summary>
-		public override RALDAREN.Scripting.ISettingsControl SettingsControl
+		public override ISettingsControl SettingsControl
 		{
 			get
 			{

@@ -8,13 +8,10 @@ using System.Runtime.InteropServices;
 using RALDAREN;
 using RALDAREN.App;
 using RALDAREN.Math;
-using RALDAREN.Types;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Signal.Capture.Forms;
 using RALDAREN.Signal.Device;
 using RALDAREN.ADC;
-using RALDAREN.ADC.Forms;
 using RALDAREN.ADC.Device.Fpga;
 using RALDAREN.Scripting;
 using RALDAREN.Forms;
@@ -24,7 +21,7 @@ namespace RALDAREN.ADC.Device
 	/// <summary>
 	/// Defines a generic interface for ADCs.
 	/// </summary>
-	public abstract class ADCBase : DataCaptureBase, IDevice, IADCEvalUser, ISettingsControlProvider
+	public abstract class ADCBase : DataCaptureBase, IDevice, IADCEvalUser, ISettingsControlProvider, IScriptable
 	{
         #region Variables & Constants
 		/// <summary>The default value for the minimum power of 2 capture length.</summary>
@@ -589,7 +586,7 @@ namespace RALDAREN.ADC.Device
 			}
 			if( node.HasAttribute( "fs" ) )
 			{
-				_fs			= System.Convert.ToDouble( node.GetAttribute( "fs" ) )*SI.GetPrefixValue( SI.Prefixes.Mega );
+				_fs			= System.Convert.ToDouble( node.GetAttribute( "fs" ) )*SI.GetPrefixValue( SI.Prefixes.M_mega );
 			}
 			if( node.HasAttribute( "res" ) )
 			{

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Xml;
 using System.Windows.Forms;
 using RALDAREN.Signal.Device;
-using RALDAREN.ADC.Forms;
 using RALDAREN.ADC.Device;
 
 namespace RALDAREN.ADC.Device

@@ -10,7 +10,7 @@ namespace RALDAREN.ADC.Device
     /// <summary>
     /// This is the base class for all supported RALDAREN ADC evaluation hardware.
     /// </summary>
-    public abstract class ADCEvalBase : RALDAREN.ADC.IBoard
+    public abstract class ADCEvalBase : IBoard
     {
         #region ENUMERATIONS
         /// <summary>
@@ -30,7 +30,9 @@ namespace RALDAREN.ADC.Device
         /// Names here are compared by value in FindPreferredBoard; several board model strings map
         /// to the same member, such as both HADv6 variants.
         /// </summary>
-        public enum EvalBoardType : int { A, B, C, C_GX, HADv6, SDPH1, ADS7V1, ADS7V2 }
+        public enum EvalBoardType : int { A, B, C, C_GX, HADv6, SDPH1, ADS7V1, ADS7V2, None = -1 }
+        // Device ID of a converter that is not identified over SPI (the -1 of name-only devices).
+        public enum DevID : int { Pin_compatible = -1 }
         #endregion // ENUMERATIONS
 
         #region CONSTANTS
@@ -606,7 +608,7 @@ namespace RALDAREN.ADC.Device
                 }
             }
             // Callers always get a usable index: -1 becomes 0, even for an empty list.
-            return Math.Max(result, 0);   // Return the index of the found board or index 0
+            return System.Math.Max(result, 0);   // Return the index of the found board or index 0
         }
 
         /// <summary>
@@ -639,7 +641,7 @@ namespace RALDAREN.ADC.Device
             if (result == -1 && adc != null)
                 result = ADCBase.FindADC(adc_list, adc.Name);
             // Return the index of the found ADC or index 0
-            return Math.Max(result, 0);
+            return System.Math.Max(result, 0);
         }
 
         /// <summary>

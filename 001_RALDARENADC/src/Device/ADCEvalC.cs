@@ -6,7 +6,7 @@ using HadBoardApi;
 namespace RALDAREN.ADC.Device
 {
     /// <summary>This class provides control of the evaluation Rev. C.</summary>
-    public class ADCEvalC : ADCEvalBase, RALDAREN.ADC.IFpgaBoard
+    public class ADCEvalC : ADCEvalBase, IFpgaBoard
     {
         #region PUBLIC_PROPERTIES
         /// <summary>

@@ -54,7 +54,8 @@ namespace RALDAREN.ADC.Device {
 
         public enum DataType {
             Raw,
-            Formatted
+            Formatted,
+            Interleaved
         }
 
         protected enum ParseMethods {
@@ -255,7 +256,7 @@ namespace RALDAREN.ADC.Device {
             // unique.
             Headers.Add(GetHeader(keys[0]));
 
-            OpModeID = OperationModeID.Acquire;
+            OpModeID = OperationModeID.Normal;
 
             EnableDebugLogging = false;
 

@@ -146,7 +146,7 @@ namespace RALDAREN.ADC.Device
         protected override long captureBytesSize(long captureWords)
         {
             if (this.DataBusWidth == BusWidth.BusWidth_18)
-                return (long)Math.Ceiling((float)captureWords * 2.2857142857142856 / 2);
+                return (long)System.Math.Ceiling((float)captureWords * 2.2857142857142856 / 2);
             else
                 return base.captureBytesSize(captureWords);
         }
@@ -182,7 +182,7 @@ namespace RALDAREN.ADC.Device
         protected int GetBusWidthScaleFactor()
         {
             // Widths above 16 round up to 2, so 18, 24 and 32 all give a factor of 2.
-            return (int)Math.Ceiling((double)(UInt32)this.DataBusWidth / 16);
+            return (int)System.Math.Ceiling((double)(UInt32)this.DataBusWidth / 16);
         }
         protected virtual bool IsCaptureModeSupported(ChannelCount c)
         {
@@ -257,7 +257,7 @@ namespace RALDAREN.ADC.Device
                         length *= 2;
                     }
                     length *= this.GetBusWidthScaleFactor();
-                    max_header_length = Math.Max(max_header_length, length);
+                    max_header_length = System.Math.Max(max_header_length, length);
                 }
 
                 // The first source that exceeds BRAM or SRAM depth switches to SDRAM, and only on
@@ -289,7 +289,7 @@ namespace RALDAREN.ADC.Device
                 }
 
                 this.m_channels.Enqueue(new Channel((byte)sh.SourceID, max_header_length));
-                this.m_capture_size = Math.Max(this.m_capture_size, max_header_length);
+                this.m_capture_size = System.Math.Max(this.m_capture_size, max_header_length);
 
                 if (m_sdram_capture)
                 {

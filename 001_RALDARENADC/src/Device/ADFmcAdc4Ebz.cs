@@ -9,11 +9,9 @@ namespace RALDAREN.ADC.Device
 	using System.Xml;
 
 	using HadBoardApi;
-	using HadApiGlobal; 
 
 	using DortaTor.Common;
 
-	using RALDAREN.Forms.Common;
 	using RALDAREN.Math;
 	using RALDAREN.Scripting;
 	using RALDAREN.Signal;
@@ -418,10 +416,10 @@ namespace RALDAREN.ADC.Device
             {
                 // ClockFrequency must be set before the base call, which builds the header's
                 // sample frequency from it; 700 MSPS gives 700 × 10^6 = 700,000,000 Hz.
-                case ADFmcAdc4EbzControl.EncodeType._700MSPS: ClockFrequency = 700.0 * SI.GetPrefixValue(Math.SI.Prefixes.M); break;
-                case ADFmcAdc4EbzControl.EncodeType._720MSPS: ClockFrequency = 720.0 * SI.GetPrefixValue(Math.SI.Prefixes.M); break;
-                case ADFmcAdc4EbzControl.EncodeType._800MSPS: ClockFrequency = 800.0 * SI.GetPrefixValue(Math.SI.Prefixes.M); break;
-                default: ClockFrequency = 1000.0 * SI.GetPrefixValue(Math.SI.Prefixes.M); break;
+                case ADFmcAdc4EbzControl.EncodeType._700MSPS: ClockFrequency = 700.0 * SI.GetPrefixValue(Math.SI.Prefixes.M_mega); break;
+                case ADFmcAdc4EbzControl.EncodeType._720MSPS: ClockFrequency = 720.0 * SI.GetPrefixValue(Math.SI.Prefixes.M_mega); break;
+                case ADFmcAdc4EbzControl.EncodeType._800MSPS: ClockFrequency = 800.0 * SI.GetPrefixValue(Math.SI.Prefixes.M_mega); break;
+                default: ClockFrequency = 1000.0 * SI.GetPrefixValue(Math.SI.Prefixes.M_mega); break;
             }
 
 			return base.GetSampleFrequency(header);
@@ -512,7 +510,7 @@ namespace RALDAREN.ADC.Device
             // Frame per lane
             switch (m_mode.FFactor)
             {
-                case ADFmcAdc4EbzControl.FFactorType._4: WriteDeviceRegister(0x58C, 0x00, Adc1ChipSelect);
+                case ADFmcAdc4EbzControl.FFactorType._1Octet: WriteDeviceRegister(0x58C, 0x00, Adc1ChipSelect);
                                                          WriteDeviceRegister(0x58C, 0x00, Adc2ChipSelect);
                                                          break;
             }
@@ -520,7 +518,7 @@ namespace RALDAREN.ADC.Device
             // K - frame per multiframe
             switch (m_mode.KFactor)
             {
-                case ADFmcAdc4EbzControl.KFactorType._32: WriteDeviceRegister(0x58D, 0x1f, Adc1ChipSelect);
+                case ADFmcAdc4EbzControl.KFactorType._1Frame: WriteDeviceRegister(0x58D, 0x1f, Adc1ChipSelect);
                                                           WriteDeviceRegister(0x58D, 0x1f, Adc2ChipSelect);
                                                           break;
             }
@@ -528,7 +526,7 @@ namespace RALDAREN.ADC.Device
             // M - converter per device
             switch (m_mode.MFactor)
             {
-                case ADFmcAdc4EbzControl.MFactorType._2: WriteDeviceRegister(0x58E, 0x01, Adc1ChipSelect);
+                case ADFmcAdc4EbzControl.MFactorType._2Converters: WriteDeviceRegister(0x58E, 0x01, Adc1ChipSelect);
                                                          WriteDeviceRegister(0x58E, 0x01, Adc2ChipSelect);
                                                          break;
             }

@@ -11,7 +11,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.Default, program_method)
         {
             this.Name = name;
-            this.ClockFrequency = 100.0 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.mega);
+            this.ClockFrequency = 100.0 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
             // Source 1 carries video (Red, Green, Blue) and source 2 the serial port words.
             this.SourceList.AddRange(new RALDAREN.Signal.SourceHeader[] { new RALDAREN.Signal.SourceHeader(1), new RALDAREN.Signal.SourceHeader(2) });
             this.KeyFormatter = new _KeyFormatProvider();
@@ -69,7 +69,7 @@ namespace RALDAREN.ADC.Device
         }
         protected override void OnCapturing(CaptureEventArgs e)
         {
-            this.Board.Channel = DortaTor.Common.ADCEvalBase.FIFOChannel.B;
+            this.Board.Channel = ADCEvalBase.FIFOChannel.B;
             this.Fill();
             base.OnCapturing(e);
         }
@@ -103,7 +103,7 @@ namespace RALDAREN.ADC.Device
                 {
                     // A single raw capture is sized for the longest requested channel times the
                     // interleave factor.
-                    header.Length = Math.Max(header.Length, sh.Length * interleave);
+                    header.Length = System.Math.Max(header.Length, sh.Length * interleave);
                 }
                 temp_headers.Add(header);
                 IList source_data_sets = base.Capture(source_header, temp_headers);

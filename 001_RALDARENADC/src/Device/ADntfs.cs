@@ -119,7 +119,7 @@ namespace RALDAREN.ADC.Device
 			this.Name = name;
 
 			// Initialize Internal Variables
-			this.ClockFrequency = 150 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.Mega);
+			this.ClockFrequency = 150 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
 
 			// Setup the source list
 			this.SourceList.AddRange(new SourceHeader[]

@@ -11,9 +11,7 @@ using RALDAREN.Signal.Capture;
 using RALDAREN.Scripting;
 using RALDAREN.ADC.Simulation;
 using System.Diagnostics.SymbolStore;
-using AD.Common;
 using DortaTor.Common;
-using AD.BaseBlockControls;
 
 namespace RALDAREN.ADC.Device
 {
@@ -347,7 +345,7 @@ namespace RALDAREN.ADC.Device
                     // The output buffer takes the larger of the data length and the header length.
                     // ConstrainedCopy throws if the header asks for more samples than were
                     // unpacked. Every header receives the same leading samples.
-                    int[] dataOut = new int[Math.Max(data.Length, header.Length)];
+                    int[] dataOut = new int[System.Math.Max(data.Length, header.Length)];
                     Array.ConstrainedCopy(data, 0, dataOut, 0, dataOut.Length);
 
                     DigitalData signalData = new DigitalData(header, dataOut, GetFormat(header), GetSampleFrequency(header), GetResolution(header), GetAlignment(header));

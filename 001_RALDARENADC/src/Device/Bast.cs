@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using RALDAREN.ADC;
 using RALDAREN.ADC.Device.Settings;
 using RALDAREN.Scripting;
-using RALDAREN.Signal.Ranging;
 
 using DortaTor.Common;
 
@@ -85,7 +84,7 @@ namespace RALDAREN.ADC.Device
             // dual-channel; otherwise the FPGA register is left as it was.
             if ((board != null) && (board.AllowSPIControl) && IsDualChannelConverter())
             {
-                BitVector reg = ReadDeviceRegister(0x16, RALDAREN.ADC.ADCEvalBase.SPIChipSelect.None);
+                BitVector reg = ReadDeviceRegister(0x16, ADCEvalBase.SPIChipSelect.None);
                 BitVector mem = new BitVector(8, 0);
                 // Only bit 5 of device register 0x16 is carried over, into bit 0 of the FPGA byte;
                 // all other bits are written as zero.

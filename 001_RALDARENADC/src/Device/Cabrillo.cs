@@ -470,7 +470,7 @@ namespace RALDAREN.ADC.Device
             {
                 var profile = (Int32)r101[4, 0];
                 var address = _PROFILE_START + (_PROFILE_SIZE * profile);
-                BitVector temp = Board.Read((ushort)address, _PROFILE_SIZE)[_PROFILE_M_OFFSET];
+                BitVector temp = Board.Read((short)address, _PROFILE_SIZE)[_PROFILE_M_OFFSET];
                 _m = (Int32)temp[7, 3];
             }
             else

@@ -29,7 +29,7 @@ namespace RALDAREN.ADC.Device
         {
             this.Name = name;
             // Default clock is 100 MHz.
-            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.Mega);
+            this.ClockFrequency = 100 * RALDAREN.Math.SI.GetPrefixValue(RALDAREN.Math.SI.Prefixes.M_mega);
             this.SourceList.AddRange(new RALDAREN.Signal.SourceHeader[]
             {
                 new RALDAREN.Signal.SourceHeader((int)SourceID.A),
@@ -182,7 +182,7 @@ namespace RALDAREN.ADC.Device
             // OnCapturing fills per pair.
             if (Board.BoardType == ADCEvalBase.EvalBoardType.B)
             {
-                ((ADCEvalB)Board).OutputWidth = (_parse_method == ParseMethods._18BitLSB) ? ADCEvalB.FIFOOutputWidth.Width18LSB : ADCEvalB.FIFOOutputWidth.Width16;
+                ((ADCEvalB)Board).OutputWidth = (_parse_method == ParseMethods._18BitLSB) ? ADCEvalB.FIFOOutputWidth._18Bit : ADCEvalB.FIFOOutputWidth._16Bit;
                 Board.Channel = ADCEvalBase.FIFOChannel.Dual;
                 Fill();
             }

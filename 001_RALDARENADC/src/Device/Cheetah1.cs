@@ -181,7 +181,7 @@ namespace RALDAREN.ADC.Device
         protected override SignalFormat GetFormat(SignalHeader header)
         {
             if (m_wbt_mode == WBTMode.Off)
-                return SignalFormat.Data;
+                return SignalFormat.TwosComplement;
             else
                 return SignalFormat.Time;
         }
@@ -739,7 +739,7 @@ namespace RALDAREN.ADC.Device
         {
             if (FX2_mode)
             {
-                captureWords = (Int64)Math.Ceiling(((float)captureWords) * 1.6);
+                captureWords = (Int64)System.Math.Ceiling(((float)captureWords) * 1.6);
             }
             else
             {

@@ -280,16 +280,16 @@ namespace RALDAREN.ADC.Device
                 // from 0x201 applies as it is.
                 switch (header.Key)
                 {
-                    case (int)ADCStandardFPGA.CaptureKey.ADC_DDC0_I:
+                    case (int)ADCStandardFPGA.CaptureKey.Ch_DDC0_Data:
                         ddc_control_register = ReadDeviceRegister(0x310, ADCEvalBase.SPIChipSelect.None);
                         break;
-                    case (int)ADCStandardFPGA.CaptureKey.ADC_DDC0_Q:
+                    case (int)ADCStandardFPGA.CaptureKey.Ch_DDC1_Data:
                         ddc_control_register = ReadDeviceRegister(0x330, ADCEvalBase.SPIChipSelect.None);
                         break;
-                    case (int)ADCStandardFPGA.CaptureKey.ADC_DDC1_I:
+                    case (int)ADCStandardFPGA.CaptureKey.Ch_DDC2_Data:
                         ddc_control_register = ReadDeviceRegister(0x350, ADCEvalBase.SPIChipSelect.None);
                         break;
-                    case (int)ADCStandardFPGA.CaptureKey.ADC_DDC1_Q:
+                    case (int)ADCStandardFPGA.CaptureKey.Ch_DDC3_Data:
                         ddc_control_register = ReadDeviceRegister(0x370, ADCEvalBase.SPIChipSelect.None);
                         break;
                     default:

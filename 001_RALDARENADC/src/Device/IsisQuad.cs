@@ -586,7 +586,7 @@ namespace RALDAREN.ADC.Device
 
                 if (complexEnable[7] == 0)
                 {
-                    DataSignalFormat = SignalFormat.RealData;
+                    DataSignalFormat = SignalFormat.Real;
                 }
                 else
                 {
@@ -637,13 +637,13 @@ namespace RALDAREN.ADC.Device
                 {
                     switch ((ADCStandardFPGA.CaptureKey)arg)
                     {
-                        case RALDAREN.ADC.ADCStandardFPGA.CaptureKey.Ch_A_Data:
+                        case ADCStandardFPGA.CaptureKey.Ch_A_Data:
                             return "Ch. A Data";
-                        case RALDAREN.ADC.ADCStandardFPGA.CaptureKey.Ch_B_Data:
+                        case ADCStandardFPGA.CaptureKey.Ch_B_Data:
                             return "Ch. B Data";
-                        case RALDAREN.ADC.ADCStandardFPGA.CaptureKey.Ch_C_Data:
+                        case ADCStandardFPGA.CaptureKey.Ch_C_Data:
                             return "Ch. C Data";
-                        case RALDAREN.ADC.ADCStandardFPGA.CaptureKey.Ch_D_Data:
+                        case ADCStandardFPGA.CaptureKey.Ch_D_Data:
                             return "Ch. D Data";
                         case ADCStandardFPGA.CaptureKey.Ch_DDC0_Data:
                             return "Pair AB DDC0 Data";

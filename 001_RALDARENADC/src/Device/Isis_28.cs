@@ -7,7 +7,6 @@ using RALDAREN.ADC.Device.Settings;
 using RALDAREN.Scripting;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Signal.Ranging;
 
 using DortaTor.Common;
 using System.Linq;
@@ -277,7 +276,7 @@ namespace RALDAREN.ADC.Device
         protected override bool IsCaptureModeSupported(ADCStandardFPGA.ChannelCount c)
         {
             // Captures of up to four channels are supported.
-            return (c <= ADCStandardFPGA.ChannelCount.FOUR);
+            return (c <= ADCStandardFPGA.ChannelCount.Quad);
         }
 
         protected override void OnStartCapture(RALDAREN.Signal.Capture.CaptureListEventArgs e)

@@ -123,7 +123,7 @@ namespace RALDAREN.ADC.Device
 		{
             Name = name;
             // 100 MHz, from the mega prefix times 100.0.
-            ClockFrequency = Math.SI.GetPrefixValue(Math.SI.Prefixes.Mega) * 100.0;
+            ClockFrequency = Math.SI.GetPrefixValue(Math.SI.Prefixes.M_mega) * 100.0;
 
             this.SourceList.AddRange(new SourceHeader[] {
 				new SourceHeader((int)SourceID.ChannelA),

@@ -192,7 +192,7 @@ namespace RALDAREN.ADC.Device
         public Sequoia(string name, int device_id, DeviceProgramMethod program_method)
             : base(name, device_id, program_method)
         {
-            SpiParameters = new HadBoardApi.HadSpiParameters((short)HadBoardApi.HadSpiFormat.Msb_First, (short)HadBoardApi.HadSpiTriState.Enable, (short)HadBoardApi.HadSpiPinMode.SDIO_1_Bit);
+            SpiParameters = new HadBoardApi.HadSpiParameters(1, 0, 0);
             // 13-bit SPI addresses, 256 KiB (262144) BRAM, no SRAM.
             SpiAddressWidth = 13;
             BramSize = 262144;

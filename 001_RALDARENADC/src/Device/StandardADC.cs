@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RALDAREN.Debug;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Capture;
 
@@ -18,7 +17,7 @@ namespace RALDAREN.ADC.Device
             : base(device_id, ParserDeviceID.Default, program_method)
         {
             Name = name;
-            ClockFrequency = 100 * Math.SI.GetPrefixValue(Math.SI.Prefixes.Mega);
+            ClockFrequency = 100 * Math.SI.GetPrefixValue(Math.SI.Prefixes.M_mega);
 
             // Source ids 1, 2 and 3 match SourceID ChannelA, ChannelB and Dual, which
             // GetKeys(SourceHeader) and Capture switch on.
@@ -179,7 +178,7 @@ namespace RALDAREN.ADC.Device
             Board.Channel = channel;
             //set the OutputWidth if evaluation board is evalb.
             if (Board.BoardType == ADCEvalBase.EvalBoardType.B)
-                ((ADCEvalB)Board).OutputWidth = _parse_method == ParseMethods._18BitLSB ? ADCEvalB.FIFOOutputWidth._18bits : ADCEvalB.FIFOOutputWidth._32bits;
+                ((ADCEvalB)Board).OutputWidth = _parse_method == ParseMethods._18BitLSB ? ADCEvalB.FIFOOutputWidth._18Bit : ADCEvalB.FIFOOutputWidth._16Bit;
             else if (Board.BoardType == ADCEvalBase.EvalBoardType.C || Board.BoardType == ADCEvalBase.EvalBoardType.C_GX)
             {
                 // The registers from "auto_write" are written to the FPGA chip select before each

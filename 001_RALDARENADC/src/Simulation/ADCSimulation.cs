@@ -234,18 +234,18 @@ namespace RALDAREN.ADC.Simulation
                 {
                     // Output length scales the input sample count by the rate ratio Fout/Fin,
                     // rounded up. For example, 1000 samples with Fout/Fin = 0.5 give 500 outputs.
-                    output_length = (int)Math.Ceiling(input_data.Data.Length * _fout/_fin);
+                    output_length = (int)System.Math.Ceiling(input_data.Data.Length * _fout/_fin);
                 }
                 else if (base.InterfaceInfo.OutputFormat == SignalFormat.Complex)
                 {
-                    output_length = 2* (int)Math.Ceiling(input_data.Data.Length * _fout / _fin);
+                    output_length = 2* (int)System.Math.Ceiling(input_data.Data.Length * _fout / _fin);
                 }
                 else
                 {
                     // Any other format change reads the input as interleaved pairs, so only half
                     // of the input count is scaled. For example, 1000 values at a ratio of 1 give
                     // 500 outputs.
-                    output_length = (int)Math.Ceiling(input_data.Data.Length / 2.0 * _fout / _fin);
+                    output_length = (int)System.Math.Ceiling(input_data.Data.Length / 2.0 * _fout / _fin);
                 }
 
                 double[] tmp_input = new double[input_data.Data.Length];

@@ -63,7 +63,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			// NCO frequency folded into [0, fs). For example 61.44e6 with fs = 245.76e6 gives
 			// Floor(0.25) = 0, so nco_pts stays 61.44e6. A negative NCO frequency also lands in
 			// [0, fs) because Floor rounds down.
-			double nco_pts = _ncoFrequency - Math.Floor(_ncoFrequency / fs) * fs;
+			double nco_pts = _ncoFrequency - System.Math.Floor(_ncoFrequency / fs) * fs;
 			// The fs/4 rotation is removed first. The NCO term is then applied on top of it with
 			// the opposite sign.
 			double newFreq = inputFrequency - fs_avg;
@@ -81,9 +81,9 @@ namespace RALDAREN.ADC.Analysis.FFT
 
 			// Compute Nyquist band properly.
 			if (_nyquistZone % 2 == 1)
-				newFreq = Math.Floor(_nyquistZone / 2d) * fs + newFreq;
+				newFreq = System.Math.Floor(_nyquistZone / 2d) * fs + newFreq;
 			else
-				newFreq = Math.Ceiling(_nyquistZone / 2d) * fs - newFreq;
+				newFreq = System.Math.Ceiling(_nyquistZone / 2d) * fs - newFreq;
 
 			// Odd zones add whole multiples of fs, so zone 3 gives fs + newFreq. Even zones
 			// mirror, so zone 2 gives fs - newFreq. With zone 0 this gives -newFreq, and negative
@@ -102,7 +102,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			double fs_avg_mhz = fs_mhz / 4;
 			// Same fold into [0, fs) as in AdjustFoundFrequency, but expressed in MHz because the
 			// band frequencies here are in MHz.
-			double nco_pt_mhz = (_ncoFrequency - Math.Floor(_ncoFrequency / fs) * fs) / 1E6; // NCO frequency in MHz
+			double nco_pt_mhz = (_ncoFrequency - System.Math.Floor(_ncoFrequency / fs) * fs) / 1E6; // NCO frequency in MHz
 			// The band frequency string is parsed with the current culture, so it must be in MHz
 			// and must be numeric.
 			double top_Freq_mhz = Convert.ToDouble(inputBand.Frequency);
@@ -165,8 +165,8 @@ namespace RALDAREN.ADC.Analysis.FFT
 
 			// Add DC.
 			output.Insert(0, new FrequencyBand("DC Output", "", "0", "6",
-				FrequencyBand.Units.Bin, FrequencyBand.Calculation.FreqDependentRipple, "",
-				FrequencyBand.LocateMethod.Frequencies, ""));
+				FrequencyBand.Units.Bins, FrequencyBand.Calculation.Remove, "",
+				FrequencyBand.LocateMethod.Frequency, ""));
 
 			return output;
 		}

@@ -79,7 +79,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			{
 				// The bandwidth is clamped to the new mode's maximum before the mode is stored. An
 				// invalid mode throws and leaves both fields unchanged.
-				_bw = Math.Min(_bw, _GetMaxBandWidth(value));
+				_bw = System.Math.Min(_bw, _GetMaxBandWidth(value));
 				_nsr_mode = value;
 			}
 		}
@@ -103,7 +103,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			[Scriptable(Name = "GetBandWidth", Description = "Gets the measured bandwidth.")]
 			get { return _bw; }
 			[Scriptable(Name = "SetBandWidth", Description = "Sets the measured bandwidth.")]
-			set { _bw = Math.Min(value, 0.5); }
+			set { _bw = System.Math.Min(value, 0.5); }
 		}
 
 		/// <summary>
@@ -188,8 +188,8 @@ namespace RALDAREN.ADC.Analysis.FFT
 			if (low_bin > 1)
 			{
 				FrequencyBand band = new FrequencyBand("Remove Low", "", Convert.ToString(low_del / 1E6),
-					Convert.ToString(low_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+					Convert.ToString(low_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
 				band.ShowResult = false;		// from now on, keep this from appearing in the results
 				// Remove Low is placed at index 0 and Remove High at index 1. An empty input list
 				// with only Remove High would make that insert throw.
@@ -198,8 +198,8 @@ namespace RALDAREN.ADC.Analysis.FFT
 			if (high_bin > 1)
 			{
 				FrequencyBand band = new FrequencyBand("Remove High", "", Convert.ToString(high_del / 1E6),
-					Convert.ToString(high_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+					Convert.ToString(high_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
 				band.ShowResult = false;		// from now on, keep this from appearing in the results
 				output.Insert(1, band);
 			}

@@ -79,7 +79,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			{
 				// The bandwidth is clamped before the mode is stored. An invalid mode therefore
 				// throws and leaves both fields unchanged.
-				_bw = Math.Min(_bw, _GetMaxBandWidth(value));
+				_bw = System.Math.Min(_bw, _GetMaxBandWidth(value));
 				_nsr_mode = value;
 			}
 		}
@@ -103,7 +103,7 @@ namespace RALDAREN.ADC.Analysis.FFT
 			[Scriptable(Name = "GetBandWidth", Description = "Gets the measured bandwidth.")]
 			get { return _bw; }
 			[Scriptable(Name = "SetBandWidth", Description = "Sets the measured bandwidth.")]
-			set { _bw = Math.Min(value, 0.5); }
+			set { _bw = System.Math.Min(value, 0.5); }
 		}
 
 		/// <summary>
@@ -189,8 +189,8 @@ namespace RALDAREN.ADC.Analysis.FFT
 			if (low_bin > 1)
 			{
 				FrequencyBand band = new FrequencyBand("Remove Low", "", Convert.ToString(low_del / 1E6),
-					Convert.ToString(low_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+					Convert.ToString(low_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
 				band.ShowResult = false;		// from now on, keep this from appearing in the results
 				// Insert positions 0 and 1 keep Remove Low ahead of Remove High. When Remove Low
 				// is skipped, Remove High goes to index 1 after the first input band. An empty
@@ -200,8 +200,8 @@ namespace RALDAREN.ADC.Analysis.FFT
 			if (high_bin > 1)
 			{
 				FrequencyBand band = new FrequencyBand("Remove High", "", Convert.ToString(high_del / 1E6),
-					Convert.ToString(high_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+					Convert.ToString(high_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
 				band.ShowResult = false;		// from now on, keep this from appearing in the results
 				output.Insert(1, band);
 			}

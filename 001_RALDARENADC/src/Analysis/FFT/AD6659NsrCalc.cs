@@ -147,8 +147,8 @@ namespace RALDAREN.ADC.Analysis.FFT
             if (low_bin > 1)
             {
                 FrequencyBand band = new FrequencyBand("Remove Low", "", Convert.ToString(low_del / 1E6),
-                    Convert.ToString(low_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+                    Convert.ToString(low_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
                 band.ShowResult = false;		// from now on, keep this from appearing in the results
                 // Remove Low always goes first. Remove High goes at index 1, which requires the
                 // input list to be non-empty when Remove Low is skipped.
@@ -157,8 +157,8 @@ namespace RALDAREN.ADC.Analysis.FFT
             if (high_bin > 1)
             {
                 FrequencyBand band = new FrequencyBand("Remove High", "", Convert.ToString(high_del / 1E6),
-                    Convert.ToString(high_bin), FrequencyBand.Units.Bin,
-                    FrequencyBand.Calculation.NoiseRemove, "", FrequencyBand.LocateMethod.Frequencies, "");
+                    Convert.ToString(high_bin), FrequencyBand.Units.Bins,
+                    FrequencyBand.Calculation.Remove, "", FrequencyBand.LocateMethod.Frequency, "");
                 band.ShowResult = false;		// from now on, keep this from appearing in the results
                 output.Insert(1, band);
             }

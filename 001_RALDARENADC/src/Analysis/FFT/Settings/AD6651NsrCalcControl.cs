@@ -156,7 +156,7 @@ namespace RALDAREN.ADC.Analysis.FFT.Settings
             {
                 // Clamps to 0..0.5, e.g. 0.7 becomes 0.5 and -0.1 becomes 0. Changed text raises
                 // TextChanged, which revalidates and notifies.
-                this.txtNSRBandwidth.Text = Convert.ToString(Math.Max(Math.Min(Convert.ToDouble(this.txtNSRBandwidth.Text), .5), 0));
+                this.txtNSRBandwidth.Text = Convert.ToString(System.Math.Max(System.Math.Min(Convert.ToDouble(this.txtNSRBandwidth.Text), .5), 0));
             }
             catch (Exception)
             {

@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using BaseBlockControls;
+using CustomForms;
+using EvalADC.Blocks;
+using RALDAREN.App;
+using RALDAREN.ADC.Device;
+using RALDAREN.Signal.Capture;
+using WireDataTypes;
+using Xunit;
+
+namespace VisualAnalog.Tests
+{
+    /// <summary>The ADC device finder (001) and the ADC blocks (012) on the simulated HSC-ADC-EVALC board.</summary>
+    [Collection("HadBoard")]
+    public class AdcTests
+    {
+        // The ini entries the finder and the capture block read: one SPI converter (chip ID 0x32) and the block's op modes.
+        const string IniText = "<configuration><object_list name=\"hsc_adc_list\">" +
+            "<object name=\"Sim ADC\" type=\"RALDAREN.ADC.Device.StandardADC, RALDARENADC\" device_id=\"32\" fs=\"100\" res=\"16\" fpga_file=\"{0}\"/></object_list>" +
+            "<object_list name=\"component_list\"><object name=\"ADC Data Capture\"><feature name=\"op_modes\"/></object></object_list></configuration>";
+
+        static void WithBoard(string setting, Action test)
+        {
+            string ini = Path.GetTempFileName();
+            File.WriteAllText(ini, string.Format(IniText, ini));
+            Environment.SetEnvironmentVariable("VA_SIM_BOARD", setting);
+            Environment.SetEnvironmentVariable("VA_SIM_TONE", "10,100,16,twos,-1");
+            try
+            {
+                Assert.True(Ini.Load(ini));
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VA_SIM_BOARD", null);
+                Environment.SetEnvironmentVariable("VA_SIM_TONE", null);
+                File.Delete(ini);
+            }
+        }
+
+        [Fact]
+        public void FinderFindsTheConverterOnlyOnABoardThatAnswersItsChipId()
+        {
+            WithBoard("HSC-ADC-EVALC,0x32", () =>
+            {
+                ADCBase adc = (ADCBase)Assert.Single(new ADCDeviceFinder().FindDevices());
+                Assert.Equal("Sim ADC", adc.Name);
+                Assert.Equal(ADCEvalBase.EvalBoardType.C, adc.Board.BoardType);
+                // the FPGA file named in the ini exists, so the board can be configured with it
+                Assert.True(adc.Configurable);
+                adc.AutoConfigure();
+            });
+            WithBoard("HSC-ADC-EVALC,0x33", () => Assert.Empty(new ADCDeviceFinder().FindDevices()));
+            WithBoard(null, () => Assert.Empty(new ADCDeviceFinder().FindDevices()));
+        }
+
+        [Fact]
+        public void CaptureBlockOutputsTheToneAndItsHistogram()
+        {
+            WithBoard("HSC-ADC-EVALC,0x32", () =>
+            {
+                SB_ADCCapture block = new SB_ADCCapture();
+                block.SetNotify(new StatusBarPanelMsg());
+                Assert.Equal("Sim ADC", block.ADC.Name);
+
+                block.ClearADCHeaders();
+                block.AddADCHeader(0, 4096);
+                Assert.True(block.ProcessData());
+                WD_WaveformReal wave = Assert.IsType<WD_WaveformReal>(block.GetOutputData(0));
+                // two's complement 16-bit codes; 10 MHz at 100 MSPS
+                double[] x = wave.Data.Select(v => (double)(short)(int)v).ToArray();
+                Assert.Equal(4096, x.Length);
+                int peak = Enumerable.Range(1, x.Length / 2 - 1).OrderByDescending(bin => Power(x, bin)).First();
+                Assert.InRange(peak, 0.1 * x.Length - 1, 0.1 * x.Length + 1);
+
+                block.OpModeID = (int)OperationModeID.Histogram;
+                block.HistSize = 1 << 16;
+                block.HistBufferSize = 1 << 14;
+                Assert.True(block.ProcessData());
+                WD_Histogram hist = Assert.IsType<WD_Histogram>(block.GetOutputData(0));
+                Assert.Equal(1 << 16, hist.Data.Sum());
+            });
+        }
+
+        [Fact]
+        public void EachDeviceSettingsControlOpensInTheCaptureSettingsAndApplies()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<object allow_settings=\"true\" allow_debug=\"true\" isOutputModeEnabled=\"true\"/>");
+            var shown = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (Type t in typeof(ADCBase).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(ADCBase)) && !t.IsAbstract))
+            {
+                ADCBase adc = (ADCBase)Activator.CreateInstance(t, t.Name, 0x32);
+                adc.LoadININode(doc, doc.DocumentElement);
+                using (frmADCCapture form = new frmADCCapture(null, 0, new ArrayList { adc }, 0))
+                {
+                    form.Show();
+                    Control control = form.Controls.Find("gbDeviceSettings", true)[0].Controls[0];
+                    if (control is RALDAREN.ISettingsControl)
+                        adc.ApplySettings((RALDAREN.ISettingsControl)control);
+                    shown[t.Name] = control.GetType().Name;
+                }
+            }
+            Assert.Equal("AD6657Control", shown["AD6657"]);
+            Assert.Equal("AD6676Control", shown["AD6676"]);
+            Assert.Equal("AD9251Control", shown["AD9251"]);
+            Assert.Equal("AD9253Control", shown["AD9253"]);
+            Assert.Equal("AD9434Control", shown["AD9434"]);
+            Assert.Equal("DefaultADCStandardFPGAControl", shown["AD9645"]);
+            Assert.Equal("Label", shown["StandardADC"]);
+        }
+
+        public class WaveSource : SourceBlock
+        {
+            public override WireData GetOutputData(int Index)
+            {
+                double[] v = Enumerable.Range(0, 1024).Select(k => 0.9 * Math.Sin(2 * Math.PI * 31 * k / 1024)).ToArray();
+                return new WD_WaveformReal(v, 100e6);
+            }
+            public override Type GetOutputDataType(int Index) { return typeof(WD_WaveformReal); }
+            public override bool GetOutputDataReady(int Index) { return true; }
+            public override bool ProcessData() { return true; }
+        }
+
+        [Fact]
+        public void ModelBlockQuantisesItsInputWithTheShippedModel()
+        {
+            using (Form form = new Form())
+            {
+                BlockView view = new BlockView();
+                view.SetNotify(new StatusBarPanelMsg());
+                form.Controls.Add(view);
+                form.Show();
+                WaveSource src = new WaveSource();
+                PB_ADCModel model = new PB_ADCModel();
+                view.Blocks.Add(src, 40, 40);
+                view.Blocks.Add(model, 200, 40);
+                model.ModelFile = Path.Combine(Path.GetDirectoryName(typeof(PB_ADCModel).Assembly.Location), "Models", "ADC", "Ideal12BitADC.adc");
+                Assert.True(model.Imported);
+                Assert.True(view.Connect(src, 0, model, 0));
+                view.RefreshData(BlockView.RefreshConstants.Once, 1);
+
+                // 12-bit two's complement codes of a 0.9 V sine on a 2 V p-p range
+                double[] codes = ((WD_Samples)model.GetOutputData(0)).Data.Select(c => c >= 2048 ? c - 4096 : c).ToArray();
+                Assert.Equal(1024, codes.Length);
+                Assert.InRange(codes.Max(), 0.9 * 2047 - 2, 0.9 * 2047 + 2);
+                Assert.InRange(codes.Min(), -0.9 * 2048 - 2, -0.9 * 2048 + 2);
+                Assert.Equal(Math.Round(0.9 * Math.Sin(2 * Math.PI * 31 * 5 / 1024) * 2048), codes[5], 0);
+            }
+        }
+
+        private class Parser : StandardADC
+        {
+            public Parser() : base("Parser") { }
+            public int[] Parse16(byte[] bytes)
+            {
+                int[] codes = new int[GetParseLength(bytes.Length, 0, 0)];
+                Parse(bytes, codes, 0, bytes.Length, 0, 0);
+                return codes;
+            }
+        }
+
+        [Fact]
+        public void SixteenBitWordsParseLittleEndian()
+        {
+            Assert.Equal(new[] { 0x1234, 0xFFFF, 0x0080 }, new Parser().Parse16(new byte[] { 0x34, 0x12, 0xFF, 0xFF, 0x80, 0x00 }));
+        }
+
+        private static double Power(double[] x, int bin)
+        {
+            double re = 0, im = 0;
+            for (int k = 0; k < x.Length; k++)
+            {
+                re += x[k] * Math.Cos(2 * Math.PI * bin * k / x.Length);
+                im += x[k] * Math.Sin(2 * Math.PI * bin * k / x.Length);
+            }
+            return re * re + im * im;
+        }
+    }
+}
