@@ -10,12 +10,10 @@ using RALDAREN;
 using RALDAREN.Scripting.Python;
 using WireDataTypes;
 using DotNETRoutines;
-using DotNETRoutines.Arrays;
 using CustomDrawing;
 using CustomForms;
 using System.Drawing.Drawing2D;
 using DortaTor.Vector.Common;
-using ComponentManagement;
 using RALDAREN.Forms;
 
 namespace DortaTor.Vector.Blocks
@@ -285,7 +283,7 @@ namespace DortaTor.Vector.Blocks
 
                     CustomForms.StatusMessage msgStatus = this.StatusNotify.SetMessage(new CustomForms.StatusMessage(string.Format("Generating {0} vector...",
                         arrVector[0].DisplayName),
-                        CustomForms.StatusConstants.Information));
+                        CustomForms.StatusConstants.Normal));
 
                     // Two data vectors are treated as an I/Q pair and interleaved as
                     // I0,Q0,I1,Q1..., using the first vector's length. For example, two

@@ -106,7 +106,7 @@ namespace H.Blocks
 		/// <returns></returns>
 		public override bool CheckInputData()
 		{
-			return (pnlInput[0].ConnectState == PortNode.NodeConnectState.CONNECTED);
+			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 
 		/// <summary>
@@ -175,14 +175,14 @@ namespace H.Blocks
 
 			CustomForms.StatusMessage StatusMessage;
 
-			WireDataTypes.WD_Samples Samples = (WireDataTypes.WD_Samples)pnlInput[0].Data;
+			WireDataTypes.WD_Samples Samples = (WireDataTypes.WD_Samples)pnlInput.Node(0).Data;
 			// The cast runs before the complex check below, so an input that is not WD_Samples
 			// throws here instead of reaching the error branch.
 			_out_data.SampleFreq = Samples.SampleFreq;
 
 			if (Samples is WD_WaveformComplex)
 			{
-				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Performing X0_DC_Corr...", StatusConstants.RUNNING));
+				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Performing X0_DC_Corr...", StatusConstants.Busy));
 
 				// An empty waveform skips processing, but it is still marked ready below, so the
 				// previous output data is passed on unchanged.
@@ -211,7 +211,7 @@ namespace H.Blocks
 			{
 				// This message names QEC although the block is a DC correction. The output is
 				// marked not ready, so downstream blocks do not take stale data.
-				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Error: Input data to QEC must be complex", StatusConstants.ERROR));
+				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Error: Input data to QEC must be complex", StatusConstants.Error));
 				_out_data.SetDataReady(false);
 			}
 

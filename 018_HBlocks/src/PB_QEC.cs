@@ -104,7 +104,7 @@ namespace H.Blocks
 		/// <returns></returns>
 		public override bool CheckInputData()
 		{
-			return (pnlInput[0].ConnectState == PortNode.NodeConnectState.CONNECTED);
+			return (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid);
 		}
 
 		/// <summary>
@@ -175,12 +175,12 @@ namespace H.Blocks
 
 			// The cast runs before the complex check below, so an input that is not WD_Samples
 			// throws here instead of reaching the error branch.
-			WireDataTypes.WD_Samples Samples = (WireDataTypes.WD_Samples)pnlInput[0].Data;
+			WireDataTypes.WD_Samples Samples = (WireDataTypes.WD_Samples)pnlInput.Node(0).Data;
 			_out_data.SampleFreq = Samples.SampleFreq;
 
 			if (Samples is WD_WaveformComplex)
 			{
-				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Performing X1_QEC...", StatusConstants.RUNNING));
+				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Performing X1_QEC...", StatusConstants.Busy));
 
 				// An empty waveform skips processing, but it is still marked ready below, so the
 				// previous output data is passed on unchanged.
@@ -209,7 +209,7 @@ namespace H.Blocks
 			{
 				// The output is marked not ready, so downstream blocks do not take stale data
 				// after a non-complex input.
-				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Error: Input data to QEC must be complex", StatusConstants.ERROR));
+				StatusMessage = StatusNotify.SetMessage(new StatusMessage("Error: Input data to QEC must be complex", StatusConstants.Error));
 				_out_data.SetDataReady(false);
 			}
 

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using BaseBlockControls;
+using CustomForms;
+using DortaTor.Vector.Blocks;
+using H.Blocks;
+using WireDataTypes;
+using Xunit;
+
+namespace VisualAnalog.Tests
+{
+	/// <summary>The vector generator (005, DortaTor.Vector.Common) and the I/Q corrections (018) on a canvas.</summary>
+	public class VectorAndIqTests
+	{
+		public class IqSource : SourceBlock
+		{
+			public double[] Data;
+			public override WireData GetOutputData(int Index) { return new WD_WaveformComplex(Data, 1); }
+			public override Type GetOutputDataType(int Index) { return typeof(WD_WaveformComplex); }
+			public override bool GetOutputDataReady(int Index) { return true; }
+			public override bool ProcessData() { return true; }
+		}
+
+		public class Catch : ResultsBlock
+		{
+			public WD_Samples Data;
+			public override bool CheckInputDataType(int Index, Type DataType) { return true; }
+			public override bool ProcessData() { Data = (WD_Samples)pnlInput.Node(0).Data; return true; }
+		}
+
+		/// <summary>Runs block -> catcher once on a canvas and returns what arrived.</summary>
+		static WD_Samples Run(BaseBlock source, BaseBlock process)
+		{
+			using (Form form = new Form())
+			{
+				BlockView view = new BlockView();
+				view.Dock = DockStyle.Fill;
+				view.SetNotify(new StatusBarPanelMsg());
+				form.Controls.Add(view);
+				form.Show();
+				// added in flow order: Connect alone does not rebuild the refresh order
+				Catch sink = new Catch();
+				view.Blocks.Add(source, 20, 20);
+				if (process != null)
+					view.Blocks.Add(process, 200, 20);
+				view.Blocks.Add(sink, 400, 20);
+				Assert.True(process == null || view.Connect(source, 0, process, 0));
+				Assert.True(view.Connect(process ?? source, 0, sink, 0));
+				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				return sink.Data;
+			}
+		}
+
+		static double[] Iq(Func<int, double> i, Func<int, double> q, int n)
+		{
+			return Enumerable.Range(0, 2 * n).Select(k => k % 2 == 0 ? i(k / 2) : q(k / 2)).ToArray();
+		}
+
+		static double Mean(double[] iq, Func<double, double, double> f)
+		{
+			double s = 0;
+			for (int k = 0; k < iq.Length; k += 2) s += f(iq[k], iq[k + 1]);
+			return s / (iq.Length / 2);
+		}
+
+		[Fact]
+		public void VectorGeneratorOutputsTheFileItLoadedAndSavesItsConfig()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "va_vector_test.txt");
+			File.WriteAllText(file, "# I Q\n1 -1\n2,-2\n3\t-3\n");
+			// a block's saved config with a vector configuration naming the file
+			XmlDocument doc = new XmlDocument();
+			XmlElement elem = (XmlElement)doc.AppendChild(doc.CreateElement("block"));
+			new SB_VectorGenerator().SaveConfig(doc, elem);
+			XmlElement config = (XmlElement)elem.AppendChild(doc.CreateElement("VectorConfigurationFile"));
+			config.InnerXml = "<DataFile path=\"" + file + "\" sampleRate=\"2e6\"/>";
+			config.SetAttribute("selectedIndex", "0");
+			SB_VectorGenerator gen = new SB_VectorGenerator();
+			Assert.True(gen.LoadConfig(doc, elem));
+
+			WD_Samples output = Run(gen, null);
+			Assert.IsType<WD_WaveformComplex>(output);
+			Assert.Equal(new double[] { 1, -1, 2, -2, 3, -3 }, output.Data);
+			Assert.Equal(2e6, output.get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz));
+
+			// the saved config names the same file and rate, and loads into another block
+			XmlDocument saved = new XmlDocument();
+			XmlElement savedElem = (XmlElement)saved.AppendChild(saved.CreateElement("block"));
+			Assert.True(gen.SaveConfig(saved, savedElem));
+			XmlElement fileElem = (XmlElement)savedElem.SelectSingleNode("VectorConfigurationFile/DataFile");
+			Assert.Equal(file, fileElem.GetAttribute("path"));
+			Assert.Equal(2e6, double.Parse(fileElem.GetAttribute("sampleRate"), System.Globalization.CultureInfo.InvariantCulture));
+			SB_VectorGenerator gen2 = new SB_VectorGenerator();
+			gen2.LoadConfig(saved, savedElem);
+			Assert.Equal(output.Data, Run(gen2, null).Data);
+
+			// a file whose rows differ in column count is refused
+			File.WriteAllText(file, "1 -1\n2\n");
+			Assert.False(new SB_VectorGenerator().LoadConfig(doc, elem));
+		}
+
+		[Fact]
+		public void DcCorrectionRemovesTheOffsetOfIAndQ()
+		{
+			int n = 256;
+			IqSource src = new IqSource { Data = Iq(k => Math.Cos(0.1 * k) + 0.5, k => Math.Sin(0.1 * k) - 0.25, n) };
+			double[] output = Run(src, new PB_DC_Corr()).Data;
+			Assert.Equal(0, Mean(output, (i, q) => i), 9);
+			Assert.Equal(0, Mean(output, (i, q) => q), 9);
+			Assert.Equal(src.Data[0] - Mean(src.Data, (i, q) => i), output[0], 9);
+		}
+
+		[Fact]
+		public void QecBalancesGainAndPhaseOfQ()
+		{
+			// Q 20% too strong and 10 degrees off quadrature
+			int n = 1024;
+			double phi = 10 * Math.PI / 180;
+			IqSource src = new IqSource { Data = Iq(k => Math.Cos(2 * Math.PI * 37 * k / n), k => 1.2 * Math.Sin(2 * Math.PI * 37 * k / n + phi), n) };
+			double[] output = Run(src, new PB_QEC()).Data;
+			Assert.Equal(0, Mean(output, (i, q) => i * q), 9);
+			Assert.Equal(Mean(output, (i, q) => i * i), Mean(output, (i, q) => q * q), 9);
+			Assert.Equal(src.Data.Where((v, k) => k % 2 == 0), output.Where((v, k) => k % 2 == 0));
+		}
+	}
+}
