@@ -154,6 +154,32 @@ namespace VisualAnalog.Tests
             }
         }
 
+        [Fact]
+        public void Fifo4xBlockCapturesTheToneOnACanvas()
+        {
+            WithBoard("HSC-ADC-EVALB", () =>
+            {
+                using (Form form = new Form())
+                {
+                    BlockView view = new BlockView();
+                    view.SetNotify(new StatusBarPanelMsg());
+                    form.Controls.Add(view);
+                    form.Show();
+                    SB_FIFO4x fifo = new SB_FIFO4x();
+                    view.Blocks.Add(fifo, 40, 40);
+                    view.RefreshData(BlockView.RefreshConstants.Once, 1);
+
+                    // 1024 samples (the default) of 16-bit two's complement codes; 10 MHz at 100 MSPS
+                    WD_Samples wave = (WD_Samples)fifo.GetOutputData(0);
+                    Assert.True(wave.DataReady);
+                    double[] x = wave.Data.Select(v => (double)(short)(int)v).ToArray();
+                    Assert.Equal(1024, x.Length);
+                    int peak = Enumerable.Range(1, x.Length / 2 - 1).OrderByDescending(bin => Power(x, bin)).First();
+                    Assert.InRange(peak, 0.1 * x.Length - 1, 0.1 * x.Length + 1);
+                }
+            });
+        }
+
         private class Parser : StandardADC
         {
             public Parser() : base("Parser") { }
