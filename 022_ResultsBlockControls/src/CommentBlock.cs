@@ -70,7 +70,7 @@ namespace ResultsBlockControls
 			this.pnlResizer.MinBlockHeight = 16;
 			this.pnlResizer.MinBlockWidth = 32;
 			this.pnlResizer.Name = "pnlResizer";
-			this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.MaintainAspect;
+			this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.Diagonal;
 			this.pnlResizer.Size = new System.Drawing.Size(192, 9);
 			// 
 			// pnlOutline

@@ -11,8 +11,6 @@ using BaseBlockControls;
 using CustomDrawing;
 using CustomForms;
 using CustomIO;
-using DotNETRoutines.AppFile;
-using DotNETRoutines.Arrays;
 using WireDataTypes;
 using Microsoft.VisualBasic;
 
@@ -213,7 +211,7 @@ namespace ResultsBlockControls
 		public override bool CheckInputData()
 		{
 
-			_data_ready = ((pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected) && pnlInput.Node(0).DataReady);
+			_data_ready = ((pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid) && pnlInput.Node(0).DataReady);
 
 			// Marshals the button update to the control's thread.
 			Invoke(_SetEnablesBinder);
@@ -229,7 +227,7 @@ namespace ResultsBlockControls
 		    SecurityLevel = _inputData.SecurityLevel;
 
 			if (_auto_save)
-				EndInvoke(BeginInvoke(_SaveBinder));
+				Invoke(_SaveBinder);
 
             _requireProcess = false;
 			return true;
@@ -274,17 +272,17 @@ namespace ResultsBlockControls
 			if ((_inputData is WD_WaveformComplex) &&
                 (_file_format == frmSaveSettings.PatternFileFormat.IQSeparate || _file_format == frmSaveSettings.PatternFileFormat.IOnly))
 			{
-                msg = StatusNotify.SetMessage(new StatusMessage("Saving I data to file...", StatusConstants.Wait));
+                msg = StatusNotify.SetMessage(new StatusMessage("Saving I data to file...", StatusConstants.Busy));
                 if (SaveArray(_AdjustFileName(_file_names[0], append_text), DotNETRoutines.Math.DeInterleaveArray(_inputData.Data, (int)_inputData.Length, 0, 2), _securityLevel) &&
                               _file_format == frmSaveSettings.PatternFileFormat.IQSeparate)
                 {
-                    StatusNotify.SetMessage(new StatusMessage("Saving Q data to file...", StatusConstants.Wait));
+                    StatusNotify.SetMessage(new StatusMessage("Saving Q data to file...", StatusConstants.Busy));
                     SaveArray(_AdjustFileName(_file_names[1], append_text), DotNETRoutines.Math.DeInterleaveArray(_inputData.Data, (int)_inputData.Length, 1, 2), _securityLevel);
                 }
 			}
 			else 
 			{
-				msg = StatusNotify.SetMessage(new StatusMessage("Saving data to file...", StatusConstants.Wait));
+				msg = StatusNotify.SetMessage(new StatusMessage("Saving data to file...", StatusConstants.Busy));
 				SaveArray(_AdjustFileName(_file_names[0], append_text), _inputData.Data, _securityLevel);
 			}
 
@@ -317,7 +315,7 @@ namespace ResultsBlockControls
                 else
                 {
                     if (hex) 
-                        writer.Write(values, new NumberFormats.HexConversion());
+                        writer.Write(values, (NumberFormats.IHexConversion)new NumberFormats.HexConversion());
                     else   
                         writer.Write(values);                      
                 }
@@ -684,7 +682,7 @@ namespace ResultsBlockControls
 		public override bool CheckInputData()
 		{
 
-			if (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected &&
+			if (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid &&
 				((pnlInput.Node(0).DataReady)))
 				return true;
 			else return false;

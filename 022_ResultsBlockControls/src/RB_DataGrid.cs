@@ -235,7 +235,7 @@ namespace ResultsBlockControls
             this.txtIndex.Size = new System.Drawing.Size(96, 13);
             this.txtIndex.TabIndex = 10;
             this.txtIndex.Text = "";
-            this.txtIndex.TextAlign = HorizontalAlignment.Right;
+            this.txtIndex.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.txtIndex.Visible = false;
             // 
             // lblIndex
@@ -437,7 +437,7 @@ namespace ResultsBlockControls
 
         public override bool CheckInputData()
         {
-            if (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.Connected)
+            if (pnlInput.Node(0).ConnectState == PortNode.NodeConnectState.ConnectValid)
             {
                 if (pnlInput.Node(0).DataReady)
                     return true;
@@ -535,7 +535,7 @@ namespace ResultsBlockControls
             // Determine what type of data we're displaying & set the grid title accordingly
             Type dataType = pnlInput.Node(0).DataType;
 
-            StatusMessage m = base.StatusNotify.SetMessage(new StatusMessage("Formatting data for grid display...", StatusConstants.Processing));
+            StatusMessage m = base.StatusNotify.SetMessage(new StatusMessage("Formatting data for grid display...", StatusConstants.Busy));
             // Check for DisplayInfo attribute
             try
             {
@@ -593,9 +593,9 @@ namespace ResultsBlockControls
                     mTableStyle = _inData.GetTableStyle();
                 }
 
-                // EndInvoke(BeginInvoke) marshals the refresh onto the UI thread and blocks until
-                // it completes.
-                this.EndInvoke(this.BeginInvoke(mCallRefreshBinder));
+                // Invoke marshals the refresh onto the UI thread and blocks until it completes
+                // (EndInvoke(BeginInvoke) never returns on Mono's UI thread).
+                this.Invoke(mCallRefreshBinder);
             }
         }
         #endregion Block Methods
@@ -683,7 +683,7 @@ namespace ResultsBlockControls
             // names on the row type.
             DataGridTableStyle _dg_table = dgData.TableStyles[0];
 
-            StatusMessage m = base.StatusNotify.SetMessage(new StatusMessage("Copying grid data to clipboard.  Please wait...", StatusConstants.Processing));
+            StatusMessage m = base.StatusNotify.SetMessage(new StatusMessage("Copying grid data to clipboard.  Please wait...", StatusConstants.Busy));
 
             if (_dg_source.Count > 0 && _dg_table.GridColumnStyles.Count > 0)
 	        {
@@ -715,7 +715,7 @@ namespace ResultsBlockControls
                 // Passing true keeps the text on the clipboard after the application exits.
                 Clipboard.SetDataObject(_output.ToString(), true);
     	    }
-            base.StatusNotify.SetMessage(new StatusMessage("Ready", StatusConstants.Standby));
+            base.StatusNotify.SetMessage(new StatusMessage("Ready", StatusConstants.Normal));
         }
 
         private void fbTop_Paint(object sender, PaintEventArgs e)

@@ -512,7 +512,7 @@ namespace ResultsBlockControls
 			this.pnlResizer.MinBlockHeight = 128;
 			this.pnlResizer.MinBlockWidth = 128;
 			this.pnlResizer.Name = "pnlResizer";
-			this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.Grows;
+			this.pnlResizer.ResizeMode = BaseBlockControls.ResizeMode.Diagonal;
 			this.pnlResizer.Size = new System.Drawing.Size(360, 9);
 			// 
 			// fbTop
@@ -845,7 +845,7 @@ namespace ResultsBlockControls
 		{
 			for (long i = 0; i <= (long)pnlInput.NodeCount - 1; i++)
 			{
-				if (pnlInput.Node((int)i).ConnectState == PortNode.NodeConnectState.Connected && pnlInput.Node((int)i).DataReady)
+				if (pnlInput.Node((int)i).ConnectState == PortNode.NodeConnectState.ConnectValid && pnlInput.Node((int)i).DataReady)
                     return true;
 			}
 
@@ -862,10 +862,10 @@ namespace ResultsBlockControls
 			// Each step is marshalled to the UI thread and awaited before the next one starts.
 			// Appending and saving rely on _is_control_non_0 and _now, which _Update sets first,
 			// so this order must stay.
-			EndInvoke(BeginInvoke(_CallUpdate));
-			EndInvoke(BeginInvoke(_CallAutoAppend));
-			EndInvoke(BeginInvoke(_CallAutoSaveData));
-			EndInvoke(BeginInvoke(_CallAutoSaveForm));
+			Invoke(_CallUpdate);
+			Invoke(_CallAutoAppend);
+			Invoke(_CallAutoSaveData);
+			Invoke(_CallAutoSaveForm);
 			
 			return true;
 		}
@@ -914,7 +914,7 @@ namespace ResultsBlockControls
 		private void _UpdateData()
 		{
 			CustomForms.StatusMessage process_status = StatusNotify.SetMessage(new CustomForms.StatusMessage("Plotting data on graph(s)...", 
-				CustomForms.StatusConstants.Working));
+				CustomForms.StatusConstants.Busy));
 
 			_InitData();
 			_color_index = 0;
@@ -1163,7 +1163,7 @@ namespace ResultsBlockControls
 							// when the graph is not zoomed. A user zoom is kept across updates
 							// otherwise.
 							_graphs[i].DrawFromSources(ref _graph_data[i], 
-								_source_change || _graphs[i].ZoomState == BlockGraphCtls.GraphZoomConstants.Entire, 
+								_source_change || _graphs[i].ZoomState == BlockGraphCtls.GraphZoomConstants.grzOff, 
 								true, true);
 						}
 						else
@@ -1232,10 +1232,10 @@ namespace ResultsBlockControls
 			{
 				PanelData current_panel = (PanelData)graph_data.PanelList[j];
 				for (int k = 1; k <= current_panel.ShapeCount; k++)
-					((_XYItem_Shape)current_panel.Shape[k]).Enabled = settings.ShowHighlights;
+					((_XYItem_Shape)current_panel.get_Shape(k)).Enabled = settings.ShowHighlights;
 
 				for (int k = 1; k <= current_panel.LabelCount; k++)
-					((_XYItem_Label)current_panel.Label[k]).Enabled = settings.ShowLabels;
+					((_XYItem_Label)current_panel.get_Label(k)).Enabled = settings.ShowLabels;
 			}
 		}
 
@@ -1342,8 +1342,8 @@ namespace ResultsBlockControls
 				{
 					_frm_settings = new frmGraphSettings();
 					_frm_settings.Closed += new EventHandler(_frm_settings_Closed);
-					_frm_settings.LoadingSettings += new SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
-					_frm_settings.ValidatingSettings += new SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
+					_frm_settings.LoadingSettings += new CustomForms.SettingsForm.LoadingSettingsEventHandler(_frm_settings_LoadingSettings);
+					_frm_settings.ValidatingSettings += new CustomForms.SettingsForm.ValidatingSettingsEventHandler(_frm_settings_ValidatingSettings);
 					_frm_settings.Show();
 				}
 				else
@@ -1799,7 +1799,7 @@ namespace ResultsBlockControls
 			pnlClient.Controls.Remove(pnlResults);
 			_frm_plot.Controls.Add(pnlResults);
 			pnlResults.BringToFront();
-			pnlResults.BorderStyle = BorderStyle.Fixed3D;
+			pnlResults.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 
 			// Adjust split plot
 			splGraph.SplitPosition = Convert.ToInt32(_spl_graphs_value * pnlGraph.Height);
@@ -1838,7 +1838,7 @@ namespace ResultsBlockControls
 
 			// Move results pane and size borders
 			_frm_plot.Controls.Remove(pnlResults);
-			pnlResults.BorderStyle = BorderStyle.None;
+			pnlResults.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			pnlClient.Controls.Add(pnlResults);
 			pnlResults.BringToFront();
 

@@ -6,7 +6,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Threading;
-using DotNETRoutines;
+using WindowsAPI = DotNETRoutines.WindowsAPI;
 
 namespace ResultsBlockControls
 {
