@@ -64,7 +64,8 @@ namespace RALDAREN.Forms
 		public NewProjectForm()
 		{
 			InitializeComponent();
-			_working_path = @"c:\";
+			// The root of the current drive (c:\ on Windows, / here).
+			_working_path = Path.GetPathRoot(Environment.CurrentDirectory);
 			_file_name = string.Empty;
 			_recent_files = new ArrayList();
 			_category = "";

@@ -647,7 +647,7 @@ public class BlockList : ArrayList, IConfigLoad, IConfigSave
     private bool BlockInList(IBlockInput SrcBlock, IBlockOutput TestBlock)
     {
         // Test if the blocks are equal
-        if (TestBlock == (IBlockOutput)SrcBlock)
+        if ((object)TestBlock == SrcBlock)
         {
             return true;
         }
@@ -680,7 +680,7 @@ public class BlockList : ArrayList, IConfigLoad, IConfigSave
     private bool BlockInList(IBlockOutput SrcBlock, IBlockInput TestBlock)
     {
         // Test if the blocks are equal
-        if (TestBlock == (IBlockInput)SrcBlock)
+        if ((object)TestBlock == SrcBlock)
         {
             return true;
         }

@@ -181,7 +181,12 @@ namespace BaseBlockControls
                                                 // ImageIndex is the last index just after the Add.
                                                 // The list grows by one image per loaded block and
                                                 // is never cleared here.
-                                                ImageList.Images.Add(ToolboxBitmap.GetImage(Types[Convert.ToInt32(k)], true));
+                                                // Mono has no default toolbox image and throws for a block
+                                                // without one; a blank image stands in for it.
+                                                Image ToolboxImage;
+                                                try { ToolboxImage = ToolboxBitmap.GetImage(Types[Convert.ToInt32(k)], true); }
+                                                catch (ArgumentNullException) { ToolboxImage = new Bitmap(32, 32); }
+                                                ImageList.Images.Add(ToolboxImage);
                                                 Node.ImageIndex = ImageList.Images.Count - 1;
                                                 Node.SelectedImageIndex = Node.ImageIndex;
                                                 Node.Text = DisplayInfo[0].Name;

@@ -28,7 +28,9 @@ namespace CustomForms
 
 		public void Remove(MDIToolForm value)
 		{
-			List.Remove(value);
+			// frmMain removes its log window also when it was never added.
+			if (List.Contains(value))
+				List.Remove(value);
 		}
 
 		public int IndexOf(MDIToolForm value)

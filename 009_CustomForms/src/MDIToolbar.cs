@@ -41,6 +41,8 @@ namespace CustomForms
 			mForms = new MDIToolFormsCollection();
 			mForms.FormAdded += this.Forms_FormAdded;
 			mForms.FormRemoved += this.Forms_FormRemoved;
+			// Mono loops on showing a docked form of zero height (collapsed main window).
+			MinimumSize = new Size(1, 1);
 		}
 
 		public MDIToolFormsCollection Forms

@@ -462,7 +462,7 @@ namespace VisualAnalog
                 xmlData.XmlResolver = null;
 
                 // Update Status
-                OldMessage = this.SetStatusMessage(new CustomForms.StatusMessage("Loading Component Configuration...", CustomForms.StatusConstants.Working));
+                OldMessage = this.SetStatusMessage(new CustomForms.StatusMessage("Loading Component Configuration...", CustomForms.StatusConstants.Busy));
 
                 // Load and copy configuration
                 this.bvMain.Clear();
@@ -540,7 +540,7 @@ namespace VisualAnalog
                 else
                 {
                     // Error Loading Block File
-                    if (this.StatusNotify.Message.Code == CustomForms.StatusConstants.Working)
+                    if (this.StatusNotify.Message.Code == CustomForms.StatusConstants.Busy)
                         this.SetStatusMessage(new CustomForms.StatusMessage("Error loading configuration.", CustomForms.StatusConstants.Error));
                 }
 
@@ -580,7 +580,7 @@ namespace VisualAnalog
                 XmlDocument xmlData = new XmlDocument();
 
                 // Update Status
-                OldMessage = this.SetStatusMessage(new CustomForms.StatusMessage("Saving Canvas Configuration...", CustomForms.StatusConstants.Working));
+                OldMessage = this.SetStatusMessage(new CustomForms.StatusMessage("Saving Canvas Configuration...", CustomForms.StatusConstants.Busy));
 
                 // Add declaration and comment
                 xmlData.AppendChild(xmlData.CreateXmlDeclaration("1.0", "", ""));
@@ -626,7 +626,7 @@ namespace VisualAnalog
         {
             if (!bvMain.Refreshing)
             {
-                this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Ready));
+                this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Normal));
                 bvMain.RefreshData(mode, 1);
                 return true;
             }
@@ -647,12 +647,12 @@ namespace VisualAnalog
             {
                 if (!bvMain.Refreshing)
                 {
-                    this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Ready));
+                    this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Normal));
                     this.Focus(); // bring to front
 
                     for (int i = 0; i < count; i++)
                     {
-                        bvMain.RefreshData(BlockView.RefreshConstants.OneTime, 1);
+                        bvMain.RefreshData(BlockView.RefreshConstants.Once, 1);
 
                         while (bvMain.Refreshing)
                         {
@@ -735,8 +735,8 @@ namespace VisualAnalog
 
         private void mnuUpdate_Click(object sender, EventArgs e)
         {
-            this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Ready));
-            bvMain.RefreshData(BlockView.RefreshConstants.OneTime, 1);
+            this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Normal));
+            bvMain.RefreshData(BlockView.RefreshConstants.Once, 1);
         }
         private void mnuUpdateCont_Click(object sender, EventArgs e)
         {
@@ -744,9 +744,9 @@ namespace VisualAnalog
             {
                 bvMain.StopRefresh();
             }
-            else if (bvMain.RefreshMode != BlockView.RefreshConstants.OneTime)
+            else if (bvMain.RefreshMode != BlockView.RefreshConstants.Once)
             {
-                this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Ready));
+                this.SetStatusMessage(new CustomForms.StatusMessage("Ready", CustomForms.StatusConstants.Normal));
                 bvMain.RefreshData(BlockView.RefreshConstants.Continuous, 1);
             }
         }
@@ -884,6 +884,8 @@ namespace VisualAnalog
             }
 
             this.bvMain.DrawToBitmap(bitmap, rect);
+            // Mono's DrawToBitmap leaves out the child controls (the blocks): they are painted over it.
+            DrawChildren(this.bvMain, bitmap, this.bvMain.PointToScreen(Point.Empty));
 
             // If this option is selected, the boundingRectangle represents a subset fo the entire canvas
             // that will be used (the blocks are contained within this rectangle)
@@ -895,6 +897,20 @@ namespace VisualAnalog
             this.WindowState = state;
 
             return bitmap;
+        }
+
+        private static void DrawChildren(Control parent, Bitmap bitmap, Point origin)
+        {
+            for (int i = parent.Controls.Count - 1; i >= 0; i--)
+            {
+                Control child = parent.Controls[i];
+                if (child.Visible)
+                {
+                    Point pt = child.PointToScreen(Point.Empty);
+                    child.DrawToBitmap(bitmap, new Rectangle(pt.X - origin.X, pt.Y - origin.Y, child.Width, child.Height));
+                    DrawChildren(child, bitmap, origin);
+                }
+            }
         }
 
         #region Frame globals

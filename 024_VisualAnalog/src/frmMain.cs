@@ -198,6 +198,9 @@ namespace VisualAnalog
             try
             {
                 InitializeComponent();
+                // As in frmCanvas: no font scaling at load (Mono's fonts are wider than the designer's),
+                // so the bounds kept in the cfg file come back the same at the next start.
+                AutoScaleMode = AutoScaleMode.None;
                 ToolStripLabelMsg status_label = new ToolStripLabelMsg();
                 pgrsBar = new ToolStripProgressBar();
                 frmIntro splash = new frmIntro();
@@ -208,7 +211,6 @@ namespace VisualAnalog
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 _device_finders = new ArrayList();
                 _disp_mode = DisplayMode.Expanded;
-                _small_height = Height - ClientSize.Height + fbTop.Height + sbMain.Height + mnuMain.Height;
 
                 if (!Ini.Load(ini_file))
                 {
@@ -276,7 +278,7 @@ namespace VisualAnalog
 
                 splash.Show();
                 splash.Refresh();
-                status_label.SetMessage(new StatusMessage("Ready", StatusConstants.Ready));
+                status_label.SetMessage(new StatusMessage("Ready", StatusConstants.Normal));
                 splash.SetMessage(new StatusMessage("Loading toolbar...", StatusConstants.Busy));
                 LoadToolButtons();
                 LoadUpdateButtons();
@@ -322,7 +324,7 @@ namespace VisualAnalog
                 _canvas_list = new FormList();
                 _sel_cvs_list = new FormList();
                 _cvs_btn_list = new FlatBar.FlatBarItemCollection();
-                _run_mode = BlockView.RefreshConstants.Idle;
+                _run_mode = BlockView.RefreshConstants.Unstarted;
                 _btn_update.Enabled = false;
                 _btn_update_cont.Enabled = false;
                 mnuCanvasProp.Enabled = false;
@@ -353,7 +355,7 @@ namespace VisualAnalog
                     mnuCheckUpdate.Visible = false;
                 }
 
-                splash.SetMessage(new StatusMessage("Ready", StatusConstants.Ready));
+                splash.SetMessage(new StatusMessage("Ready", StatusConstants.Normal));
                 splash.Close();
                 splash.Dispose();
 
@@ -900,6 +902,8 @@ namespace VisualAnalog
                     _disp_mode = mode;
                     WindowState = FormWindowState.Normal;
                     _last_exp_height = Height;
+                    // Measured on collapsing: Mono sizes the menu and status strips only once shown.
+                    _small_height = Height - ClientSize.Height + fbTop.Height + sbMain.Height + mnuMain.Height;
                     MaximizeBox = false;
                     FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
                     Height = _small_height;
@@ -968,8 +972,8 @@ namespace VisualAnalog
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            if (_run_mode == BlockView.RefreshConstants.Normal ||
-                _run_mode == BlockView.RefreshConstants.Single ||
+            if (_run_mode == BlockView.RefreshConstants.Once ||
+                _run_mode == BlockView.RefreshConstants.Continuous ||
                 _run_mode == BlockView.RefreshConstants.Continuous)
             {
                 MessageBox.Show(this, "You must stop updating before you can exit the program.", "VisualAnalog", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1643,7 +1647,7 @@ namespace VisualAnalog
                 FormList canvases = new FormList();
                 pgrsBar.Visible = true;
 
-                _SetRunMode(BlockView.RefreshConstants.Normal);
+                _SetRunMode(BlockView.RefreshConstants.Once);
                 foreach (frmCanvas form in _sel_cvs_list)
                 {
                     canvases.Add(form);
@@ -1651,7 +1655,7 @@ namespace VisualAnalog
 
                 foreach (frmCanvas form in canvases)
                 {
-                    form.Run(BlockView.RefreshConstants.Normal, 1);
+                    form.Run(BlockView.RefreshConstants.Once, 1);
                 }
                 _SetRunMode(BlockView.RefreshConstants.Stopped);
             }
@@ -1660,7 +1664,7 @@ namespace VisualAnalog
         private void mnuUpdateCont_Click(object sender, EventArgs e)
         {
             // If a continuous run is active, just request that it stops
-            if (_run_mode == BlockView.RefreshConstants.Single)
+            if (_run_mode == BlockView.RefreshConstants.Continuous)
             {
                 _stop_request = true;
             }
@@ -1672,7 +1676,7 @@ namespace VisualAnalog
                     FormList canvases = new FormList();
                     pgrsBar.Visible = true;
 
-                    _SetRunMode(BlockView.RefreshConstants.Single);
+                    _SetRunMode(BlockView.RefreshConstants.Continuous);
 
                     foreach (frmCanvas form in _sel_cvs_list)
                     {
@@ -1684,7 +1688,7 @@ namespace VisualAnalog
 
                     foreach (frmCanvas form in canvases)
                     {
-                        form.Run(BlockView.RefreshConstants.Normal, 1);
+                        form.Run(BlockView.RefreshConstants.Once, 1);
                     }
 
                     while (!_stop_request && repeat)
@@ -1698,7 +1702,7 @@ namespace VisualAnalog
                         {
                             if (form.AllowContinuous)
                             {
-                                form.Run(BlockView.RefreshConstants.Normal, 1);
+                                form.Run(BlockView.RefreshConstants.Once, 1);
                                 repeat = true;
                             }
                             if (_stop_request)
@@ -1720,13 +1724,13 @@ namespace VisualAnalog
 
             switch (mode)
             {
-                case BlockView.RefreshConstants.Normal:
+                case BlockView.RefreshConstants.Once:
                     _btn_update.Enabled = false;
                     _btn_update_cont.Enabled = false;
                     mnuCanvasProp.Enabled = false;
                     BlockView.FirstCapture = false;
                     break;
-                case BlockView.RefreshConstants.Single:
+                case BlockView.RefreshConstants.Continuous:
                     SetUpdateContImage(_btn_update_cont, 16);
                     mnuUpdateCont.Text = "&Stop Run";
                     _btn_update.Enabled = false;
@@ -1746,7 +1750,7 @@ namespace VisualAnalog
         // Stops a continuous run after an error if the user has chosen to
         private void stopContinuousCapture()
         {
-            if (_run_mode == BlockView.RefreshConstants.Single)
+            if (_run_mode == BlockView.RefreshConstants.Continuous)
             {
             	// only stop run if option is selected
                 if (userSettingsContainer.stopCaptureOnErrorm)
@@ -1920,8 +1924,8 @@ namespace VisualAnalog
         protected override void OnMDIChildFormClosing(MDIChildFormCancelEventArgs e)
         {
             // do not allow closing while a run is in progress
-            if (_run_mode == BlockView.RefreshConstants.Normal ||
-                _run_mode == BlockView.RefreshConstants.Single ||
+            if (_run_mode == BlockView.RefreshConstants.Once ||
+                _run_mode == BlockView.RefreshConstants.Continuous ||
                 _run_mode == BlockView.RefreshConstants.Continuous)
             {
                 MessageBox.Show(this, "You must stop updating before you can close the canvas.", "VisualAnalog", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -2073,7 +2077,7 @@ namespace VisualAnalog
                     }
                 }             
             }
-            _frm_startup.CurrentTab = NewProjectForm.Tabs.QuickStart;
+            _frm_startup.CurrentTab = NewProjectForm.Tabs.New;
             if (_frm_startup.ShowDialog(this) == DialogResult.OK)
             {
                 frmCanvas form = new frmCanvas(mStatusNotify);
@@ -2544,13 +2548,13 @@ namespace VisualAnalog
             // use the mode stored by userSettingsContainer to see what to print
             foreach (frmCanvas form in _canvas_list)
             {
-                if ((ActiveMdiChild == form && (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.topCanvas || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.visibleBlocs || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.allBlocs)) ||//form's visible or visible blocs
-                    (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.selectedCanvases && _sel_cvs_list.Contains(form) || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.allCanvases))//form's selected or all
+                if ((ActiveMdiChild == form && (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.ActiveCanvas || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.SelectedControl || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.SelectedArea)) ||//form's visible or visible blocs
+                    (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.AllSelectedCanvases && _sel_cvs_list.Contains(form) || userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.AllCanvases))//form's selected or all
                     {
                         //get the form as a picture
                     Bitmap resultBit;
                     //if it's set to get all the blocs 
-                    if (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.allBlocs) resultBit = form.getBitmap(true);
+                    if (userSettingsContainer.printModem == userSettingsContainer.printAreaOptions.SelectedArea) resultBit = form.getBitmap(true);
                     // else only the selected blocs
                     else resultBit = form.getBitmap(false);
                     _print_image = resultBit;
@@ -2636,7 +2640,7 @@ namespace VisualAnalog
                 }
                 // switch to printing tab.
                 _frm_options.OptionsTabControl.SelectedTab = _frm_options.PrintingPage;
-                if (userSettingsContainer.enableAreaSelWhileOptsOpenm) BlockView.SelectState = BlockView.SelectTypes.HighLighted;
+                if (userSettingsContainer.enableAreaSelWhileOptsOpenm) BlockView.SelectState = BlockView.SelectTypes.PrintSelect;
                 // Closingform is used because the focus goes to the child when clicking ok
                 _frm_options.FormClosing += doPrinting;
             }

@@ -582,7 +582,7 @@ namespace VisualAnalog
             }
             else
             {
-                BaseBlockControls.userSettingsContainer.printModem = BaseBlockControls.userSettingsContainer.printAreaOptions.SelectedBlocks;
+                BaseBlockControls.userSettingsContainer.printModem = BaseBlockControls.userSettingsContainer.printAreaOptions.SelectedControl;
             }
             base.NotifySettingsChanged();
         }

@@ -28,17 +28,16 @@ namespace VisualAnalog.Tests
         {
             string ini = Path.GetTempFileName();
             File.WriteAllText(ini, string.Format(IniText, ini));
-            Environment.SetEnvironmentVariable("VA_SIM_BOARD", setting);
-            Environment.SetEnvironmentVariable("VA_SIM_TONE", "10,100,16,twos,-1");
             try
             {
-                Assert.True(Ini.Load(ini));
-                test();
+                TestBlocks.WithSimBoard(setting, "10,100,16,twos,-1", () =>
+                {
+                    Assert.True(Ini.Load(ini));
+                    test();
+                });
             }
             finally
             {
-                Environment.SetEnvironmentVariable("VA_SIM_BOARD", null);
-                Environment.SetEnvironmentVariable("VA_SIM_TONE", null);
                 File.Delete(ini);
             }
         }
@@ -75,8 +74,7 @@ namespace VisualAnalog.Tests
                 // two's complement 16-bit codes; 10 MHz at 100 MSPS
                 double[] x = wave.Data.Select(v => (double)(short)(int)v).ToArray();
                 Assert.Equal(4096, x.Length);
-                int peak = Enumerable.Range(1, x.Length / 2 - 1).OrderByDescending(bin => Power(x, bin)).First();
-                Assert.InRange(peak, 0.1 * x.Length - 1, 0.1 * x.Length + 1);
+                Assert.InRange(TestBlocks.PeakBin(x), 0.1 * x.Length - 1, 0.1 * x.Length + 1);
 
                 block.OpModeID = (int)OperationModeID.Histogram;
                 block.HistSize = 1 << 16;
@@ -115,34 +113,17 @@ namespace VisualAnalog.Tests
             Assert.Equal("Label", shown["StandardADC"]);
         }
 
-        public class WaveSource : SourceBlock
-        {
-            public override WireData GetOutputData(int Index)
-            {
-                double[] v = Enumerable.Range(0, 1024).Select(k => 0.9 * Math.Sin(2 * Math.PI * 31 * k / 1024)).ToArray();
-                return new WD_WaveformReal(v, 100e6);
-            }
-            public override Type GetOutputDataType(int Index) { return typeof(WD_WaveformReal); }
-            public override bool GetOutputDataReady(int Index) { return true; }
-            public override bool ProcessData() { return true; }
-        }
-
         [Fact]
         public void ModelBlockQuantisesItsInputWithTheShippedModel()
         {
             using (Form form = new Form())
             {
-                BlockView view = new BlockView();
-                view.SetNotify(new StatusBarPanelMsg());
-                form.Controls.Add(view);
-                form.Show();
-                WaveSource src = new WaveSource();
+                BlockView view = TestBlocks.Canvas(form);
+                double[] v = Enumerable.Range(0, 1024).Select(k => 0.9 * Math.Sin(2 * Math.PI * 31 * k / 1024)).ToArray();
                 PB_ADCModel model = new PB_ADCModel();
-                view.Blocks.Add(src, 40, 40);
-                view.Blocks.Add(model, 200, 40);
+                TestBlocks.Chain(view, new DataSource(new WD_WaveformReal(v, 100e6)), model);
                 model.ModelFile = Path.Combine(Path.GetDirectoryName(typeof(PB_ADCModel).Assembly.Location), "Models", "ADC", "Ideal12BitADC.adc");
                 Assert.True(model.Imported);
-                Assert.True(view.Connect(src, 0, model, 0));
                 view.RefreshData(BlockView.RefreshConstants.Once, 1);
 
                 // 12-bit two's complement codes of a 0.9 V sine on a 2 V p-p range
@@ -161,10 +142,7 @@ namespace VisualAnalog.Tests
             {
                 using (Form form = new Form())
                 {
-                    BlockView view = new BlockView();
-                    view.SetNotify(new StatusBarPanelMsg());
-                    form.Controls.Add(view);
-                    form.Show();
+                    BlockView view = TestBlocks.Canvas(form);
                     SB_FIFO4x fifo = new SB_FIFO4x();
                     view.Blocks.Add(fifo, 40, 40);
                     view.RefreshData(BlockView.RefreshConstants.Once, 1);
@@ -174,8 +152,7 @@ namespace VisualAnalog.Tests
                     Assert.True(wave.DataReady);
                     double[] x = wave.Data.Select(v => (double)(short)(int)v).ToArray();
                     Assert.Equal(1024, x.Length);
-                    int peak = Enumerable.Range(1, x.Length / 2 - 1).OrderByDescending(bin => Power(x, bin)).First();
-                    Assert.InRange(peak, 0.1 * x.Length - 1, 0.1 * x.Length + 1);
+                    Assert.InRange(TestBlocks.PeakBin(x), 0.1 * x.Length - 1, 0.1 * x.Length + 1);
                 }
             });
         }
@@ -195,17 +172,6 @@ namespace VisualAnalog.Tests
         public void SixteenBitWordsParseLittleEndian()
         {
             Assert.Equal(new[] { 0x1234, 0xFFFF, 0x0080 }, new Parser().Parse16(new byte[] { 0x34, 0x12, 0xFF, 0xFF, 0x80, 0x00 }));
-        }
-
-        private static double Power(double[] x, int bin)
-        {
-            double re = 0, im = 0;
-            for (int k = 0; k < x.Length; k++)
-            {
-                re += x[k] * Math.Cos(2 * Math.PI * bin * k / x.Length);
-                im += x[k] * Math.Sin(2 * Math.PI * bin * k / x.Length);
-            }
-            return re * re + im * im;
         }
     }
 }

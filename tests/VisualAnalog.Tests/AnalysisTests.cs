@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
 using Collections;
-using CustomForms;
 using DataAnalysis;
 using DataAnalysis.Blocks;
 using RALDAREN.App;
@@ -17,15 +16,6 @@ namespace VisualAnalog.Tests
 	/// <summary>The analysis blocks (014) and their analyses (015): a source feeds an analysis block on a canvas.</summary>
 	public class AnalysisTests
 	{
-		public class DataSource : SourceBlock
-		{
-			public WireData Out;
-			public override WireData GetOutputData(int Index) { return Out; }
-			public override Type GetOutputDataType(int Index) { return Out.GetType(); }
-			public override bool GetOutputDataReady(int Index) { return true; }
-			public override bool ProcessData() { return true; }
-		}
-
 		/// <summary>A calculator for the ini's fft_calc_list, which the FFT analysis needs at least one of.</summary>
 		public class ListedCalc : FrequencyBandCalculator
 		{
@@ -36,15 +26,8 @@ namespace VisualAnalog.Tests
 		{
 			using (Form form = new Form())
 			{
-				BlockView view = new BlockView();
-				view.Dock = DockStyle.Fill;
-				view.SetNotify(new StatusBarPanelMsg());
-				form.Controls.Add(view);
-				form.Show();
-				DataSource src = new DataSource { Out = input };
-				view.Blocks.Add(src, 40, 40);
-				view.Blocks.Add(block, 220, 40);
-				Assert.True(view.Connect(src, 0, block, 0));
+				BlockView view = TestBlocks.Canvas(form);
+				TestBlocks.Chain(view, new DataSource(input), block);
 				view.RefreshData(BlockView.RefreshConstants.Once, 1);
 				WD_DataAnalysis result = (WD_DataAnalysis)block.GetOutputData(0);
 				Assert.True(result.DataReady);

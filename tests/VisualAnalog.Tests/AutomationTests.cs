@@ -1,75 +1,59 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Xml;
-using RALDAREN.Scripting;
 using Xunit;
 
 namespace VisualAnalog.Tests
 {
-    // The automation server (issue 12): XMLScriptManager behind a TcpScriptServer on loopback.
-    // TODO when 024 builds: the same through frmMain (Globals.OpenAs, Canvas.Run, a block's result).
+    // The automation server (issue 12): the program's XMLScriptManager behind its TcpScriptServer on
+    // loopback, with frmMain as "Globals" and the open canvases and their blocks as script objects.
     public class AutomationTests
     {
-        private class Block : IScriptable
+        private static XmlElement Xml(string reply)
         {
-            public string Name { get; set; }
-            public string Description { get; set; }
-            public double Gain { [Scriptable(Name = "GetGain")] get; [Scriptable(Name = "SetGain")] set; }
-            [Scriptable(Description = "Results.")]
-            public double[] GetResults(int size = 2) { return new double[size]; }
-        }
-
-        private class Canvas : IScriptable, IScriptableProvider
-        {
-            public string Name { get; set; }
-            public string Description { get; set; }
-            public Block Graph = new Block { Name = "Graph1" };
-            public IScriptable[] ScriptItems { get { return new IScriptable[] { Graph, null }; } }
-            [Scriptable]
-            public int RunCount(int count) { Graph.Gain *= count; return 1; }
-        }
-
-        private static XmlElement Ask(StreamReader reader, StreamWriter writer, string request)
-        {
-            writer.WriteLine(request);
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(reader.ReadLine());
+            doc.LoadXml(reply);
             return doc.DocumentElement;
         }
 
         [Fact]
-        public void ClientOnLoopbackListsCallsAndGetsErrors()
+        public void ClientOnLoopbackOpensRunsAndReadsACanvas()
         {
-            XMLScriptManager manager = new XMLScriptManager("VisualAnalog", "Automation", "1.0");
-            Canvas canvas = new Canvas { Name = "Canvas1" };
-            manager.Config.AddObject(canvas);
-            TcpScriptServer server = new TcpScriptServer("127.0.0.1", 55101, manager);
-            Assert.True(server.Activate());
+            string file = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/Templates/SingleToneFFTData.vac"));
+            Process program = ProgramTests.StartProgram("");
             try
             {
-                using (TcpClient client = new TcpClient("127.0.0.1", 55101))
+                using (TcpClient client = ProgramTests.Connect(program))
                 {
-                    StreamReader reader = new StreamReader(client.GetStream());
-                    StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
-                    XmlElement list = Ask(reader, writer, "<list/>");
-                    Assert.Equal("Canvas1.Graph1", ((XmlElement)list.SelectSingleNode("object[member/@name='SetGain']")).GetAttribute("name"));
-                    Assert.Equal("Results.", list.SelectSingleNode("object/member[@name='GetResults']/@description").Value);
-                    Assert.Equal("<result type=\"Void\"></result>", Ask(reader, writer, "<call object=\"Canvas1.Graph1\" member=\"SetGain\"><arg>2.5</arg></call>").OuterXml);
-                    Assert.Equal("1", Ask(reader, writer, "<call object=\"Canvas1\" member=\"RunCount\"><arg>3</arg></call>").InnerText);
-                    Assert.Equal("7.5", Ask(reader, writer, "<call object=\"Canvas1.Graph1\" member=\"GetGain\"/>").InnerText);
-                    Assert.Equal(3, Ask(reader, writer, "<call object=\"Canvas1.Graph1\" member=\"GetResults\"><arg>3</arg></call>").SelectNodes("item").Count);
-                    Assert.Equal("error", Ask(reader, writer, "<call object=\"Canvas1\" member=\"Open\"/>").Name);
-                    Assert.Equal("error", Ask(reader, writer, "<call object=\"Canvas2\" member=\"RunCount\"><arg>1</arg></call>").Name);
-                    Assert.Contains("count", Ask(reader, writer, "<call object=\"Canvas1\" member=\"RunCount\"><arg>x</arg></call>").InnerText);
-                    Assert.Equal("2", Ask(reader, writer, "<call object=\"Canvas1.Graph1\" member=\"GetResults\"/>").SelectNodes("item").Count.ToString());
+                    Func<string, string> call = ProgramTests.Client(client);
+                    XmlElement list = Xml(call("<list/>"));
+                    Assert.NotNull(list.SelectSingleNode("object[@name='Globals']/member[@name='OpenAs']/param[@name='file_name']"));
+                    Assert.Equal("<result type=\"Void\"></result>", call("<call object=\"Globals\" member=\"OpenAs\"><arg>Tone</arg><arg>" + file + "</arg></call>"));
+                    list = Xml(call("<list/>"));
+                    Assert.NotNull(list.SelectSingleNode("object[@name='Tone']/member[@name='RunCount']"));
+                    Assert.NotNull(list.SelectSingleNode("object[@name='Tone.DataGrid1']/member[@name='GetResults']"));
+
+                    // a 20 MHz tone at 100 MSPS, 1024 points, lands in FFT bin 205 (coherent: 20.01953 MHz)
+                    call("<call object=\"Tone.ToneGenerator1\" member=\"AddTone\"><arg>20000000</arg><arg>0</arg><arg>0</arg></call>");
+                    Assert.Equal("1", Xml(call("<call object=\"Tone\" member=\"RunCount\"><arg>1</arg></call>")).InnerText);
+                    double[] fft = Xml(call("<call object=\"Tone.DataGrid1\" member=\"GetResults\"/>")).SelectNodes("item").Cast<XmlNode>()
+                        .Select(item => double.Parse(item.InnerText, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Assert.Equal(2048, fft.Length);
+                    double[] power = Enumerable.Range(0, 512).Select(k => fft[2 * k] * fft[2 * k] + fft[2 * k + 1] * fft[2 * k + 1]).ToArray();
+                    Assert.Contains(205, Enumerable.Range(0, 512).OrderByDescending(k => power[k]).Take(2));
+
+                    Assert.Equal("error", Xml(call("<call object=\"Tone\" member=\"Rewind\"/>")).Name);
+                    Assert.Equal("error", Xml(call("<call object=\"Canvas9\" member=\"Run\"/>")).Name);
+                    Assert.Contains("count", Xml(call("<call object=\"Tone\" member=\"RunCount\"><arg>x</arg></call>")).InnerText);
                 }
-                Assert.True(server.Deactivate());
-                Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 55101));
-                Assert.True(server.Activate());
             }
             finally
             {
-                server.Deactivate();
+                program.Kill();
+                program.WaitForExit();
             }
         }
     }

@@ -18,29 +18,18 @@ namespace VisualAnalog.Tests
             string winUsb = Path.Combine(Environment.SystemDirectory, "winusb.dll");
             bool placed = !File.Exists(winUsb);
             if (placed) File.WriteAllBytes(winUsb, new byte[0]);
-            Environment.SetEnvironmentVariable("VA_SIM_BOARD", setting);
-            Environment.SetEnvironmentVariable("VA_SIM_TONE", "10,100,14,twos,-1");
             try
             {
-                HadBoard.FindBoards();
-                test();
+                TestBlocks.WithSimBoard(setting, "10,100,14,twos,-1", () =>
+                {
+                    HadBoard.FindBoards();
+                    test();
+                });
             }
             finally
             {
-                Environment.SetEnvironmentVariable("VA_SIM_BOARD", null);
-                Environment.SetEnvironmentVariable("VA_SIM_TONE", null);
                 if (placed) File.Delete(winUsb);
             }
-        }
-
-        [Fact]
-        public void FindsNoBoardWithoutSetting()
-        {
-            WithBoard(null, () =>
-            {
-                Assert.Equal(0, HadBoard.BoardCount);
-                Assert.Null(HadBoard.Board);
-            });
         }
 
         [Theory]
@@ -72,21 +61,9 @@ namespace VisualAnalog.Tests
                 Assert.Equal(n, words.Length);
                 // 14-bit two's complement in the low bits of each word, tone 10 MHz at 100 MSPS, -1 dBFS.
                 double[] x = words.Select(w => (double)((short)(w << 2) >> 2)).ToArray();
-                int peak = Enumerable.Range(1, n / 2 - 1).OrderByDescending(bin => Power(x, bin)).First();
-                Assert.InRange(peak, 10.0 / 100 * n - 1, 10.0 / 100 * n + 1);
+                Assert.InRange(TestBlocks.PeakBin(x), 10.0 / 100 * n - 1, 10.0 / 100 * n + 1);
                 Assert.InRange(x.Max(), 0.89 * 8191 - 10, 0.892 * 8191);
             });
-        }
-
-        private static double Power(double[] x, int bin)
-        {
-            double re = 0, im = 0;
-            for (int k = 0; k < x.Length; k++)
-            {
-                re += x[k] * Math.Cos(2 * Math.PI * bin * k / x.Length);
-                im += x[k] * Math.Sin(2 * Math.PI * bin * k / x.Length);
-            }
-            return re * re + im * im;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
-using CustomForms;
 using WireDataTypes;
 using Xunit;
 
@@ -39,16 +38,6 @@ namespace VisualAnalog.Tests
 			public override bool CheckInputDataType(int Index, Type DataType) { return DataType == typeof(WD_Double); }
 		}
 
-		static BlockView NewCanvas(Form form)
-		{
-			BlockView view = new BlockView();
-			view.Dock = DockStyle.Fill;
-			view.SetNotify(new StatusBarPanelMsg());
-			form.Controls.Add(view);
-			form.Show();
-			return view;
-		}
-
 		static PortNode.NodeConnectState InState(BaseBlock block) { return ((IBlockInput)block).Node(0).ConnectState; }
 
 		[Fact]
@@ -56,7 +45,7 @@ namespace VisualAnalog.Tests
 		{
 			using (Form form = new Form())
 			{
-				BlockView view = NewCanvas(form);
+				BlockView view = TestBlocks.Canvas(form);
 				WaveSource src = new WaveSource(), src2 = new WaveSource();
 				WaveProcess a = new WaveProcess(), b = new WaveProcess(), c = new WaveProcess();
 				NumberResults numbers = new NumberResults();
@@ -86,7 +75,7 @@ namespace VisualAnalog.Tests
 			using (Form form = new Form())
 			using (Form form2 = new Form())
 			{
-				BlockView view = NewCanvas(form);
+				BlockView view = TestBlocks.Canvas(form);
 				WaveResults res = new WaveResults(); WaveProcess proc = new WaveProcess(); WaveSource src = new WaveSource();
 				// added last-to-first, so list order is the reverse of the data flow
 				view.Blocks.Add(res, 400, 40); view.Blocks.Add(proc, 220, 40); view.Blocks.Add(src, 40, 40);
@@ -96,7 +85,7 @@ namespace VisualAnalog.Tests
 				XmlElement root = (XmlElement)doc.AppendChild(doc.CreateElement("canvas"));
 				Assert.True(view.SaveConfig(doc, root));
 
-				BlockView loaded = NewCanvas(form2);
+				BlockView loaded = TestBlocks.Canvas(form2);
 				Assert.True(loaded.LoadConfig(doc, root));
 				Assert.Equal(3, loaded.Blocks.Count);
 				for (int i = 0; i < 3; i++)

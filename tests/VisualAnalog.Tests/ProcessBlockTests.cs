@@ -13,23 +13,6 @@ namespace VisualAnalog.Tests
     // in order as a canvas refresh runs them, with a results block reading what reaches it.
     public class ProcessBlockTests
     {
-        class Feed : SourceBlock
-        {
-            public WireData Out;
-            public Feed(WireData data) { Out = data; }
-            public override WireData GetOutputData(int Index) { return Out; }
-            public override Type GetOutputDataType(int Index) { return Out.GetType(); }
-            public override bool GetOutputDataReady(int Index) { return Out.DataReady; }
-            public override System.Drawing.Color GetOutputDataColor(int Index) { return Out.WireColor; }
-        }
-
-        class Probe : ResultsBlock
-        {
-            public double[] Data;
-            public override bool CheckInputDataType(int Index, Type DataType) { return true; }
-            public override bool ProcessData() { Data = ((WD_Array)pnlInput.Node(0).Data).Data; return true; }
-        }
-
         static T Up<T>(T block) where T : BaseBlock { IntPtr h = block.Handle; block.SetNotify(new CustomForms.StatusBarPanelMsg()); return block; }
 
         static void Join(BaseBlock from, int output, BaseBlock to, int input)
@@ -51,7 +34,7 @@ namespace VisualAnalog.Tests
             Assert.True(block.LoadConfig(doc, e));
         }
 
-        static Feed Source(WD_Samples data) { return Up(new Feed(data)); }
+        static DataSource Source(WD_Samples data) { return Up(new DataSource(data)); }
 
         [Fact]
         public void ToneGivesItsFftPeakAtItsBinAndIfftGivesTheSamplesBack()
@@ -78,7 +61,7 @@ namespace VisualAnalog.Tests
         public void WindowShapesTheWaveform()
         {
             double[] ones = Enumerable.Repeat(1.0, 64).ToArray();
-            Feed feed = Source(new WD_WaveformReal(ones, 100));
+            DataSource feed = Source(new WD_WaveformReal(ones, 100));
             PB_Window window = Up(new PB_Window());
             Probe probe = Up(new Probe());
             Join(feed, 0, window, 0); Join(window, 0, probe, 0);
@@ -93,7 +76,7 @@ namespace VisualAnalog.Tests
         [Fact]
         public void FormattersTurnCodesIntoValues()
         {
-            Feed feed = Source(new WD_WaveformReal(new double[] { 0, 127, 128, 255 }, 100));
+            DataSource feed = Source(new WD_WaveformReal(new double[] { 0, 127, 128, 255 }, 100));
             PB_InputFormatter input = Up(new PB_InputFormatter());
             PB_OutputFormatter output = Up(new PB_OutputFormatter());
             Probe probe = Up(new Probe());
@@ -109,7 +92,7 @@ namespace VisualAnalog.Tests
         [Fact]
         public void BitBlocksUseTheNumberFormatsConversions()
         {
-            Feed feed = Source(new WD_WaveformReal(new double[] { 1, 4 }, 100));
+            DataSource feed = Source(new WD_WaveformReal(new double[] { 1, 4 }, 100));
             PB_BitProcessor proc = Up(new PB_BitProcessor());
             PB_BitShifter shift = Up(new PB_BitShifter());
             Probe probe = Up(new Probe());
@@ -126,7 +109,7 @@ namespace VisualAnalog.Tests
         {
             double[] iq = new double[32];
             for (int n = 0; n < 16; n++) { iq[2 * n] = n; iq[2 * n + 1] = 100 + n; }
-            Feed feed = Source(new WD_WaveformComplex(iq, 100));
+            DataSource feed = Source(new WD_WaveformComplex(iq, 100));
             PB_ComplexSplitter split = Up(new PB_ComplexSplitter());
             PB_ComplexMerger merge = Up(new PB_ComplexMerger());
             PB_Decimation dec = Up(new PB_Decimation());
@@ -145,7 +128,7 @@ namespace VisualAnalog.Tests
         [Fact]
         public void ArrayAndScalarMathUseTheTaggedRoutines()
         {
-            Feed a = Source(new WD_WaveformReal(new double[] { 1, 2, 3 }, 100)), b = Source(new WD_WaveformReal(new double[] { 10, 20, 30 }, 100));
+            DataSource a = Source(new WD_WaveformReal(new double[] { 1, 2, 3 }, 100)), b = Source(new WD_WaveformReal(new double[] { 10, 20, 30 }, 100));
             PB_MathArrays sum = Up(new PB_MathArrays());
             PB_MathArrayScalar scale = Up(new PB_MathArrayScalar());
             Probe probe = Up(new Probe());
@@ -160,7 +143,7 @@ namespace VisualAnalog.Tests
         public void AverageAndPeakHoldRunOverRefreshes()
         {
             WD_WaveformReal data = new WD_WaveformReal(new double[] { 2, -4 }, 100);
-            Feed feed = Source(data);
+            DataSource feed = Source(data);
             PB_Router router = Up(new PB_Router());
             PB_RunAvg avg = Up(new PB_RunAvg());
             PB_PeakHold peak = Up(new PB_PeakHold());
@@ -177,13 +160,33 @@ namespace VisualAnalog.Tests
         [Fact]
         public void ModelBlockQuantisesToTheModelBits()
         {
-            Feed feed = Source(new WD_WaveformReal(new double[] { -1.5, -1, -0.25, 0, 0.3, 0.5, 0.9999, 1.2 }, 100));
+            DataSource feed = Source(new WD_WaveformReal(new double[] { -1.5, -1, -0.25, 0, 0.3, 0.5, 0.9999, 1.2 }, 100));
             PB_GenModel model = Up(new PB_GenModel());
             Probe probe = Up(new Probe());
             model.CreateModel(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ADC", "Ideal12BitADC.adc"));
             Join(feed, 0, model, 0); Join(model, 0, probe, 0);
             Run(feed, model, probe);
             Assert.Equal(new double[] { -2048, -2048, -512, 0, 614, 1024, 2047, 2047 }, probe.Data);
+        }
+
+        [Fact]
+        public void ToneLoadedIntoAShownCanvasKeepsItsSettingsAndRuns()
+        {
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                BlockView view = TestBlocks.Canvas(form);
+                XmlDocument doc = new XmlDocument(), doc2 = new XmlDocument();
+                XmlElement saved = (XmlElement)doc.AppendChild(doc.CreateElement("Block")), resaved = (XmlElement)doc2.AppendChild(doc2.CreateElement("Block"));
+                new SB_ToneGenerator().SaveConfig(doc, saved);
+                // as BlockList.LoadConfig does: load, then add to the canvas
+                SB_ToneGenerator gen = new SB_ToneGenerator();
+                Assert.True(gen.LoadConfig(doc, saved));
+                view.Blocks.Add(gen, 40, 40);
+                view.RefreshData(BlockView.RefreshConstants.Once, 1);
+                gen.SaveConfig(doc2, resaved);
+                Assert.Equal(saved.InnerXml, resaved.InnerXml);
+                Assert.InRange(TestBlocks.PeakBin(((WD_Samples)gen.GetOutputData(0)).Data), 101, 104);
+            }
         }
     }
 }

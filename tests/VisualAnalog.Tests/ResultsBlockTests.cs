@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
-using CustomForms;
 using CustomIO;
 using ResultsBlockControls;
 using WireDataTypes;
@@ -15,24 +14,10 @@ namespace VisualAnalog.Tests
 	/// <summary>The result blocks (022) fed from a source on a canvas, as the program joins them.</summary>
 	public class ResultsBlockTests
 	{
-		public class DataSource : SourceBlock
-		{
-			public WireData Data;
-			public int Runs;
-			public override WireData GetOutputData(int Index) { return Data; }
-			public override Type GetOutputDataType(int Index) { return Data.GetType(); }
-			public override bool GetOutputDataReady(int Index) { return true; }
-			public override bool ProcessData() { Runs++; return true; }
-		}
-
 		static BlockView Canvas(Form form, BaseBlock block, params WireData[] inputs)
 		{
-			BlockView view = new BlockView();
-			view.Dock = DockStyle.Fill;
-			view.SetNotify(new StatusBarPanelMsg());
 			form.Size = new System.Drawing.Size(900, 700);
-			form.Controls.Add(view);
-			form.Show();
+			BlockView view = TestBlocks.Canvas(form);
 			// sources first: Connect leaves the refresh order as the blocks were added
 			DataSource[] srcs = new DataSource[inputs.Length];
 			for (int i = 0; i < inputs.Length; i++)

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using RALDAREN.Signal;
 using RALDAREN.Signal.Analysis;
 using RALDAREN.Signal.Capture;
-using RALDAREN.Signal.Simulation;
 using Xunit;
 
 namespace VisualAnalog.Tests
@@ -27,36 +25,6 @@ namespace VisualAnalog.Tests
             Assert.Equal(256, adianalysis.FrequencyToBin(1, -25e6, 1024, fs));
             Assert.Equal(25e6, adianalysis.BinToFrequency(1, 768, 1024, fs), 3);
             Assert.Equal(new[] { 0, 512, 1023 }, new[] { adianalysis.LimitBin(0, -5, 1024), adianalysis.LimitBin(0, 1024, 1024), adianalysis.LimitBin(1, 1024, 1024) });
-        }
-
-        [Fact]
-        public void FftMetricsOfAToneWithHarmonicSpurAndNoise()
-        {
-            // 0.5 tone at bin 101, harmonic 0.005 (-40 dBc) at 202, spur 0.01 (-34 dBc) at 300,
-            // noise sigma 1e-4: SNR = 0.25 / (2 * 1e-8) = 71 dB.
-            int n = 1024;
-            double fs = 1e6;
-            Random rnd = new Random(1);
-            double[] x = Enumerable.Range(0, n).Select(i => 0.5 * Math.Sin(2 * Math.PI * 101 * i / n) + 0.005 * Math.Sin(2 * Math.PI * 202 * i / n)
-                + 0.01 * Math.Sin(2 * Math.PI * 300 * i / n) + 1e-4 * Math.Sqrt(-2 * Math.Log(1 - rnd.NextDouble())) * Math.Cos(2 * Math.PI * rnd.NextDouble())).ToArray();
-            double[] p = PowerSpectrum(x);
-            BinGroup[] none = new BinGroup[1];
-
-            BinGroup fund = adianalysis.FundamentalBins(ref p[0], n, 0, 3, fs, ref none[0], 0);
-            Assert.Equal(101, fund.BinLoc);
-            BinGroup[] groups = { adianalysis.FrequencyBins(ref p[0], n, 0, 3, fs, 0), fund,
-                adianalysis.FrequencyBins(ref p[0], n, 0, 3, fs, adianalysis.AliasFrequency(0, 2 * fund.Frequency, fs)) };
-            BinGroup spur = adianalysis.WorstOtherBins(ref p[0], n, 0, 3, fs, 0, n / 2, ref groups[0], 3);
-            Assert.Equal(300, spur.BinLoc);
-            groups = groups.Concat(new[] { spur }).ToArray();
-
-            NoiseCalc nc = adianalysis.CalculateNoise(ref p[0], 0, adianalysis.LimitBin(0, n, n), ref groups[0], 4);
-            adianalysis.Power(ref p[0], ref groups[1], nc.AvgBinNoise);
-            adianalysis.Power(ref p[0], ref groups[2], nc.AvgBinNoise);
-            Assert.InRange(10 * Math.Log10(adianalysis.NcSNR(ref nc, groups[1].Power)), 70, 72);
-            Assert.InRange(10 * Math.Log10(adianalysis.THD(ref groups[2], 1) / groups[1].Power), -40.5, -39.5);
-            // With only DC and the tone masked, the spur (not the smaller harmonic) sets SFDR.
-            Assert.InRange(10 * Math.Log10(adianalysis.SFDR(ref p[0], 0, n / 2, ref groups[0], 2, groups[1].Power, nc.AvgBinNoise, 3)), 33.5, 34.5);
         }
 
         [Fact]
@@ -124,38 +92,6 @@ namespace VisualAnalog.Tests
 
             capture.Headers.Add(new SignalHeader("x", 30, 8));
             Assert.Throws<SignalException>(() => capture.CaptureSignalData());
-        }
-
-        [Fact]
-        public void AdcModelQuantisesToTheModelResolution()
-        {
-            GenericSimulation model = new GenericSimulation(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ADC", "Ideal12BitADC.adc"));
-            int bits = int.Parse(model.ModelProperties["settings", "nbits"].Value);
-            double range = double.Parse(model.ModelProperties["settings", "range"].Value, System.Globalization.CultureInfo.InvariantCulture);
-            // A ramp over 1.2 times the input range.
-            double[] x = Enumerable.Range(0, 1000).Select(i => (i - 500) * 1.2 * range / 1000).ToArray();
-            double fclk = 0, dt = 0;
-            double[] codes = (double[])model.Run(new AnalogData(new SignalHeader("in", 0, x.Length), x, SignalFormat.Real, 50e6), ref fclk, ref dt).Data;
-            Assert.Equal(50e6, fclk);
-            Assert.Equal(x.Select(v => Math.Max(-(1 << (bits - 1)), Math.Min((1 << (bits - 1)) - 1, Math.Round(v / range * (1 << bits))))), codes);
-            model.Dispose();
-        }
-
-        static double[] PowerSpectrum(double[] x)
-        {
-            int n = x.Length;
-            double[] p = new double[n];
-            for (int k = 0; k < n; k++)
-            {
-                double re = 0, im = 0;
-                for (int i = 0; i < n; i++)
-                {
-                    re += x[i] * Math.Cos(2 * Math.PI * k * i / n);
-                    im -= x[i] * Math.Sin(2 * Math.PI * k * i / n);
-                }
-                p[k] = (re * re + im * im) * 4 / ((double)n * n);
-            }
-            return p;
         }
 
         class TwoSourceCapture : DataCaptureBase

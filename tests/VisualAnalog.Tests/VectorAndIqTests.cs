@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
-using CustomForms;
 using DortaTor.Vector.Blocks;
 using H.Blocks;
 using WireDataTypes;
@@ -15,42 +14,16 @@ namespace VisualAnalog.Tests
 	/// <summary>The vector generator (005, DortaTor.Vector.Common) and the I/Q corrections (018) on a canvas.</summary>
 	public class VectorAndIqTests
 	{
-		public class IqSource : SourceBlock
-		{
-			public double[] Data;
-			public override WireData GetOutputData(int Index) { return new WD_WaveformComplex(Data, 1); }
-			public override Type GetOutputDataType(int Index) { return typeof(WD_WaveformComplex); }
-			public override bool GetOutputDataReady(int Index) { return true; }
-			public override bool ProcessData() { return true; }
-		}
-
-		public class Catch : ResultsBlock
-		{
-			public WD_Samples Data;
-			public override bool CheckInputDataType(int Index, Type DataType) { return true; }
-			public override bool ProcessData() { Data = (WD_Samples)pnlInput.Node(0).Data; return true; }
-		}
-
 		/// <summary>Runs block -> catcher once on a canvas and returns what arrived.</summary>
 		static WD_Samples Run(BaseBlock source, BaseBlock process)
 		{
 			using (Form form = new Form())
 			{
-				BlockView view = new BlockView();
-				view.Dock = DockStyle.Fill;
-				view.SetNotify(new StatusBarPanelMsg());
-				form.Controls.Add(view);
-				form.Show();
-				// added in flow order: Connect alone does not rebuild the refresh order
-				Catch sink = new Catch();
-				view.Blocks.Add(source, 20, 20);
-				if (process != null)
-					view.Blocks.Add(process, 200, 20);
-				view.Blocks.Add(sink, 400, 20);
-				Assert.True(process == null || view.Connect(source, 0, process, 0));
-				Assert.True(view.Connect(process ?? source, 0, sink, 0));
+				BlockView view = TestBlocks.Canvas(form);
+				Probe sink = new Probe();
+				TestBlocks.Chain(view, process == null ? new[] { source, sink } : new[] { source, process, sink });
 				view.RefreshData(BlockView.RefreshConstants.Once, 1);
-				return sink.Data;
+				return (WD_Samples)sink.Input;
 			}
 		}
 
@@ -106,11 +79,11 @@ namespace VisualAnalog.Tests
 		public void DcCorrectionRemovesTheOffsetOfIAndQ()
 		{
 			int n = 256;
-			IqSource src = new IqSource { Data = Iq(k => Math.Cos(0.1 * k) + 0.5, k => Math.Sin(0.1 * k) - 0.25, n) };
-			double[] output = Run(src, new PB_DC_Corr()).Data;
+			double[] input = Iq(k => Math.Cos(0.1 * k) + 0.5, k => Math.Sin(0.1 * k) - 0.25, n);
+			double[] output = Run(new DataSource(new WD_WaveformComplex(input, 1)), new PB_DC_Corr()).Data;
 			Assert.Equal(0, Mean(output, (i, q) => i), 9);
 			Assert.Equal(0, Mean(output, (i, q) => q), 9);
-			Assert.Equal(src.Data[0] - Mean(src.Data, (i, q) => i), output[0], 9);
+			Assert.Equal(input[0] - Mean(input, (i, q) => i), output[0], 9);
 		}
 
 		[Fact]
@@ -119,11 +92,11 @@ namespace VisualAnalog.Tests
 			// Q 20% too strong and 10 degrees off quadrature
 			int n = 1024;
 			double phi = 10 * Math.PI / 180;
-			IqSource src = new IqSource { Data = Iq(k => Math.Cos(2 * Math.PI * 37 * k / n), k => 1.2 * Math.Sin(2 * Math.PI * 37 * k / n + phi), n) };
-			double[] output = Run(src, new PB_QEC()).Data;
+			double[] input = Iq(k => Math.Cos(2 * Math.PI * 37 * k / n), k => 1.2 * Math.Sin(2 * Math.PI * 37 * k / n + phi), n);
+			double[] output = Run(new DataSource(new WD_WaveformComplex(input, 1)), new PB_QEC()).Data;
 			Assert.Equal(0, Mean(output, (i, q) => i * q), 9);
 			Assert.Equal(Mean(output, (i, q) => i * i), Mean(output, (i, q) => q * q), 9);
-			Assert.Equal(src.Data.Where((v, k) => k % 2 == 0), output.Where((v, k) => k % 2 == 0));
+			Assert.Equal(input.Where((v, k) => k % 2 == 0), output.Where((v, k) => k % 2 == 0));
 		}
 	}
 }

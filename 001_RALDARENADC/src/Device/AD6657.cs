@@ -545,7 +545,7 @@ namespace RALDAREN.ADC.Device
         **************************************************************************************/
         public override SignalHeader GetHeader(int key)
         {
-            // Valid keys produce signed 16-bit headers. An invalid key returns null.
+            // Valid keys produce headers of 16K samples. An invalid key returns null.
             if (Enum.IsDefined(typeof(CaptureKey), key))
                 return new SignalHeader(string.Format(KeyFormatter, "{0}", key), key, 1 << 14);
             else

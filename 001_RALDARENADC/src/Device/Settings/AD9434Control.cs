@@ -15,35 +15,22 @@ namespace RALDAREN.ADC.Device.Settings
             DebugDdr = 2
         }
 
-        private bool _allowDebug;
         private Label lblOutputMode;
         private ComboBox cmbOutputMode;
         private CheckBox chkHistDataBits;
         private CheckBox chkExtendedRange;
 
-        public AD9434Control() :
-            this(false)
-        {
-        }
-
         public AD9434Control(bool allowDebug)
         {
             InitializeComponent();
-
-            _allowDebug = allowDebug;
             cmbOutputMode.Items.Add("SDR");
-            if (_allowDebug)
+            if (allowDebug)
             {
                 cmbOutputMode.Items.Add("Debug SDR");
                 cmbOutputMode.Items.Add("Debug DDR");
             }
             cmbOutputMode.SelectedIndex = 0;
             _SetState();
-        }
-
-        public bool AllowDebug
-        {
-            get { return _allowDebug; }
         }
 
         public DataOutputMode OutputMode
