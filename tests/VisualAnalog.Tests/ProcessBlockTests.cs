@@ -85,7 +85,7 @@ namespace VisualAnalog.Tests
             foreach (PB_NumberFormatter f in new PB_NumberFormatter[] { input, output }) { f.Resolution = 8; f.Alignment = 8; }
             Join(feed, 0, input, 0); Join(input, 0, output, 0); Join(output, 0, probe, 0);
             Run(feed, input, output, probe);
-            Assert.Equal(new double[] { 0, 127, -128, -1 }, ((WD_Array)input.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { 0, 127 / 128.0, -1, -1 / 128.0 }, ((WD_Array)input.GetOutputData(0)).Data);
             Assert.Equal(new double[] { 128, 255, 0, 127 }, probe.Data);
         }
 

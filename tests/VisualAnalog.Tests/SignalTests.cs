@@ -41,12 +41,12 @@ namespace VisualAnalog.Tests
             Assert.Equal(0x803, gray[0]);
             Assert.Equal(v, back);
 
-            // A 12-bit code in the top of a 16-bit word; weighting keeps the word's bit weights.
+            // A 12-bit code in the top of a 16-bit word; weighting scales it to full scale +/- 1.
             double[] word = { 0xFFD0 }, value = new double[1], weighted = new double[1], again = new double[1];
             adianalysis.ConvertToSigned(ref value[0], ref word[0], 1, 12, 16, (int)NumberFormat.TwosComplement, 1, 0);
             adianalysis.ConvertToSigned(ref weighted[0], ref word[0], 1, 12, 16, (int)NumberFormat.TwosComplement, 1, 1);
             adianalysis.ConvertFromSigned(ref again[0], ref weighted[0], 1, 12, 16, (int)NumberFormat.TwosComplement, 1, 1);
-            Assert.Equal(new[] { -3.0, -48.0, 0xFFD0 }, new[] { value[0], weighted[0], again[0] });
+            Assert.Equal(new[] { -3.0, -3.0 / 2048, 0xFFD0 }, new[] { value[0], weighted[0], again[0] });
 
             // Histograms of raw codes come out ordered from the most negative value.
             int[] samples = { 7, 7, 0, 4, 4, 4 }, hist = new int[8], formatted = new int[8];

@@ -411,7 +411,7 @@ namespace RALDAREN.Signal.Analysis
 
 		/// <summary>
 		/// Decodes each align-bit word from the number format to a signed value (only if convert
-		/// is set); with weight set the value keeps the weight of the word's bits.
+		/// is set); with weight set it is scaled to full scale +/- 1.
 		/// </summary>
 		public static void ConvertToSigned(ref double dest, ref double src, int n, int res, int align, int number_format, ushort convert, ushort weight)
 		{
@@ -424,7 +424,7 @@ namespace RALDAREN.Signal.Analysis
 					long value = (number_format == (int)NumberFormat.Signed) ? word : word & _Mask(res);
 					if (convert != 0)
 						value = _ToSigned(value, res, number_format);
-					d[i] = (weight != 0) ? value * (double)(1L << shift) : value;
+					d[i] = (weight != 0) ? value / (double)(1L << (res - 1)) : value;
 				}
 			}
 		}
@@ -440,9 +440,7 @@ namespace RALDAREN.Signal.Analysis
 			{
 				for (int i = 0; i < n; i++)
 				{
-					long value = (long)System.Math.Round(s[i]);
-					if (weight != 0)
-						value >>= shift;
+					long value = (long)System.Math.Round((weight != 0) ? s[i] * (1L << (res - 1)) : s[i]);
 					if (convert != 0)
 						value = _FromSigned(value, res, number_format);
 					d[i] = value * (double)(1L << shift);
