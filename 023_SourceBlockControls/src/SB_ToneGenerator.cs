@@ -619,6 +619,8 @@ namespace SourceBlockControls
 
           // The source is cleared before it is reassigned so the grid rebinds to the newly built
           // table even if the same object is returned.
+          // Mono's bool column commits its unedited state (unchecked at first) when the row moves, so that is dropped first.
+          if (dgTones.IsHandleCreated) dgTones.EndEdit(dgTones.TableStyles[0].GridColumnStyles["Enabled"], dgTones.CurrentRowIndex, true);
           dgTones.DataSource = null;
           dgTones.DataSource = this.mToneList.GetTableSource();
           _SetRowIndex(row_index);

@@ -182,6 +182,8 @@ namespace VisualAnalog.Tests
                 SB_ToneGenerator gen = new SB_ToneGenerator();
                 Assert.True(gen.LoadConfig(doc, saved));
                 view.Blocks.Add(gen, 40, 40);
+                // the saved rate set again, as leaving the rate box or a script does, moves the tone grid's row
+                gen.SampleFrequency = 100e6;
                 view.RefreshData(BlockView.RefreshConstants.Once, 1);
                 gen.SaveConfig(doc2, resaved);
                 Assert.Equal(saved.InnerXml, resaved.InnerXml);
