@@ -83,6 +83,34 @@ namespace VisualAnalog.Tests
 		}
 
 		[Fact]
+		public void FftAndLogicAnalysisCanvasSavedAndOpenedAgainGivesTheSameResults()
+		{
+			using (Form form = new Form())
+			using (Form form2 = new Form())
+			{
+				// Tone -> FFT -> FFT Analysis, and a tone -> Logic Analysis
+				BlockView view = TestBlocks.Canvas(form);
+				BaseBlock[] fft = { new SourceBlockControls.SB_ToneGenerator(), new ProcessBlockControls.PB_FFT(), NewFftBlock() };
+				TestBlocks.Chain(view, fft);
+				SourceBlockControls.SB_ToneGenerator tone = new SourceBlockControls.SB_ToneGenerator();
+				PB_LogicAnalysis logic = new PB_LogicAnalysis();
+				view.Blocks.Add(tone, 20, 240); view.Blocks.Add(logic, 200, 240);
+				Assert.True(view.Connect(tone, 0, logic, 0));
+				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				WD_DataAnalysis fftResult = (WD_DataAnalysis)((ProcessBlock)fft[2]).GetOutputData(0);
+
+				BlockView loaded = TestBlocks.Reopen(view, form2);
+				loaded.RefreshData(BlockView.RefreshConstants.Once, 1);
+				WD_DataAnalysis fftAgain = (WD_DataAnalysis)((ProcessBlock)loaded.Blocks[2]).GetOutputData(0);
+				Assert.True(fftAgain.DataReady);
+				Assert.Equal(Result(fftResult, "SNR"), Result(fftAgain, "SNR"));
+				Assert.Equal(Result(fftResult, "Fund Frequency"), Result(fftAgain, "Fund Frequency"));
+				Assert.Equal((double[])((WD_DataAnalysis)logic.GetOutputData(0)).GetPanel().get_Data(1).YArray,
+					(double[])((WD_DataAnalysis)((ProcessBlock)loaded.Blocks[4]).GetOutputData(0)).GetPanel().get_Data(1).YArray);
+			}
+		}
+
+		[Fact]
 		public void SampleAnalysisGivesMinMaxMeanAndRms()
 		{
 			WD_DataAnalysis real = Run(new WD_WaveformReal(new double[] { 1, -3, 4, 2 }, 1), new PB_SampleAnalysis());

@@ -44,6 +44,27 @@ namespace VisualAnalog.Tests
             return view;
         }
 
+        /// <summary>The canvas saved as a canvas file holds it, and loaded back into a new canvas on form.</summary>
+        public static BlockView Reopen(BlockView view, Form form)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            System.Xml.XmlElement root = (System.Xml.XmlElement)doc.AppendChild(doc.CreateElement("canvas"));
+            Assert.True(view.SaveConfig(doc, root));
+            BlockView loaded = Canvas(form);
+            Assert.True(loaded.LoadConfig(doc, root));
+            Assert.Equal(view.Blocks.Count, loaded.Blocks.Count);
+            for (int i = 0; i < view.Blocks.Count; i++)
+            {
+                Assert.Equal(view.Blocks[i].GetType(), loaded.Blocks[i].GetType());
+                IBlockInput input = view.Blocks[i] as IBlockInput;
+                // each input is wired to the block at the same place in the list
+                for (int k = 0; input != null && k < input.NodeCount; k++)
+                    Assert.Equal(view.Blocks.IndexOf(input.Node(k).TargetNode?.ParentBlock),
+                        loaded.Blocks.IndexOf(((IBlockInput)loaded.Blocks[i]).Node(k).TargetNode?.ParentBlock));
+            }
+            return loaded;
+        }
+
         /// <summary>Adds the blocks left to right, in flow order (Connect alone does not rebuild the refresh order), and wires output 0 of each to input 0 of the next.</summary>
         public static void Chain(BlockView view, params BaseBlock[] blocks)
         {

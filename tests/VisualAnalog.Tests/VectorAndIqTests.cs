@@ -40,7 +40,7 @@ namespace VisualAnalog.Tests
 		}
 
 		[Fact]
-		public void VectorGeneratorOutputsTheFileItLoadedAndSavesItsConfig()
+		public void VectorGeneratorOutputsTheFileItLoadedAndReopensOnACanvas()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "va_vector_test.txt");
 			File.WriteAllText(file, "# I Q\n1 -1\n2,-2\n3\t-3\n");
@@ -59,19 +59,30 @@ namespace VisualAnalog.Tests
 			Assert.Equal(new double[] { 1, -1, 2, -2, 3, -3 }, output.Data);
 			Assert.Equal(2e6, output.get_SampleFreq(DotNETRoutines.Constants.FreqUnits.Hz));
 
-			// the saved config names the same file and rate, and loads into another block
+			// the saved config names the same file and rate
 			XmlDocument saved = new XmlDocument();
 			XmlElement savedElem = (XmlElement)saved.AppendChild(saved.CreateElement("block"));
 			Assert.True(gen.SaveConfig(saved, savedElem));
 			XmlElement fileElem = (XmlElement)savedElem.SelectSingleNode("VectorConfigurationFile/DataFile");
 			Assert.Equal(file, fileElem.GetAttribute("path"));
 			Assert.Equal(2e6, double.Parse(fileElem.GetAttribute("sampleRate"), System.Globalization.CultureInfo.InvariantCulture));
-			SB_VectorGenerator gen2 = new SB_VectorGenerator();
-			gen2.LoadConfig(saved, savedElem);
-			Assert.Equal(output.Data, Run(gen2, null).Data);
+
+			// a canvas Vector Generator -> probe, saved and opened again, holds both and gives the same samples
+			using (Form form = new Form())
+			using (Form form2 = new Form())
+			{
+				BlockView view = TestBlocks.Canvas(form);
+				SB_VectorGenerator onCanvas = new SB_VectorGenerator();
+				Assert.True(onCanvas.LoadConfig(saved, savedElem));
+				TestBlocks.Chain(view, onCanvas, new Probe());
+				BlockView loaded = TestBlocks.Reopen(view, form2);
+				loaded.RefreshData(BlockView.RefreshConstants.Once, 1);
+				Assert.Equal(output.Data, ((Probe)loaded.Blocks[1]).Data);
+			}
 
 			// a file whose rows differ in column count is refused
 			File.WriteAllText(file, "1 -1\n2\n");
+			config.SetAttribute("selectedIndex", "0");
 			Assert.False(new SB_VectorGenerator().LoadConfig(doc, elem));
 		}
 
