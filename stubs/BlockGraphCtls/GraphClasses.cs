@@ -211,7 +211,8 @@ namespace BlockGraphCtls
 
 		public void SetYArray(ref Array Y, int NewLength) { YArray = Y; Length = NewLength; }
 
-		internal void SetInterval(double start, double interval) { XStart = start; XInterval = interval; UseInterval = true; }
+		/// <summary>Interval data keeps {start, interval} as its XArray, which the series' readers take as the first X and the step.</summary>
+		internal void SetInterval(double start, double interval) { XStart = start; XInterval = interval; XArray = new double[] { start, interval }; UseInterval = true; }
 	}
 
 	public class XYItem_LabelClass : _XYItem_Label, XYItem_Label, _XYItem

@@ -1,6 +1,7 @@
 /* Stands in for user32.dll under Mono (no user32 on Linux): the entry points VisualAnalog calls.
    Windows, focus and messages are Mono's own (System.Windows.Forms.XplatUI), reached through the
-   Mono runtime that loaded this library; the screen DC is a token that gdi32's stand-in draws on. */
+   Mono runtime that loaded this library; the screen DC is a token that gdi32's stand-in draws on, a
+   window's DC names the window for gdi32's BitBlt (struct dc there). */
 #include <dlfcn.h>
 #include <pthread.h>
 #include <stdint.h>
@@ -11,6 +12,8 @@
 typedef void *(*ptr_fn)();
 #define WM_TIMER 0x0113
 #define SCREEN_DC ((void *)0x5C4EE7)
+#define WINDOW_DC 0x57444344
+struct dc { unsigned kind; void *window; };
 
 static void *mono(const char *name) { return dlsym(RTLD_DEFAULT, name); }
 
@@ -31,8 +34,23 @@ static intptr_t message(const char *name, void *hwnd, int msg, intptr_t wparam, 
 	return res ? *(intptr_t *)((ptr_fn)mono("mono_object_unbox"))(res) : 0;
 }
 
-void *GetDC(void *hwnd) { return SCREEN_DC; }
-void *ReleaseDC(void *hwnd, void *hdc) { return (void *)1; }
+void *GetDC(void *hwnd)
+{
+	struct dc *dc;
+	if (!hwnd)
+		return SCREEN_DC;
+	dc = malloc(sizeof *dc);
+	dc->kind = WINDOW_DC;
+	dc->window = hwnd;
+	return dc;
+}
+
+void *ReleaseDC(void *hwnd, void *hdc)
+{
+	if (hdc != SCREEN_DC)
+		free(hdc);
+	return (void *)1;
+}
 
 void *GetFocus(void)
 {

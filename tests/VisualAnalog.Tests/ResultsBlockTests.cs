@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -52,6 +53,55 @@ namespace VisualAnalog.Tests
 				Assert.True(plot.DataLoaded);
 				Assert.Equal(new double[] { 0, -32, 5, 32 }, new[] { plot.XMin, plot.YMin, plot.XMax, plot.YMax });
 			}
+		}
+
+		[Fact]
+		public void FloatedPlotSavesAsAnImageOfItsPixels()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "va_plot_" + Guid.NewGuid().ToString("N") + ".png");
+			using (Form form = new Form())
+			{
+				RB_Graph graph = new RB_Graph();
+				BlockView view = Canvas(form, graph, new WD_WaveformReal(new double[] { 0, 100, -100, 50 }, 1));
+				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				graph.FloatForm();
+				frmPlot plot = Field<frmPlot>(graph, "_frm_plot");
+				Application.DoEvents();
+				try
+				{
+					plot.SaveForm(file);
+					// the red trace (Color1 255) is in the image
+					using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(file))
+						Assert.Contains(Enumerable.Range(0, image.Width * image.Height),
+							i => image.GetPixel(i % image.Width, i / image.Width).ToArgb() == System.Drawing.Color.Red.ToArgb());
+				}
+				finally
+				{
+					plot.Close();
+					File.Delete(file);
+				}
+			}
+		}
+
+		[Fact]
+		public void SaveDataWritesTheFrequenciesAndLevelsOfAnFft()
+		{
+			string file = Path.GetTempFileName();
+			using (Form form = new Form())
+			{
+				RB_Graph graph = new RB_Graph();
+				// 4 complex samples at 8 MHz (re/im interleaved): bins at DC, 2 and 4 MHz
+				BlockView view = Canvas(form, graph, new WD_FFT_Real(new double[] { 1, 0, 0.1, 0, 0.5, 0.5, 0, 0.01 }, 8));
+				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				// as Save Data As... writes the chosen input, past its file dialog
+				DataTypes.ICsvFileWriter input = (DataTypes.ICsvFileWriter)Field<System.Collections.Generic.List<WireData>>(graph, "_input_data")[0];
+				Assert.True(input.WriteCsvAll(file, (DataTypes.GraphDataSettings)graph.DataSettingsList[0]));
+			}
+			string[] lines = File.ReadAllLines(file);
+			File.Delete(file);
+			Assert.Equal("X,Y", lines[0]);
+			Assert.Equal(new double[] { 0, 2e6, 4e6 }, lines.Skip(1).Select(l => double.Parse(l.Split(',')[0])));
+			Assert.Equal(new double[] { 0, -20, -3.01 }, lines.Skip(1).Select(l => Math.Round(double.Parse(l.Split(',')[1]), 2)));
 		}
 
 		[Fact]
