@@ -1070,8 +1070,9 @@ namespace DataAnalysis
                 if (_frm_settings.chkSINAD.Checked) this._standard_calc |= StandardCalculations.SINAD;
 
                 // The combo index maps straight onto the Presets values, so their order must
-                // match.
-                this._preset_value = (Presets)_frm_settings.cmbPreset.SelectedIndex;
+                // match. A changed preset replaces the bands and calculations with its own.
+                if (this._preset_value != (Presets)_frm_settings.cmbPreset.SelectedIndex)
+                    SelectPreset((Presets)_frm_settings.cmbPreset.SelectedIndex);
 
                 if (change_occurred)
                 {

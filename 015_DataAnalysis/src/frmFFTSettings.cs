@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Forms;
 using RALDAREN.Forms;
 using RALDAREN.Signal.Analysis.FFT;
@@ -13,6 +14,8 @@ namespace DataAnalysis
 	/// <summary>
 	/// Settings of the FFT analysis: standard calculations, preset, frequency band calculator and
 	/// the user frequency bands (edited in a grid).
+	/// The grid is filled row by row and read back, not bound to the bands: a new band typed into
+	/// the last row of a bound grid makes Mono's DataGridView throw (OnUserAddedRow).
 	/// </summary>
 	[CLSCompliant(false)]
 	public class frmFFTSettings: SettingsForm
@@ -32,7 +35,6 @@ namespace DataAnalysis
 		private CheckBox chkCalcEnable;
 		private ComboBox cmbCalc;
 		private DataGridView dgvBands;
-		private BindingSource _bands_source;
 		private FrequencyBandList _user_bands = new FrequencyBandList();
 		#endregion
 
@@ -78,9 +80,49 @@ namespace DataAnalysis
 		#region Overrides
 		protected override void OnLoadedSettings(EventArgs e)
 		{
-			_bands_source.DataSource = _user_bands;
-			dgvBands.DataSource = _bands_source;
+			dgvBands.Rows.Clear();
+			foreach (FrequencyBand band in _user_bands)
+			{
+				DataGridViewRow row = dgvBands.Rows[dgvBands.Rows.Add()];
+				row.Tag = band;
+				foreach (DataGridViewCell cell in row.Cells)
+					cell.Value = _Property(cell).GetValue(band);
+			}
 			base.OnLoadedSettings(e);
+		}
+
+		/// <summary>
+		/// The rows become the bands: a typed new row starts as a default band, and only the
+		/// values that differ are written, as a bound grid would.
+		/// </summary>
+		protected override void OnValidatingSettings(CancelEventArgs e)
+		{
+			_user_bands.Clear();
+			foreach (DataGridViewRow row in dgvBands.Rows)
+			{
+				if (row.IsNewRow)
+					continue;
+				FrequencyBand band = (row.Tag as FrequencyBand) ?? new FrequencyBand();
+				foreach (DataGridViewCell cell in row.Cells)
+				{
+					object value = (cell.Value is DBNull) ? "" : cell.Value;
+					if (value != null && !value.Equals(_Property(cell).GetValue(band)))
+						_Property(cell).SetValue(band, value);
+				}
+				_user_bands.Add(band);
+			}
+			base.OnValidatingSettings(e);
+		}
+
+		/// <summary>
+		/// After Apply the dialog shows the settings as stored, which a new preset replaces.
+		/// </summary>
+		protected override void OnValidatedSettings(EventArgs e)
+		{
+			_user_bands.Clear();
+			OnLoadingSettings(new CancelEventArgs());
+			OnLoadedSettings(e);
+			base.OnValidatedSettings(e);
 		}
 		#endregion
 
@@ -97,6 +139,11 @@ namespace DataAnalysis
 		private void _Changed(object sender, EventArgs e)
 		{
 			NotifySettingsChanged();
+		}
+
+		private static PropertyDescriptor _Property(DataGridViewCell cell)
+		{
+			return TypeDescriptor.GetProperties(typeof(FrequencyBand))[cell.OwningColumn.DataPropertyName];
 		}
 
 		private static string[] _Strings(Array values, IFormatProvider provider)
@@ -132,7 +179,6 @@ namespace DataAnalysis
 			this.chkCalcEnable = new CheckBox();
 			this.cmbCalc = new ComboBox();
 			this.dgvBands = new DataGridView();
-			this._bands_source = new BindingSource();
 			this.pnlBody.SuspendLayout();
 			this.SuspendLayout();
 			// 

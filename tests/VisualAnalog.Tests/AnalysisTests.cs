@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
@@ -10,6 +12,7 @@ using RALDAREN.App;
 using RALDAREN.Signal.Analysis.FFT;
 using WireDataTypes;
 using Xunit;
+using Calc = DataAnalysis.CustomFFTAnalysis.StandardCalculations;
 
 namespace VisualAnalog.Tests
 {
@@ -108,6 +111,32 @@ namespace VisualAnalog.Tests
 				Assert.Equal((double[])((WD_DataAnalysis)logic.GetOutputData(0)).GetPanel().get_Data(1).YArray,
 					(double[])((WD_DataAnalysis)((ProcessBlock)loaded.Blocks[4]).GetOutputData(0)).GetPanel().get_Data(1).YArray);
 			}
+		}
+
+		[Fact]
+		public void FftSettingsAddATypedBandAndApplyAChosenPreset()
+		{
+			CustomFFTAnalysis analysis = (CustomFFTAnalysis)NewFftBlock().Analysis;
+			analysis.ShowSettings();
+			frmFFTSettings settings = Application.OpenForms.OfType<frmFFTSettings>().Single();
+			Control body = settings.Controls.Find("pnlBody", true)[0];
+			Func<string, Button> button = name => (Button)settings.Controls.Find(name, true)[0];
+
+			// a name typed into the grid's empty last row, then Tab, as a user adds a band
+			DataGridView grid = body.Controls.OfType<DataGridView>().Single();
+			grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
+			grid.BeginEdit(true);
+			grid.EditingControl.Text = "Spur X";
+			typeof(DataGridView).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { Keys.Tab });
+			button("btnApply").PerformClick();
+			Assert.Equal("Spur X", analysis.FrequencyBands.Last().Name);
+
+			body.Controls.OfType<ComboBox>().First().SelectedItem = "Two Tone";
+			button("btnOK").PerformClick();
+			// the Two Tone preset's own bands (DC, two tones, 2 x 5 harmonics, 6 products, worst other) and calculations
+			Assert.Equal(new[] { "DC", "Fund 1", "Fund 2" }, analysis.FrequencyBands.Take(3).Select(band => band.Name));
+			Assert.Equal(20, analysis.FrequencyBands.Count);
+			Assert.Equal(Calc.ABN | Calc.NPH | Calc.SFDR, analysis.StandardCalc);
 		}
 
 		[Fact]

@@ -48,6 +48,10 @@ namespace VisualAnalog.Tests
                     Assert.Equal("error", Xml(call("<call object=\"Tone\" member=\"Rewind\"/>")).Name);
                     Assert.Equal("error", Xml(call("<call object=\"Canvas9\" member=\"Run\"/>")).Name);
                     Assert.Contains("count", Xml(call("<call object=\"Tone\" member=\"RunCount\"><arg>x</arg></call>")).InnerText);
+
+                    // a member that fails on the UI thread (SaveData runs through Control.Invoke) replies with its own message
+                    call("<call object=\"Globals\" member=\"OpenAs\"><arg>Plot</arg><arg>" + file.Replace("FFTData", "FFT") + "</arg></call>");
+                    Assert.Contains("out of range", Xml(call("<call object=\"Plot.Graph1\" member=\"SaveData\"><arg>0</arg><arg>x.csv</arg></call>")).InnerText);
                 }
             }
             finally

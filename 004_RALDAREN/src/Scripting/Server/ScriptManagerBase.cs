@@ -152,7 +152,9 @@ namespace RALDAREN.Scripting
 
     /// <summary>
     /// Calls method with args, filling left-out optional arguments with their defaults; an
-    /// exception of the member itself is thrown as is.
+    /// exception of the member itself is thrown as is, also from a member that runs its work
+    /// through Control.Invoke (Mono wraps the exception of the UI thread in one more
+    /// TargetInvocationException).
     /// </summary>
     protected static object Invoke(object obj, MethodInfo method, object[] args)
     {
@@ -166,7 +168,10 @@ namespace RALDAREN.Scripting
       }
       catch (TargetInvocationException e)
       {
-        throw e.InnerException;
+        Exception inner = e.InnerException;
+        while (inner is TargetInvocationException && inner.InnerException != null)
+          inner = inner.InnerException;
+        throw inner;
       }
     }
   }
