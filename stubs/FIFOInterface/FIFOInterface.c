@@ -6,7 +6,8 @@
        decimal) is what SPI register 0x01 holds on the converter chip selects; default 0xFF (none answers).
      VA_SIM_TONE=<MHz>,<fs MHz>,<bits>,<twos|offset>[,<dBFS>]  the tone captured; default 10,100,16,twos,-1.
    Without VA_SIM_BOARD no device is found. Registers written by SPI are kept per chip select; chip select 5
-   is the FPGA: 0x4B reads 1 (64K FIFO), 0x4A bit 3 (data ready) is set by a fill. A capture of N samples holds
+   is the FPGA: 0x4B reads 1 (64K FIFO), 0x4A bit 3 (data ready) is set by a fill; configuring it from an
+   existing file brings back these power-up registers and an empty FIFO. A capture of N samples holds
    a sine with the odd number of cycles nearest MHz/fs*N, at dBFS of full scale, rounded to <bits> and kept in
    the low <bits> of each word as two's complement or offset binary. */
 #include <math.h>
@@ -34,6 +35,13 @@ static uint8_t regs[16][0x10000];
 static spi_param params[16];
 static int cs = -1, width, filled;
 static char setting[128];
+
+static void fpga_reset(void)
+{
+	memset(regs[FPGA_CS], 0, sizeof regs[FPGA_CS]);
+	regs[FPGA_CS][0x4B] = 1;
+	filled = 0;
+}
 
 /* The simulated board's name, or 0 when none is asked for; a new setting starts a fresh board. */
 static const char *board(void)
@@ -109,6 +117,7 @@ int32_t FPGAConfigure(const char *path)
 	for (char *c = file; *c; c++) if (*c == '\\') *c = '/';
 	if (!(f = fopen(file, "rb"))) return ERRFILENOTFOUND;
 	fclose(f);
+	fpga_reset();
 	return 1;
 }
 int32_t SelectOutputWidth(int16_t mode) { CHECK(mode == 0 || mode == 1, ERRSETOUTPUTWIDTH); width = mode; return 1; }

@@ -9,6 +9,8 @@ using CustomForms;
 using EvalADC.Blocks;
 using RALDAREN.App;
 using RALDAREN.ADC.Device;
+using RALDAREN.Forms;
+using RALDAREN.Signal.Device;
 using RALDAREN.Signal.Capture;
 using WireDataTypes;
 using Xunit;
@@ -50,12 +52,48 @@ namespace VisualAnalog.Tests
                 ADCBase adc = (ADCBase)Assert.Single(new ADCDeviceFinder().FindDevices());
                 Assert.Equal("Sim ADC", adc.Name);
                 Assert.Equal(ADCEvalBase.EvalBoardType.C, adc.Board.BoardType);
-                // the FPGA file named in the ini exists, so the board can be configured with it
-                Assert.True(adc.Configurable);
-                adc.AutoConfigure();
             });
             WithBoard("HSC-ADC-EVALC,0x33", () => Assert.Empty(new ADCDeviceFinder().FindDevices()));
             WithBoard(null, () => Assert.Empty(new ADCDeviceFinder().FindDevices()));
+        }
+
+        [Fact]
+        public void StartupPromptOpensOnTheCategoryOfTheFoundDevice()
+        {
+            TestBlocks.WithSimBoard("HSC-ADC-EVALC,0xB9", null, () =>
+            {
+                // the shipped ini's finder, made as frmMain makes it
+                Assert.True(Ini.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualAnalog.ini")));
+                IDeviceFinder finder = (IDeviceFinder)Ini.Config.ConfigObjectList("device_finder_list").ConfigObject("ADC").LoadObject();
+                IDevice adc = (IDevice)Assert.Single(finder.FindDevices());
+                Assert.Equal("AD9250", adc.Name);
+                using (NewProjectForm prompt = new NewProjectForm())
+                {
+                    prompt.Category = adc.AppLoadInfo;
+                    prompt.Show();
+                    Assert.Equal("ADC Capture FFT", ((ListView)prompt.Controls.Find("lstVwTemplates", true)[0]).SelectedItems[0].Text);
+                }
+            });
+        }
+
+        [Fact]
+        public void AutoConfigureProgramsTheFpgaFromTheFileTheDeviceNames()
+        {
+            WithBoard("HSC-ADC-EVALC,0x32", () =>
+            {
+                ADCDeviceFinder finder = new ADCDeviceFinder();
+                ADCBase adc = (ADCBase)Assert.Single(finder.FindDevices());
+                // the FPGA file named in the ini exists, so the board can be configured with it
+                Assert.True(adc.Configurable);
+                adc.Board.Select(ADCEvalBase.SPIChipSelect.CS_FPGA);
+                adc.Board.Write(0x20, 0x5A);
+                finder.DisplayMessage = false;
+                finder.AllowAutoConfig = true;
+                finder.AutoConfigure(null, adc);
+                // a programmed FPGA starts from its power-up registers
+                adc.Board.Select(ADCEvalBase.SPIChipSelect.CS_FPGA);
+                Assert.Equal(0, adc.Board.Read(0x20));
+            });
         }
 
         [Fact]
