@@ -325,6 +325,19 @@ namespace RALDAREN.Forms
 				ValidatingSettings (this, e);
 			}
 		}
+
+		/// <summary>
+		/// The font scaling at Load (AutoScaleBaseSize) scales the contents. A window placed by its
+		/// owner (StartPosition Manual, reopened at the bounds it was closed with) keeps its size,
+		/// which was already scaled when it was first shown.
+		/// </summary>
+		protected override void ScaleCore (float x, float y)
+		{
+			Size size = Size;
+			base.ScaleCore (x, y);
+			if (StartPosition == FormStartPosition.Manual)
+				Size = size;
+		}
 		#endregion
 		#region Private Methods
 

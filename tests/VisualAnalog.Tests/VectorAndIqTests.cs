@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BaseBlockControls;
@@ -84,6 +85,31 @@ namespace VisualAnalog.Tests
 			File.WriteAllText(file, "1 -1\n2\n");
 			config.SetAttribute("selectedIndex", "0");
 			Assert.False(new SB_VectorGenerator().LoadConfig(doc, elem));
+		}
+
+		[Fact]
+		public void VectorGeneratorSettingsReopenAtTheSizeTheyWereClosedWith()
+		{
+			using (Form form = new Form())
+			{
+				SB_VectorGenerator gen = new SB_VectorGenerator();
+				TestBlocks.Chain(TestBlocks.Canvas(form), gen);
+				BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+				object settingsButton = ((CustomForms.FlatBar)typeof(SB_VectorGenerator).GetField("fbTop", flags).GetValue(gen)).Items[0];
+				Func<frmVectorGenerator> open = () =>
+				{
+					typeof(SB_VectorGenerator).GetMethod("ToolButton_Click", flags).Invoke(gen, new[] { settingsButton, EventArgs.Empty });
+					return (frmVectorGenerator)typeof(SB_VectorGenerator).GetField("_frmSettings", flags).GetValue(gen);
+				};
+				frmVectorGenerator settings = open();
+				System.Drawing.Size first = settings.Size;
+				((Button)settings.AcceptButton).PerformClick();
+				settings = open();
+				Button ok = (Button)settings.AcceptButton;
+				Assert.Equal(first, settings.Size);
+				Assert.True(settings.ClientRectangle.Contains(settings.RectangleToClient(ok.RectangleToScreen(ok.ClientRectangle))));
+				((Button)settings.CancelButton).PerformClick();
+			}
 		}
 
 		[Fact]
