@@ -22,6 +22,9 @@ namespace ResultsBlockControls
 
             // This call is required by the Windows Form Designer.
             InitializeComponent();
+            // No font scaling at Load (Mono's fonts are wider than the designer's): the graph block gives
+            // this window the bounds it had when last floated and moves its own results panel into it.
+            AutoScaleMode = AutoScaleMode.None;
             // The page setup dialog shares docPicture, so the user may change this default.
             docPicture.DefaultPageSettings.Landscape = true;
 

@@ -64,9 +64,11 @@ namespace VisualAnalog.Tests
 				RB_Graph graph = new RB_Graph();
 				BlockView view = Canvas(form, graph, new WD_WaveformReal(new double[] { 0, 100, -100, 50 }, 1));
 				view.RefreshData(BlockView.RefreshConstants.Once, 1);
+				System.Drawing.Size button = Field<CustomForms.FlatBarButton[]>(graph, "_buttons")[0].Size;
 				graph.FloatForm();
 				frmPlot plot = Field<frmPlot>(graph, "_frm_plot");
 				Application.DoEvents();
+				System.Drawing.Size size = plot.Size;
 				try
 				{
 					plot.SaveForm(file);
@@ -80,6 +82,12 @@ namespace VisualAnalog.Tests
 					plot.Close();
 					File.Delete(file);
 				}
+				// floated again, the plot has the size it had and the block's buttons theirs
+				graph.FloatForm();
+				plot = Field<frmPlot>(graph, "_frm_plot");
+				Assert.Equal(size, plot.Size);
+				Assert.Equal(button, Field<CustomForms.FlatBarButton[]>(graph, "_buttons")[0].Size);
+				plot.Close();
 			}
 		}
 
