@@ -5,6 +5,8 @@
        names HADv6, HADv6-FMC, SDP-H1, ADS7V1, ADS7V2 belong to the sdpApi1 stand-in. The chip id (0x.. or
        decimal) is what SPI register 0x01 holds on the converter chip selects; default 0xFF (none answers).
      VA_SIM_TONE=<MHz>,<fs MHz>,<bits>,<twos|offset>[,<dBFS>]  the tone captured; default 10,100,16,twos,-1.
+     VA_SIM_REGS=<address>=<value>[,...]  (0x.. or decimal) what the converter chip selects' registers hold
+       before anything is written, for status bits the chip itself sets (e.g. 0x56F=0x80, PLL locked).
    Without VA_SIM_BOARD no device is found. Registers written by SPI are kept per chip select; chip select 5
    is the FPGA: 0x4B reads 1 (64K FIFO), 0x4A bit 3 (data ready) is set by a fill; configuring it from an
    existing file brings back these power-up registers and an empty FIFO. A capture of N samples holds
@@ -34,7 +36,7 @@ typedef struct { int16_t long_inst, lsb_first, sdo_active; } spi_param;
 static uint8_t regs[16][0x10000];
 static spi_param params[16];
 static int cs = -1, width, filled;
-static char setting[128];
+static char setting[512];
 
 static void fpga_reset(void)
 {
@@ -48,16 +50,23 @@ static const char *board(void)
 {
 	static char name[64];
 	static const char *sdp[] = { "HADv6", "HADv6-FMC", "SDP-H1", "ADS7V1", "ADS7V2" };
-	const char *s = getenv("VA_SIM_BOARD");
-	char *comma;
+	const char *s = getenv("VA_SIM_BOARD"), *preset = getenv("VA_SIM_REGS");
+	char now[sizeof setting], *comma;
 	if (!s || !*s) return 0;
-	if (strcmp(s, setting)) {
+	snprintf(now, sizeof now, "%s|%s", s, preset ? preset : "");
+	if (strcmp(now, setting)) {
 		unsigned id = 0xFF;
-		snprintf(setting, sizeof setting, "%s", s);
+		snprintf(setting, sizeof setting, "%s", now);
 		snprintf(name, sizeof name, "%s", s);
 		if ((comma = strchr(name, ','))) { *comma = 0; id = strtoul(comma + 1, 0, 0) & 0xFF; }
 		memset(regs, 0, sizeof regs);
 		memset(params, 0, sizeof params);
+		for (const char *p = preset; p && *p; p = strchr(p, ',') ? strchr(p, ',') + 1 : "") {
+			char *end;
+			unsigned long a = strtoul(p, &end, 0);
+			if (*end == '=')
+				for (int c = 0; c < 16; c++) if (c != FPGA_CS) regs[c][a & 0xFFFF] = strtoul(end + 1, 0, 0) & 0xFF;
+		}
 		for (int c = 0; c < 16; c++) regs[c][1] = c == FPGA_CS ? 0 : id;
 		regs[FPGA_CS][0x4B] = 1;
 		cs = -1; width = 0; filled = 0;

@@ -3,6 +3,8 @@
 //     boards, found by the FIFOInterface stand-in. The chip id (0x.. or decimal) is what SPI register 0x01 of the
 //     converter holds; default 0xFF (no converter, no daughter board).
 //   VA_SIM_TONE=<MHz>,<fs MHz>,<bits>,<twos|offset>[,<dBFS>]  the tone a capture holds; default 10,100,16,twos,-1.
+//   VA_SIM_REGS=<address>=<value>[,...]  (0x.. or decimal) what the converter's registers hold before anything is
+//     written, for status bits the chip itself sets (e.g. 0x56F=0x80, PLL locked).
 // FPGA control words are | R/W | A14:A0 | D15:D0 |, and registers written are kept. The SPI master core sits at 0x01 to
 // 0x2D (017's SpiAddress); its transfers reach the converter's registers (16-bit instruction: R/W bit 7, 13-bit
 // address, streaming down when MSB first, up when LSB first). The capture FIFO is started by bit 1 of 0x100 and holds
@@ -54,12 +56,12 @@ namespace sdpApi1
             get
             {
                 string value = Environment.GetEnvironmentVariable("VA_SIM_BOARD") ?? string.Empty;
-                if (value != setting)
+                if (value + "|" + Environment.GetEnvironmentVariable("VA_SIM_REGS") != setting)
                 {
                     string[] parts = value.Split(',');
                     SdpControllerType type;
-                    setting = value;
-                    current = Names.TryGetValue(parts[0].Trim(), out type) ? new SimBoard(type, parts.Length > 1 ? ParseId(parts[1].Trim()) : (byte)0xFF) : null;
+                    setting = value + "|" + Environment.GetEnvironmentVariable("VA_SIM_REGS");
+                    current = Names.TryGetValue(parts[0].Trim(), out type) ? new SimBoard(type, parts.Length > 1 ? (byte)Number(parts[1].Trim()) : (byte)0xFF) : null;
                 }
                 return current;
             }
@@ -147,9 +149,9 @@ namespace sdpApi1
             return p.Length > i && double.TryParse(p[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : fallback;
         }
 
-        private static byte ParseId(string s)
+        private static int Number(string s)
         {
-            return (byte)(s.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(s.Substring(2), 16) : int.Parse(s, CultureInfo.InvariantCulture));
+            return s.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(s.Substring(2), 16) : int.Parse(s, CultureInfo.InvariantCulture);
         }
 
         private ushort Register(int address)
@@ -184,6 +186,11 @@ namespace sdpApi1
             if (!chips.TryGetValue(chipSelect, out chip))
             {
                 chips[chipSelect] = chip = new byte[0x2000];
+                foreach (string preset in (Environment.GetEnvironmentVariable("VA_SIM_REGS") ?? string.Empty).Split(','))
+                {
+                    string[] pair = preset.Split('=');
+                    if (pair.Length == 2) chip[Number(pair[0].Trim()) & 0x1FFF] = (byte)Number(pair[1].Trim());
+                }
                 chip[1] = ChipId;
             }
             for (int t = 0, o = 0; t < Register(SpiTransfers); t++, o += writeCount)
