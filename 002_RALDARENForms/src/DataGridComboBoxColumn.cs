@@ -96,9 +96,15 @@ namespace RALDAREN.Forms
       }
       return true;
     }
+    /// <summary>
+    /// Ends the edit with the list hidden, or the next Edit would see it still running and never
+    /// show the list again.
+    /// </summary>
     protected override void ConcedeFocus()
     {
       _combo_box.Visible = false;
+      if (_in_edit)
+        _EndEdit();
     }
     protected override void Edit(CurrencyManager source, int rowNum,
       System.Drawing.Rectangle bounds, bool readOnly, string instantText,

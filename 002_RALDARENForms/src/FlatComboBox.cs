@@ -22,6 +22,17 @@ namespace RALDAREN.Forms
 			}
 		}
 
+		/// <summary>
+		/// A new parent's binding context reaches the box, and binds its DataSource, even before the
+		/// box has a handle: Mono passes it on only to created controls, and a grid column's editor
+		/// stays hidden, so uncreated, until it edits.
+		/// </summary>
+		protected override void OnParentChanged(EventArgs e)
+		{
+			base.OnParentChanged(e);
+			OnBindingContextChanged(EventArgs.Empty);
+		}
+
 		protected override void WndProc(ref Message m)
 		{
 			base.WndProc(ref m);

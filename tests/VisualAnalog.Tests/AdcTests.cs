@@ -21,18 +21,20 @@ namespace VisualAnalog.Tests
     [Collection("HadBoard")]
     public class AdcTests
     {
-        // The ini entries the finder and the capture block read: one SPI converter (chip ID 0x32) and the block's op modes.
+        // The ini entries the finder and the capture block read: one SPI converter (chip ID 0x32), one with its own parser
+        // id (chip ID 0x6A) and the block's op modes.
         const string IniText = "<configuration><object_list name=\"hsc_adc_list\">" +
-            "<object name=\"Sim ADC\" type=\"RALDAREN.ADC.Device.StandardADC, RALDARENADC\" device_id=\"32\" fs=\"100\" res=\"16\" fpga_file=\"{0}\"/></object_list>" +
+            "<object name=\"Sim ADC\" type=\"RALDAREN.ADC.Device.StandardADC, RALDARENADC\" device_id=\"32\" fs=\"100\" res=\"16\" fpga_file=\"{0}\"/>" +
+            "<object name=\"AD9434\" type=\"RALDAREN.ADC.Device.AD9434, RALDARENADC\" device_id=\"6A\" fs=\"100\" res=\"12\"/></object_list>" +
             "<object_list name=\"component_list\"><object name=\"ADC Data Capture\"><feature name=\"op_modes\"/></object></object_list></configuration>";
 
-        static void WithBoard(string setting, Action test)
+        static void WithBoard(string setting, Action test, string tone = "10,100,16,twos,-1")
         {
             string ini = Path.GetTempFileName();
             File.WriteAllText(ini, string.Format(IniText, ini));
             try
             {
-                TestBlocks.WithSimBoard(setting, "10,100,16,twos,-1", () =>
+                TestBlocks.WithSimBoard(setting, tone, () =>
                 {
                     Assert.True(Ini.Load(ini));
                     test();
@@ -121,6 +123,46 @@ namespace VisualAnalog.Tests
                 WD_Histogram hist = Assert.IsType<WD_Histogram>(block.GetOutputData(0));
                 Assert.Equal(1 << 16, hist.Data.Sum());
             });
+        }
+
+        [Fact]
+        public void DeviceWithItsOwnParserIdCapturesTheTone()
+        {
+            WithBoard("HSC-ADC-EVALC,0x6A", () =>
+            {
+                SB_ADCCapture block = new SB_ADCCapture();
+                block.SetNotify(new StatusBarPanelMsg());
+                Assert.Equal("AD9434", block.ADC.Name);
+
+                block.ClearADCHeaders();
+                block.AddADCHeader(0, 4096);
+                Assert.True(block.ProcessData());
+                // 12-bit two's complement codes of a -1 dBFS tone; 10 MHz at 100 MSPS
+                double[] x = ((WD_WaveformReal)block.GetOutputData(0)).Data.Select(v => v >= 2048 ? v - 4096 : v).ToArray();
+                Assert.Equal(4096, x.Length);
+                Assert.InRange(TestBlocks.PeakBin(x), 0.1 * x.Length - 1, 0.1 * x.Length + 1);
+                Assert.InRange(x.Max(), 0.891 * 2047 - 2, 0.891 * 2047 + 2);
+            }, "10,100,12,twos,-1");
+        }
+
+        [Fact]
+        public void LengthCellChangesTheCaptureLength()
+        {
+            using (frmADCCapture form = new frmADCCapture(null, 0, new ArrayList { new StandardADC("S", 0x32) }, 0))
+            {
+                form.Show();
+                DataGrid grid = (DataGrid)form.Controls.Find("dgOutput", true)[0];
+                ComboBox list = ((RALDAREN.Forms.DataGridComboBoxColumn)grid.TableStyles[0].GridColumnStyles["Length"]).ComboBox;
+                // the cell's editor opens again after a try left without a choice
+                grid.CurrentCell = new DataGridCell(0, 1);
+                grid.CurrentCell = new DataGridCell(0, 0);
+                grid.CurrentCell = new DataGridCell(0, 1);
+                Assert.True(list.Visible);
+                Assert.Equal(15, list.Items.Count);
+                list.SelectedItem = 4096;
+                form.AcceptButton.PerformClick();
+                Assert.Equal(4096, ((RALDAREN.Signal.SignalHeader)Assert.Single(form.HeaderList)).Length);
+            }
         }
 
         [Fact]
