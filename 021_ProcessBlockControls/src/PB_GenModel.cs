@@ -829,6 +829,8 @@ namespace ProcessBlockControls
 								{
 									System.Xml.XmlElement aXML = (System.Xml.XmlElement)xmlProps[i];
 									tmpProps[i].Value = aXML.GetAttribute("value");
+									if (tmpProps[i].CanWrite)
+										this.SetProp(tmpProps[i].BlockName, tmpProps[i].InternalName, tmpProps[i].Value);
 								}
 							}
 							#endregion
@@ -872,6 +874,8 @@ namespace ProcessBlockControls
 				System.Xml.XmlElement xmlProps = xmlConfig.CreateElement("props");
 
 				xmlSim.SetAttribute("mode", this._model.SelectedModeIndex.ToString());
+				foreach (SimulationProperty prop in this._model.ModelProperties)
+					((System.Xml.XmlElement)xmlProps.AppendChild(xmlConfig.CreateElement("prop"))).SetAttribute("value", prop.Value);
 				xmlSim.AppendChild(xmlProps);
 
 				xmlElem.AppendChild(xmlSim);

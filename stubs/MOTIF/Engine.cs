@@ -1,7 +1,8 @@
 // Stand-in for the MOTIF converter-model engine that RALDAREN.Signal.Simulation.SimulationBase
 // drives. It loads a model file (XML: name, description, modes, interface, blocks of properties),
-// answers the query/get/set messages SimulationMessage builds, and runs the model as an ideal
-// quantiser at the model's settings/nbits, settings/range and settings/offset.
+// answers the query/get/set messages SimulationMessage builds (the interface rates in Hz follow
+// the GLOBAL fclk, OSR and dt set), and runs the model as an ideal quantiser at the model's
+// settings/nbits, settings/range and settings/offset.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,8 +65,12 @@ namespace Motif
 						r.SetAttribute("pmf", model.GetAttribute("version"));
 						break;
 					case "queryinterface":
+						double fin, fout;
+						_Rates(model, out fin, out fout);
 						foreach (XmlElement e in model.SelectNodes("interface/*"))
 							r.AppendChild(response.ImportNode(e, true));
+						((XmlElement)r.SelectSingleNode("in")).SetAttribute("fin", fin.ToString("R", CultureInfo.InvariantCulture));
+						((XmlElement)r.SelectSingleNode("out")).SetAttribute("fout", fout.ToString("R", CultureInfo.InvariantCulture));
 						break;
 					case "querymodes":
 						foreach (XmlElement mode in model.SelectNodes("mode"))
@@ -130,8 +135,9 @@ namespace Motif
 			int width = Convert.ToBoolean(fin.GetAttribute("is_complex")) ? 2 : 1;
 			if (Convert.ToBoolean(fout.GetAttribute("is_complex")) != (width == 2))
 				throw new NotSupportedException("The model stand-in runs only models whose input and output are both real or both complex.");
-			double ratio = double.Parse(fout.GetAttribute("fout"), CultureInfo.InvariantCulture) /
-				double.Parse(fin.GetAttribute("fin"), CultureInfo.InvariantCulture);
+			double rate_in, rate_out;
+			_Rates(model, out rate_in, out rate_out);
+			double ratio = rate_out / rate_in;
 			// Same output count as the simulations size their buffers for: 2*floor(n*ratio/2) real
 			// values, floor(n*ratio) complex samples.
 			int count = (width == 1) ? 2 * (int)Math.Floor(n * ratio / 2) : (int)Math.Floor(n * ratio);
@@ -144,6 +150,31 @@ namespace Motif
 					y[j] = Math.Max(-max, Math.Min(max - 1, code));
 				}
 			}
+		}
+
+		/// <summary>
+		/// The interface rates in Hz, from the GLOBAL properties the simulation sets before it
+		/// reads them: a digital side runs at fclk; an analog side at OSR * fclk when the other
+		/// side is digital (1 / dt = OSR * fclk), at 1 / dt when both sides are analog.
+		/// </summary>
+		static void _Rates(XmlElement model, out double fin, out double fout)
+		{
+			bool analog_in = ((XmlElement)model.SelectSingleNode("interface/in")).GetAttribute("domain") == "analog";
+			bool analog_out = ((XmlElement)model.SelectSingleNode("interface/out")).GetAttribute("domain") == "analog";
+			if (analog_in && analog_out)
+			{
+				fin = fout = 1 / _Global(model, "dt");
+				return;
+			}
+			double fclk = _Global(model, "fclk");
+			double analog = fclk * ((analog_in || analog_out) ? _Global(model, "OSR") : 1);
+			fin = analog_in ? analog : fclk;
+			fout = analog_out ? analog : fclk;
+		}
+
+		static double _Global(XmlElement model, string name)
+		{
+			return double.Parse(_Property(model, "GLOBAL", name).InnerText, CultureInfo.InvariantCulture);
 		}
 
 		static XmlElement _Model(int key)

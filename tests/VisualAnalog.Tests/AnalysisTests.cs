@@ -8,8 +8,11 @@ using BaseBlockControls;
 using Collections;
 using DataAnalysis;
 using DataAnalysis.Blocks;
+using EvalADC.Blocks;
+using ProcessBlockControls;
 using RALDAREN.App;
 using RALDAREN.Signal.Analysis.FFT;
+using SourceBlockControls;
 using WireDataTypes;
 using Xunit;
 using Calc = DataAnalysis.CustomFFTAnalysis.StandardCalculations;
@@ -137,6 +140,38 @@ namespace VisualAnalog.Tests
 			Assert.Equal(new[] { "DC", "Fund 1", "Fund 2" }, analysis.FrequencyBands.Take(3).Select(band => band.Name));
 			Assert.Equal(20, analysis.FrequencyBands.Count);
 			Assert.Equal(Calc.ABN | Calc.NPH | Calc.SFDR, analysis.StandardCalc);
+		}
+
+		[Fact]
+		public void ModelBlocksKeepTheToneRateThroughToFftAnalysis()
+		{
+			// Tone (100 MHz, 4096 samples, 9.79 MHz) -> model -> Input Formatter -> FFT -> FFT Analysis, for both model blocks
+			string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ADC", "Ideal12BitADC.adc");
+			PB_GenModel generic = new PB_GenModel();
+			generic.CreateModel(file);
+			PB_ADCModel adc = new PB_ADCModel();
+			foreach (ProcessBlock model in new ProcessBlock[] { generic, adc })
+				using (Form form = new Form())
+				{
+					BlockView view = TestBlocks.Canvas(form);
+					SB_ToneGenerator tone = new SB_ToneGenerator();
+					PB_InputFormatter format = new PB_InputFormatter();
+					PB_FFTAnalysis analysis = NewFftBlock();
+					TestBlocks.Chain(view, tone, model, format, new PB_FFT(), analysis);
+					tone.SampleCount = 4096;
+					tone.SetFrequency(0, 9.79e6);
+					if (model == adc)
+					{
+						adc.ModelFile = file;
+						format.NumberFormat = RALDAREN.Signal.NumberFormat.TwosComplement;
+						format.Resolution = format.Alignment = 12;
+					}
+					view.RefreshData(BlockView.RefreshConstants.Once, 1);
+					WD_DataAnalysis result = (WD_DataAnalysis)analysis.GetOutputData(0);
+					Assert.True(result.DataReady);
+					Assert.Equal(9.79, Result(result, "Fund Frequency"), 2);
+					Assert.InRange(Result(result, "SNR"), 72, 75);
+				}
 		}
 
 		[Fact]

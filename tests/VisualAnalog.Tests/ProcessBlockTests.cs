@@ -170,6 +170,25 @@ namespace VisualAnalog.Tests
         }
 
         [Fact]
+        public void GenericModelRunsWithTheOsrSavedAndLoadedBack()
+        {
+            PB_GenModel saved = Up(new PB_GenModel()), model = Up(new PB_GenModel());
+            saved.CreateModel(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ADC", "Ideal12BitADC.adc"));
+            saved.Model.SetProp("GLOBAL", "OSR", "2");   // as the dialog's OSR box sets it
+            XmlDocument doc = new XmlDocument();
+            XmlElement e = (XmlElement)doc.AppendChild(doc.CreateElement("Block"));
+            saved.SaveConfig(doc, e);
+            Assert.True(model.LoadConfig(doc, e));
+
+            DataSource feed = Source(new WD_WaveformReal(new double[] { 0, 0.5, 0.25, 1, -0.5, 0, -1, 0 }, 100));
+            Probe probe = Up(new Probe());
+            Join(feed, 0, model, 0); Join(model, 0, probe, 0);
+            Run(feed, model, probe);
+            Assert.Equal(new double[] { 0, 512, -1024, -2048 }, probe.Data);
+            Assert.Equal(50, ((WD_Samples)model.GetOutputData(0)).SampleFreq);
+        }
+
+        [Fact]
         public void ToneLoadedIntoAShownCanvasKeepsItsSettingsAndRuns()
         {
             using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
