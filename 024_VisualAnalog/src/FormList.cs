@@ -5,6 +5,7 @@ namespace VisualAnalog
 {
     /// <summary>
     /// The open forms in the order they were added; an index matches the toolbar button of the form.
+    /// A form is held once: adding a held form or removing one not held leaves the list as it is.
     /// </summary>
     public class FormList : CollectionBase
     {
@@ -18,12 +19,16 @@ namespace VisualAnalog
 
         public int Add(Form value)
         {
-            return List.Add(value);
+            int index = List.IndexOf(value);
+            return index < 0 ? List.Add(value) : index;
         }
 
         public void Remove(Form value)
         {
-            List.Remove(value);
+            if (List.Contains(value))
+            {
+                List.Remove(value);
+            }
         }
 
         public bool Contains(Form value)

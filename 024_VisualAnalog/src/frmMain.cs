@@ -215,7 +215,7 @@ namespace VisualAnalog
                 if (!Ini.Load(ini_file))
                 {
                     MessageBox.Show("Missing or invalid configuration file: VisualAnalog.ini. Exiting program...", "VisualAnalog", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    Application.Exit();
+                    Environment.Exit(1);
                 }
                 else
                 {

@@ -268,7 +268,7 @@ namespace VisualAnalog.Tests
 		}
 
 		/// <summary>The program as the README starts it, with its cfg kept in a temporary folder.</summary>
-		internal static Process StartProgram(string args)
+		internal static Process StartProgram(string args, DataReceivedEventHandler output = null)
 		{
 			string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/VisualAnalog.exe"));
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" --no-startup-prompt --enable-automation " + args)
@@ -276,7 +276,9 @@ namespace VisualAnalog.Tests
 			info.EnvironmentVariables["MONO_IOMAP"] = "all";
 			info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Path.GetTempPath(), "va_config");
 			Process program = Process.Start(info);
-			// its console output is read and dropped, so the program never writes to a closed pipe
+			// its console output is read (and dropped without a handler), so the program never writes to a closed pipe
+			program.OutputDataReceived += output;
+			program.ErrorDataReceived += output;
 			program.BeginOutputReadLine();
 			program.BeginErrorReadLine();
 			return program;
@@ -337,6 +339,71 @@ namespace VisualAnalog.Tests
 					program.WaitForExit();
 				}
 			}
+		}
+
+		/// <summary>Waits until the program behind client has opened file; returns the call to its server.</summary>
+		static Func<string, string> WaitOpen(TcpClient client, string file)
+		{
+			Func<string, string> call = Client(client);
+			string isOpen = "<call object=\"Globals\" member=\"IsOpen\"><arg>" + file + "</arg></call>";
+			for (int i = 0; i < 100 && !call(isOpen).Contains(">True<"); i++)
+				Thread.Sleep(100);
+			return call;
+		}
+
+		[Fact]
+		public void CanvasListSavedWithRunSelectedCanvasOnlyReopensAllItsCanvases()
+		{
+			string templates = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/Templates"));
+			string a = Path.Combine(templates, "SingleToneFFT.vac"), b = Path.Combine(templates, "SingleToneFFTData.vac");
+			string list = Path.Combine(Path.GetTempPath(), "va_sel.vacl");
+			// as saveCanList writes it with "run selected canvas only" on and the second canvas on top
+			File.WriteAllText(list, "<?xml version=\"1.0\" encoding=\"utf-8\"?><canList><GlobalStgs SelMode=\"true\" />" +
+				"<can0 filename=\"" + a + "\" sel=\"false\" foc=\"false\" /><can1 filename=\"" + b + "\" sel=\"true\" foc=\"true\" /></canList>");
+			Process program = StartProgram("--canvas \"" + list + "\"");
+			try
+			{
+				using (TcpClient client = Connect(program))
+				{
+					Func<string, string> call = WaitOpen(client, b);
+					Assert.Contains(">True<", call("<call object=\"Globals\" member=\"IsOpen\"><arg>" + b + "</arg></call>"));
+					Assert.Contains(">True<", call("<call object=\"Globals\" member=\"IsOpen\"><arg>" + a + "</arg></call>"));
+				}
+			}
+			finally
+			{
+				program.Kill();
+				program.WaitForExit();
+			}
+		}
+
+		[Fact]
+		public void ClosingACanvasNotSelectedForRunningRaisesNoError()
+		{
+			string templates = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/Templates"));
+			string a = Path.Combine(templates, "SingleToneFFT.vac"), b = Path.Combine(Path.GetTempPath(), "va_unselected.vac");
+			File.WriteAllText(b, File.ReadAllText(Path.Combine(templates, "SingleToneFFTData.vac")).Replace("s_name=\"ToneFFT\"", "s_name=\"Unselected\""));
+			string list = Path.Combine(Path.GetTempPath(), "va_unsel.vacl");
+			File.WriteAllText(list, "<canList><GlobalStgs SelMode=\"false\"/><can0 filename=\"" + a + "\" sel=\"true\" foc=\"false\"/>" +
+				"<can1 filename=\"" + b + "\" sel=\"false\" foc=\"true\"/></canList>");
+			List<string> output = new List<string>();
+			Process program = StartProgram("--canvas \"" + list + "\"", (sender, e) => { lock (output) output.Add(e.Data); });
+			try
+			{
+				using (TcpClient client = Connect(program))
+				{
+					Func<string, string> call = WaitOpen(client, b);
+					Assert.Equal("<result type=\"Void\"></result>", call("<call object=\"Globals\" member=\"Close\"><arg>Unselected</arg><arg>false</arg></call>"));
+					Assert.Contains(">False<", call("<call object=\"Globals\" member=\"IsOpen\"><arg>" + b + "</arg></call>"));
+				}
+			}
+			finally
+			{
+				program.Kill();
+				program.WaitForExit();
+			}
+			// the closed handler, which takes the canvas's toolbar button away, ran to its end (Mono prints what a handler throws)
+			Assert.DoesNotContain(output, line => line != null && line.Contains("Exception"));
 		}
 	}
 }
