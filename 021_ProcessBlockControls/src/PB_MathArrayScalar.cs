@@ -690,6 +690,7 @@ namespace ProcessBlockControls
                 chkComplex.Enabled = false;
                 if (!chkComplex.Checked)
                     chkComplex.Checked = true;
+                _complex = true;
             }
             else
             {
