@@ -236,22 +236,5 @@ namespace VisualAnalog.Tests
                 }
             });
         }
-
-        private class Parser : StandardADC
-        {
-            public Parser() : base("Parser") { }
-            public int[] Parse16(byte[] bytes)
-            {
-                int[] codes = new int[GetParseLength(bytes.Length, 0, 0)];
-                Parse(bytes, codes, 0, bytes.Length, 0, 0);
-                return codes;
-            }
-        }
-
-        [Fact]
-        public void SixteenBitWordsParseLittleEndian()
-        {
-            Assert.Equal(new[] { 0x1234, 0xFFFF, 0x0080 }, new Parser().Parse16(new byte[] { 0x34, 0x12, 0xFF, 0xFF, 0x80, 0x00 }));
-        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Collections;
 using CustomIO;
 using NumberFormats;
@@ -23,14 +22,6 @@ namespace VisualAnalog.Tests
             Assert.Equal(64, new UnsignedOffset(8, typeof(GrayCode)).Convert(255));
             Assert.Equal(255, new GrayCode(8, typeof(UnsignedOffset)).Convert(64));
             Assert.Equal(new[] { "255", "0x80" }, new[] { new Signed(8, typeof(TwosComplement)).ConvertHex(-1), new HexConversion().ConvertHex(128, "0x") });
-        }
-
-        [Fact]
-        public void BitProcessesWorkWithinTheResolution()
-        {
-            Assert.Equal(new double[] { 14, 8, 2, 4 }, new[] {
-                new BitInvert(4).Convert(1), new BitFlip(4).Convert(1),
-                new BitShiftUp(4, 1).Convert(9), new BitShiftDown(4, 1).Convert(9) });
         }
 
         [Fact]
@@ -70,20 +61,6 @@ namespace VisualAnalog.Tests
             Assert.Equal(4700.0, (double)volts.Unformat("4.7 kV"), 6);
             Assert.Equal(0.0047, (double)volts.Unformat("Sm", "4.7"), 9);
             Assert.Equal("volts", volts.Unformat("volts"));
-        }
-
-        [Fact]
-        public void ArrayMathMethodsAreFoundByCategoryAndRun()
-        {
-            MethodHashtable arrays = new MethodHashtable();
-            arrays.Add(typeof(DotNETRoutines.Math), typeof(double[]), new[] { typeof(double[]), typeof(double[]), typeof(bool) }, "Double()\\Double()\\Double()\\Boolean");
-            MethodHashtable scalar = new MethodHashtable();
-            scalar.Add(typeof(DotNETRoutines.Math), typeof(double[]), new[] { typeof(double[]), typeof(double) }, "Double()\\Double()\\Double");
-            foreach (string name in new[] { "Add", "Subtract", "Multiply", "Divide" })
-                Assert.True(arrays.ContainsKey(name) && scalar.ContainsKey(name), name);
-            // (1 + 2i)(3 + 4i) = -5 + 10i
-            Assert.Equal(new double[] { -5, 10 }, (double[])((MethodInfo)arrays["Multiply"]).Invoke(new DotNETRoutines.Math(), new object[] { new double[] { 1, 2 }, new double[] { 3, 4 }, true }));
-            Assert.Equal(new double[] { 0.5, 1 }, (double[])((MethodInfo)scalar["Divide"]).Invoke(new DotNETRoutines.Math(), new object[] { new double[] { 1, 2 }, 2.0 }));
         }
 
         [Fact]

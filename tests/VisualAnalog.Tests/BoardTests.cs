@@ -48,12 +48,11 @@ namespace VisualAnalog.Tests
             });
         }
 
-        [Theory]
-        [InlineData("HSC-ADC-EVALC")]
-        [InlineData("HADv6")]
-        public void CaptureHoldsTheTone(string name)
+        // (the HSC-ADC-EVALC capture is checked through the capture block in AdcTests)
+        [Fact]
+        public void CaptureHoldsTheTone()
         {
-            WithBoard(name, () =>
+            WithBoard("HADv6", () =>
             {
                 const int n = 1024;
                 HadBoard.Board.FillFifos(n);

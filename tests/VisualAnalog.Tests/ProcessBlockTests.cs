@@ -34,7 +34,28 @@ namespace VisualAnalog.Tests
             Assert.True(block.LoadConfig(doc, e));
         }
 
-        static DataSource Source(WD_Samples data) { return Up(new DataSource(data)); }
+        static DataSource Source(WireData data) { return Up(new DataSource(data)); }
+
+        static double[] Wave(int length, Func<int, double> f) { return Enumerable.Range(0, length).Select(f).ToArray(); }
+
+        // interleaved I/Q samples
+        static double[] Iq(int length, Func<int, double> i, Func<int, double> q) { return Wave(2 * length, k => k % 2 == 0 ? i(k / 2) : q(k / 2)); }
+
+        static void Near(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int k = 0; k < expected.Length; k++) Assert.Equal(expected[k], actual[k], 9);
+        }
+
+        // feed -> block -> probe on output 0, run once in order; the probe is returned
+        static Probe Through(WireData data, BaseBlock block)
+        {
+            DataSource feed = Source(data);
+            Probe probe = Up(new Probe());
+            Join(feed, 0, block, 0); Join(block, 0, probe, 0);
+            Run(feed, block, probe);
+            return probe;
+        }
 
         [Fact]
         public void ToneGivesItsFftPeakAtItsBinAndIfftGivesTheSamplesBack()
@@ -100,8 +121,15 @@ namespace VisualAnalog.Tests
             Configure(shift, "Process", "Up", "Resolution", "4", "Shift", "1");
             Join(feed, 0, proc, 0); Join(proc, 0, shift, 0); Join(shift, 0, probe, 0);
             Run(feed, proc, shift, probe);
+            // within 4 bits: 14 up by one is 12
             Assert.Equal(new double[] { 14, 11 }, ((WD_Array)proc.GetOutputData(0)).Data);
             Assert.Equal(new double[] { 12, 6 }, probe.Data);
+            // 0001 and 0100 flipped end for end are 1000 and 0010; down by one, 4 and 1
+            Configure(proc, "Process", "Flip", "Resolution", "4");
+            Configure(shift, "Process", "Down", "Resolution", "4", "Shift", "1");
+            Run(feed, proc, shift, probe);
+            Assert.Equal(new double[] { 8, 2 }, ((WD_Array)proc.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { 4, 1 }, probe.Data);
         }
 
         [Fact]
@@ -128,15 +156,17 @@ namespace VisualAnalog.Tests
         [Fact]
         public void ArrayAndScalarMathUseTheTaggedRoutines()
         {
-            DataSource a = Source(new WD_WaveformReal(new double[] { 1, 2, 3 }, 100)), b = Source(new WD_WaveformReal(new double[] { 10, 20, 30 }, 100));
-            PB_MathArrays sum = Up(new PB_MathArrays());
+            // complex inputs: (1 + 2i)(3 + 4i) = -5 + 10i, (1 + 0i)(0 + 1i) = i; then times 2
+            DataSource a = Source(new WD_WaveformComplex(new double[] { 1, 2, 1, 0 }, 100)), b = Source(new WD_WaveformComplex(new double[] { 3, 4, 0, 1 }, 100));
+            PB_MathArrays product = Up(new PB_MathArrays());
             PB_MathArrayScalar scale = Up(new PB_MathArrayScalar());
             Probe probe = Up(new Probe());
+            Configure(product, "Method", "Multiply");
             Configure(scale, "method", "Multiply", "i", "2");
-            Join(a, 0, sum, 0); Join(b, 0, sum, 1); Join(sum, 0, scale, 0); Join(scale, 0, probe, 0);
-            Run(a, b, sum, scale, probe);
-            Assert.Equal(new double[] { 11, 22, 33 }, ((WD_Array)sum.GetOutputData(0)).Data);
-            Assert.Equal(new double[] { 22, 44, 66 }, probe.Data);
+            Join(a, 0, product, 0); Join(b, 0, product, 1); Join(product, 0, scale, 0); Join(scale, 0, probe, 0);
+            Run(a, b, product, scale, probe);
+            Assert.Equal(new double[] { -5, 10, 0, 1 }, ((WD_Array)product.GetOutputData(0)).Data);
+            Assert.Equal(new double[] { -10, 20, 0, 2 }, probe.Data);
         }
 
         [Fact]
@@ -155,6 +185,131 @@ namespace VisualAnalog.Tests
             Assert.Equal(new double[] { 3, -6 }, avgProbe.Data);
             Assert.Equal(2, avg.Count);
             Assert.Equal(new double[] { 4, -4 }, peakProbe.Data);
+        }
+
+        [Fact]
+        public void HilbertGivesTheAnalyticSignal()
+        {
+            // 0.5 + cos in: the real part is the input, the imaginary part its Hilbert transform, sin (DC has none)
+            Func<int, double> cos = n => Math.Cos(2 * Math.PI * 7 * n / 16), sin = n => Math.Sin(2 * Math.PI * 7 * n / 16);
+            Probe probe = Through(new WD_WaveformReal(Wave(16, n => 0.5 + cos(n)), 100), Up(new PB_Hilbert()));
+            Assert.IsType<WD_WaveformComplex>(probe.Input);
+            Near(Iq(16, n => 0.5 + cos(n), sin), probe.Data);
+        }
+
+        [Fact]
+        public void InverseSincLiftsEachToneByXOverSinXNormalisedAtNyquist()
+        {
+            // gain (pi k/N) / sin(pi k/N) times sinc(pi/2) = 2/pi: DC 2/pi, bin N/4 1/sqrt(2)
+            Func<int, double> cos = n => Math.Cos(2 * Math.PI * 4 * n / 16);
+            Probe probe = Through(new WD_WaveformReal(Wave(16, n => 1 + cos(n)), 100), Up(new PB_InverseSinc()));
+            Near(Wave(16, n => 2 / Math.PI + cos(n) / Math.Sqrt(2)), probe.Data);
+        }
+
+        [Fact]
+        public void ResamplerPadsOrCutsTheSpectrumToTheNewRate()
+        {
+            // tones of 3 and 7 cycles in 16 samples at 100 MHz keep their cycles in 32 samples at 200 MHz;
+            // in 8 at 50 MHz only the 3 below the new Nyquist (4) are left
+            Func<int, int, double> tones = (n, length) => Math.Cos(2 * Math.PI * 3 * n / length) + (length > 8 ? Math.Cos(2 * Math.PI * 7 * n / length) : 0);
+            WD_WaveformReal data = new WD_WaveformReal(Wave(16, n => tones(n, 16)), 100);
+            foreach (int rate in new[] { 200, 50 })
+            {
+                PB_Resampler resampler = Up(new PB_Resampler());
+                Configure(resampler, "SampleFrequency", (rate * 1e6).ToString());
+                Probe probe = Through(data, resampler);
+                Assert.Equal(rate, ((WD_Samples)probe.Input).SampleFreq, 9);
+                Near(Wave(16 * rate / 100, n => tones(n, 16 * rate / 100)), probe.Data);
+            }
+        }
+
+        [Fact]
+        public void PowerBlockGivesPowerInDecibelsAndPhaseInDegrees()
+        {
+            DataSource feed = Source(new WD_WaveformComplex(new double[] { 3, 4, 0, -2 }, 100));
+            PB_Power power = Up(new PB_Power());
+            Probe level = Up(new Probe()), phase = Up(new Probe());
+            Join(feed, 0, power, 0); Join(power, 0, level, 0); Join(power, 1, phase, 0);
+            Run(feed, power, level, phase);
+            Near(new[] { 20 * Math.Log10(5), 20 * Math.Log10(2) }, level.Data);
+            Near(new[] { Math.Atan2(4, 3) * 180 / Math.PI, -90 }, phase.Data);
+        }
+
+        [Fact]
+        public void MixerShiftsByTheNearestWholeCycleFrequency()
+        {
+            // bin 1 of 16 at 16 MHz mixed with 2.2 MHz (2.2 cycles, so 2) comes out at bin 3; complex in gives complex out
+            PB_Mixer mixer = Up(new PB_Mixer());
+            Configure(mixer, "Frequency", "2200000");
+            Probe probe = Through(new WD_WaveformComplex(Iq(16, n => Math.Cos(2 * Math.PI * n / 16), n => Math.Sin(2 * Math.PI * n / 16)), 16), mixer);
+            Near(Iq(16, n => Math.Cos(2 * Math.PI * 3 * n / 16), n => Math.Sin(2 * Math.PI * 3 * n / 16)), probe.Data);
+        }
+
+        [Fact]
+        public void ResolutionFormatterRoundsAndClipsOrTruncatesToTheBits()
+        {
+            // 4 bits of full scale 1: steps of 1/8 from -1 to 7/8
+            WD_WaveformReal data = new WD_WaveformReal(new double[] { 0.3, -0.3, 0.99, -1.2, 0.0625 }, 100);
+            PB_ResolutionFormatter format = Up(new PB_ResolutionFormatter());
+            Configure(format, "Resolution", "4");
+            Assert.Equal(new double[] { 0.25, -0.25, 0.875, -1, 0.125 }, Through(data, format).Data);
+            format = Up(new PB_ResolutionFormatter());
+            Configure(format, "Resolution", "4", "Format", "Truncate", "Clip", "False");
+            Assert.Equal(new double[] { 0.25, -0.375, 0.875, -1.25, 0 }, Through(data, format).Data);
+        }
+
+        [Fact]
+        public void HistogramCountsUpToItsSizeThenSaysFullAndStartsAgain()
+        {
+            // 3-bit two's complement codes 7 (-1), 0 and 4 (-4); bins run from -4 to 3
+            DataSource feed = Source(new WD_WaveformReal(new double[] { 7, 7, 0, 4, 4, 4 }, 100));
+            PB_Histogram hist = Up(new PB_Histogram());
+            Probe counts = Up(new Probe()), full = Up(new Probe());
+            hist.NumberFormat = RALDAREN.Signal.NumberFormat.TwosComplement;
+            hist.Resolution = 3; hist.Alignment = 3; hist.HistSize = 8;
+            Join(feed, 0, hist, 0); Join(hist, 0, counts, 0); Join(hist, 1, full, 0);
+            Func<double[]> run = () => { Run(feed, hist, counts, full); return new[] { ((WD_Double)full.Input).Value }.Concat(counts.Data).ToArray(); };
+            Assert.Equal(new double[] { 0, 3, 0, 0, 2, 1, 0, 0, 0 }, run());
+            // only the first 2 of the next 6 codes fit
+            Assert.Equal(new double[] { 1, 3, 0, 0, 4, 1, 0, 0, 0 }, run());
+            Assert.Equal(new double[] { 0, 3, 0, 0, 2, 1, 0, 0, 0 }, run());
+        }
+
+        [Fact]
+        public void LatencyCountsFromTheSysrefPeakToThePulseStepIntoTheResults()
+        {
+            // the peak at 2, the first step of more than 1 after it at 5
+            WD_DataAnalysis analysis = new WD_DataAnalysis(new DataAnalysis.SampleAnalysis());
+            analysis.SetDataReady(true);
+            DataSource results = Source(analysis);
+            DataSource sysref = Source(new WD_WaveformReal(new double[] { 0, 0, 3, 1, 0, 0, 0, 0 }, 100));
+            DataSource pulse = Source(new WD_WaveformReal(new double[] { 0, 2, 0, 0, 0, 2, 2, 2 }, 100));
+            PB_Latency latency = Up(new PB_Latency());
+            Probe probe = Up(new Probe());
+            Join(results, 0, latency, 0); Join(sysref, 0, latency, 1); Join(pulse, 0, latency, 2); Join(latency, 0, probe, 0);
+            Run(results, sysref, pulse, latency, probe);
+            Collections.KeyValuePair total = ((WD_DataAnalysis)probe.Input).GetKeyValuePairs(-1).Cast<Collections.KeyValuePair>().Last();
+            Assert.Equal(new[] { "Total Latency", "3" }, new[] { total.Key, total.Value });
+        }
+
+        [Fact]
+        public void RouterGrowsAnOutputOnceAllAreWiredAndSendsTheInputToEach()
+        {
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                BlockView view = TestBlocks.Canvas(form);
+                WD_WaveformReal data = new WD_WaveformReal(new double[] { 1, 2 }, 100);
+                PB_Router router = new PB_Router();
+                Probe[] probes = { new Probe(), new Probe(), new Probe() };
+                TestBlocks.Chain(view, new DataSource(data), router, probes[0]);
+                view.Blocks.Add(probes[1], 380, 160); view.Blocks.Add(probes[2], 380, 280);
+                Assert.True(view.Connect(router, 1, probes[1], 0));
+                // dragging the block taller, as its resizer does, adds a third output
+                router.Height += 40;
+                Assert.True(view.Connect(router, 2, probes[2], 0));
+                view.RefreshData(BlockView.RefreshConstants.Once, 1);
+                Assert.All(probes, probe => Assert.Same(data, probe.Input));
+            }
         }
 
         [Fact]

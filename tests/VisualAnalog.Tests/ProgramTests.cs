@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -404,6 +406,81 @@ namespace VisualAnalog.Tests
 			}
 			// the closed handler, which takes the canvas's toolbar button away, ran to its end (Mono prints what a handler throws)
 			Assert.DoesNotContain(output, line => line != null && line.Contains("Exception"));
+		}
+
+		[Fact]
+		public void ContinuousRunFromTheMainWindowEndsWhenTheStopBlockSeesTheHistogramFull()
+		{
+			// a tone of 1024 samples to a histogram of 3 runs' samples, whose "full" output feeds a Stop block,
+			// and to a second (2^20 samples) that counts what ran
+			string file = Path.Combine(Path.GetTempPath(), "va_stop.vac");
+			using (frmCanvas canvas = NewCanvas())
+			{
+				BaseBlock tone = new SourceBlockControls.SB_ToneGenerator(), router = new ProcessBlockControls.PB_Router(), stop = new ResultsBlockControls.RB_Stop();
+				ProcessBlockControls.PB_Histogram full = new ProcessBlockControls.PB_Histogram { HistSize = 3 * 1024 }, counter = new ProcessBlockControls.PB_Histogram();
+				BlockView view = View(canvas);
+				view.Blocks.Add(tone, 20, 40); view.Blocks.Add(router, 420, 40); view.Blocks.Add(full, 560, 40); view.Blocks.Add(counter, 560, 200); view.Blocks.Add(stop, 800, 40);
+				Assert.True(view.Connect(tone, 0, router, 0) && view.Connect(router, 0, full, 0) && view.Connect(router, 1, counter, 0) && view.Connect(full, 1, stop, 0));
+				Assert.True(canvas.SaveAs(file));
+			}
+			Process program = StartProgram("");
+			try
+			{
+				using (TcpClient client = Connect(program))
+				{
+					Func<string, string> call = Client(client);
+					call("<call object=\"Globals\" member=\"OpenAs\"><arg>Stop</arg><arg>" + file + "</arg></call>");
+					// Canvas > Continuous Run (Ctrl+F5) in the main window runs the opened canvas, which is selected
+					Assert.True(TypeKeys("VisualAnalog", 0xFFE3, 0xFFC2));
+					Func<string> counted = () => call("<call object=\"Stop.Histogram2\" member=\"GetCurrentSize\"/>");
+					for (int i = 0; i < 100 && !counted().Contains(">3072<"); i++)
+						Thread.Sleep(100);
+					Thread.Sleep(1000);
+					Assert.Contains(">3072<", counted());
+				}
+			}
+			finally
+			{
+				program.Kill();
+				program.WaitForExit();
+			}
+		}
+
+		[DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+		[DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+		[DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+		[DllImport("libX11.so.6")] static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+		[DllImport("libX11.so.6")] static extern int XFetchName(IntPtr display, IntPtr window, out IntPtr name);
+		[DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+		[DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
+
+		[StructLayout(LayoutKind.Sequential, Size = 192)]
+		struct XKeyEvent { public int type; public IntPtr serial; public int send_event; public IntPtr display, window, root, subwindow, time; public int x, y, x_root, y_root; public uint state, keycode; public int same_screen; }
+
+		/// <summary>Types the keys (X keysyms, held down in order and let go in reverse, e.g. Control_L then F5) in the
+		/// top-level window whose name starts with title.</summary>
+		static bool TypeKeys(string title, params int[] keysyms)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero), root, parent, children, name;
+			int count;
+			XQueryTree(display, XDefaultRootWindow(display), out root, out parent, out children, out count);
+			for (int i = 0; i < count; i++)
+			{
+				XKeyEvent e = new XKeyEvent { display = display, window = Marshal.ReadIntPtr(children, i * IntPtr.Size), root = root, same_screen = 1 };
+				if (XFetchName(display, e.window, out name) == 0 || !Marshal.PtrToStringAnsi(name).StartsWith(title))
+					continue;
+				// KeyPress (2, KeyPressMask) for each, then KeyRelease (3, KeyReleaseMask) in reverse
+				foreach (int k in keysyms.Concat(Enumerable.Reverse(keysyms).Select(k => -k)))
+				{
+					e.type = k > 0 ? 2 : 3;
+					e.keycode = XKeysymToKeycode(display, (IntPtr)Math.Abs(k));
+					XSendEvent(display, e.window, true, (IntPtr)(k > 0 ? 1 : 2), ref e);
+				}
+				XCloseDisplay(display);
+				return true;
+			}
+			XCloseDisplay(display);
+			return false;
 		}
 	}
 }

@@ -178,6 +178,31 @@ namespace VisualAnalog.Tests
 		}
 
 		[Fact]
+		public void CommentTextIsSavedWithTheCanvasAndLoadsBack()
+		{
+			using (Form form = new Form())
+			using (Form form2 = new Form())
+			{
+				BlockView view = TestBlocks.Canvas(form);
+				CommentBlock comment = new CommentBlock();
+				view.Blocks.Add(comment, 40, 40);
+				// as the user edits it: the edit button, typing, then leaving the box
+				Func<string, MethodInfo> on = name => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				on("OnClick").Invoke(Field<Control>(comment, "btnEdit"), new object[] { EventArgs.Empty });
+				TextBox box = Field<TextBox>(comment, "txtEdit");
+				box.Text = "Tone <1> & 2";
+				on("OnValidated").Invoke(box, new object[] { EventArgs.Empty });
+				XmlDocument doc = new XmlDocument(), file = new XmlDocument();
+				Assert.True(view.SaveConfig(doc, (XmlElement)doc.AppendChild(doc.CreateElement("canvas"))));
+
+				file.LoadXml(doc.OuterXml);
+				BlockView loaded = TestBlocks.Canvas(form2);
+				Assert.True(loaded.LoadConfig(file, file.DocumentElement));
+				Assert.Equal("Tone <1> & 2", Field<Label>(loaded.Blocks[0], "lblComment").Text);
+			}
+		}
+
+		[Fact]
 		public void StopBlockEndsTheRunOnlyOnANonZeroValue()
 		{
 			foreach (double value in new double[] { 0, 1 })

@@ -56,25 +56,6 @@ namespace VisualAnalog.Tests
         }
 
         [Fact]
-        public void RunningAverageDropsTheOldestInputAndPeakHoldKeepsTheLargest()
-        {
-            double[] mem = new double[1], a = { 3 }, b = { 6 }, c = { 9 }, d = { 12 };
-            int count = adianalysis.RunningAverage(ref mem[0], ref a[0], 1, 0, 3, 0, 2, 1);
-            count = adianalysis.RunningAverage(ref mem[0], ref b[0], 1, count, 3, 0, 2, 1);
-            count = adianalysis.RunningAverage(ref mem[0], ref c[0], 1, count, 3, 0, 2, 1);
-            Assert.Equal(new[] { 3.0, 6.0 }, new[] { count, mem[0] });
-            // As PB_RunAvg does once full: remove the oldest, then add the newest.
-            adianalysis.RunningAverage(ref mem[0], ref a[0], 1, 1, 2, 0, 2, -1);
-            count = adianalysis.RunningAverage(ref mem[0], ref d[0], 1, 2, 3, 0, 2, 1);
-            Assert.Equal(9.0, mem[0], 9);
-
-            double[] peak = new double[2], z1 = { 3, 4 }, z2 = { 1, 1 };
-            adianalysis.PeakHold(ref peak[0], ref z1[0], 1, 0, 5, 1, 2);
-            Assert.Equal(2, adianalysis.PeakHold(ref peak[0], ref z2[0], 1, 1, 5, 1, 2));
-            Assert.Equal(z1, peak);
-        }
-
-        [Fact]
         public void CaptureGroupsHeadersBySourceAndHistogramCountsCaptures()
         {
             TwoSourceCapture capture = new TwoSourceCapture();

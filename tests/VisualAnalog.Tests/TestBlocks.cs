@@ -22,13 +22,13 @@ namespace VisualAnalog.Tests
         public override bool ProcessData() { Runs++; return true; }
     }
 
-    /// <summary>A results block that keeps the array reaching its input.</summary>
+    /// <summary>A results block that keeps the data reaching its input.</summary>
     public class Probe : ResultsBlock
     {
-        public WD_Array Input;
-        public double[] Data { get { return Input.Data; } }
+        public WireData Input;
+        public double[] Data { get { return ((WD_Array)Input).Data; } }
         public override bool CheckInputDataType(int Index, Type DataType) { return true; }
-        public override bool ProcessData() { Input = (WD_Array)pnlInput.Node(0).Data; return true; }
+        public override bool ProcessData() { Input = pnlInput.Node(0).Data; return true; }
     }
 
     public static class TestBlocks
