@@ -334,9 +334,28 @@ namespace RALDAREN.Forms
 		protected override void ScaleCore (float x, float y)
 		{
 			Size size = Size;
+			_SuspendTabPages (this, true);
 			base.ScaleCore (x, y);
+			_SuspendTabPages (this, false);
 			if (StartPosition == FormStartPosition.Manual)
 				Size = size;
+		}
+
+		/// <summary>
+		/// A tab control sizes its pages to itself as soon as it is scaled, before each page scales
+		/// its own controls. The pages hold their layout until then, so their anchored controls do
+		/// not follow the page's growth and then get scaled again.
+		/// </summary>
+		private static void _SuspendTabPages (Control parent, bool suspend)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c is TabPage && suspend)
+					c.SuspendLayout ();
+				else if (c is TabPage)
+					c.ResumeLayout ();
+				_SuspendTabPages (c, suspend);
+			}
 		}
 		#endregion
 		#region Private Methods

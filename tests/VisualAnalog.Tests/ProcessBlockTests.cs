@@ -344,6 +344,23 @@ namespace VisualAnalog.Tests
         }
 
         [Fact]
+        public void GenericModelSettingsShowTheOpenButtonInsideTheirPage()
+        {
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                PB_GenModel model = new PB_GenModel();
+                TestBlocks.Chain(TestBlocks.Canvas(form), model);
+                System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                object settingsButton = ((CustomForms.FlatBar)typeof(PB_GenModel).GetField("fbTop", flags).GetValue(model)).Items[0];
+                typeof(PB_GenModel).GetMethod("ToolButton_Click", flags).Invoke(model, new[] { settingsButton, EventArgs.Empty });
+                frmGenModel settings = (frmGenModel)typeof(PB_GenModel).GetField("_frm_settings", flags).GetValue(model);
+                System.Windows.Forms.Control open = settings.Controls.Find("btnModelFile", true)[0];
+                Assert.True(open.Parent.ClientRectangle.Contains(open.Bounds));
+                ((System.Windows.Forms.Button)settings.CancelButton).PerformClick();
+            }
+        }
+
+        [Fact]
         public void ToneLoadedIntoAShownCanvasKeepsItsSettingsAndRuns()
         {
             using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
