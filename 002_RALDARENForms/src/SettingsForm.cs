@@ -342,6 +342,15 @@ namespace RALDAREN.Forms
 		}
 
 		/// <summary>
+		/// Closing the form validates its controls. A disabled control, which the user cannot have
+		/// left, is not validated.
+		/// </summary>
+		public override bool ValidateChildren ()
+		{
+			return ValidateChildren (ValidationConstraints.Selectable | ValidationConstraints.Enabled);
+		}
+
+		/// <summary>
 		/// A tab control sizes its pages to itself as soon as it is scaled, before each page scales
 		/// its own controls. The pages hold their layout until then, so their anchored controls do
 		/// not follow the page's growth and then get scaled again.
