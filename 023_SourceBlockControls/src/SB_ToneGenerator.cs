@@ -76,6 +76,8 @@ namespace SourceBlockControls
 
           // Every block starts with one default tone, so the list is never empty.
           AddTone(new WD_CWTone(mWaveOut.SampleFreq, 10, 0, 0, Convert.ToInt32(Microsoft.VisualBasic.Conversion.Int(Microsoft.VisualBasic.Conversion.Val(cmbSamples.SelectedItem)))));
+          // Mono's bool column starts as if row 0 were in an edit left unchecked, and paints and commits that until an edit ends.
+          dgTones.EndEdit(dgTones.TableStyles[0].GridColumnStyles["Enabled"], 0, true);
 
           _SetValues();
           _SetEnables();

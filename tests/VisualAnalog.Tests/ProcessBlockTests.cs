@@ -381,5 +381,24 @@ namespace VisualAnalog.Tests
                 Assert.InRange(TestBlocks.PeakBin(((WD_Samples)gen.GetOutputData(0)).Data), 101, 104);
             }
         }
+
+        [Fact]
+        public void ToneAddedToAShownCanvasPaintsItsEnabledBoxChecked()
+        {
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                BlockView view = TestBlocks.Canvas(form);
+                SB_ToneGenerator gen = new SB_ToneGenerator();
+                view.Blocks.Add(gen, 40, 40);
+                System.Windows.Forms.DataGrid grid = (System.Windows.Forms.DataGrid)gen.Controls.Find("dgTones", true)[0];
+                System.Drawing.Rectangle cell = grid.GetCellBounds(0, 0);
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(grid.Width, grid.Height))
+                {
+                    grid.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+                    // the check mark's dark pixels in the unfocused grid's Enabled cell
+                    Assert.Contains(Enumerable.Range(cell.Left, cell.Width), x => Enumerable.Range(cell.Top, cell.Height).Any(y => bmp.GetPixel(x, y).GetBrightness() < 0.3));
+                }
+            }
+        }
     }
 }
