@@ -1606,6 +1606,7 @@ namespace EvalADC.Blocks
 
             protected virtual void OnLengthChanged(EventArgs e)
             {
+                if (LengthChanged != null) { LengthChanged(this, e); }
             }
 
         }
