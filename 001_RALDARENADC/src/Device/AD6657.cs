@@ -728,8 +728,9 @@ namespace RALDAREN.ADC.Device
                 {
                     _allow_settings = Convert.ToBoolean(node.GetAttribute("allow_settings"));
                     // isOutputModeEnabled is read only when allow_settings is present. If it is
-                    // then absent, Convert.ToBoolean(null) returns false.
-                    _isOutputModeEnabled = Convert.ToBoolean(node.GetAttribute("isOutputModeEnabled"));
+                    // then absent, it defaults to false.
+                    _isOutputModeEnabled = node.HasAttribute("isOutputModeEnabled") &&
+                                           Convert.ToBoolean(node.GetAttribute("isOutputModeEnabled"));
                 }
                 else
                 {
