@@ -270,8 +270,14 @@ namespace RALDAREN.ADC.Device
 				// Extended range shifts by 8 and keeps up to 15 bits with Int16.MaxValue, so a raw
 				// word of 0x7FFF00 becomes 0x7FFF.
 				int mask = _useExtendedRange ? Int16.MaxValue : 4095;
+				int index = 0;
 				foreach (object obj in data_list)
 				{
+					// Only the data key carries the wide words; one-bit overrange samples stay as they are.
+					if (((SignalHeader)signal_header_list[index++]).Key != (int)CaptureKey.Ch_A_Data)
+					{
+						continue;
+					}
 					int[] data_array = (int[])((DigitalData)obj).Data;
 					for (int i = 0; i < data_array.Length; i++)
 					{
