@@ -214,10 +214,9 @@ namespace RALDAREN.ADC.Device
 
         protected override void OnStartCapture(CaptureListEventArgs e)
         {
-            // The converter is reprogrammed only when the rate is not 40 MSPS and the lane count
-            // is not one lane. If either holds, its registers keep their current values, so the
-            // 1-lane branch in ProgramDut is never reached from here.
-            if ((this.m_encode != AD9656Control.EncodeType._40MSPS) && (this.m_number_of_lanes != AD9656Control.NumberOfLanesType._1Lane))
+            // The converter is reprogrammed unless its output mode is "Disabled"; then its
+            // registers keep their current values.
+            if ((this.m_encode != AD9656Control.EncodeType.Disabled) && (this.m_number_of_lanes != AD9656Control.NumberOfLanesType.Disabled))
             {
                 this.ProgramDut();
             }
