@@ -147,7 +147,7 @@ namespace RALDAREN.ADC.Device
 
 		public int ReceiveClockDelay
 		{
-			[Scriptable(Name = "GetReceiveClockDelay", Description = "Sets the receive clock delay.")]
+			[Scriptable(Name = "SetReceiveClockDelay", Description = "Sets the receive clock delay.")]
 			set
 			{
 				// Every scriptable property casts Board to ADCEvalC, so on any other board type it
@@ -484,12 +484,12 @@ namespace RALDAREN.ADC.Device
 
 				adianalysis.DeInterleave(ref data_out[0], data_out.Length, ref data[0], data.Length, index, 2, 1);
 
-				// The split data is tagged SignedMagnitude, not the offset-binary format GetFormat
-				// reports, while Resolution and Alignment carry over from the capture.
+				// The split data is tagged with the format GetFormat reports, while Resolution and
+				// Alignment carry over from the capture.
 				digital_list.RemoveAt(i);
 				digital_list.Insert(i, new DigitalData(captured_data.Header,
 													   data_out,
-													   SignalFormat.SignedMagnitude,
+													   GetFormat(captured_data.Header),
 													   captured_data.SampleFrequency,
 													   captured_data.Resolution,
 													   captured_data.Alignment));
