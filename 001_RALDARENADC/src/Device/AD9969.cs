@@ -323,7 +323,7 @@ namespace RALDAREN.ADC.Device
 		}
 
 		/// <summary>
-		/// Selects the FIFO for this source, captures twice the requested word count, then rebuilds
+		/// Selects the FIFO for this source, captures twice the requested word count in nibble mode, then rebuilds
 		/// the samples according to the output mode.
 		/// </summary>
 		protected override IList Capture(SourceHeader source_header, IList signal_header_list)
@@ -338,10 +338,11 @@ namespace RALDAREN.ADC.Device
 
 			//setup capture headers under this source
 			IList capture_headers = new ArrayList();
-			// Doubles each length because nibble mode needs two raw words per sample; nibble
+			// Doubles each length in nibble mode because it needs two raw words per sample; nibble
 			// parsing halves the count back, e.g. 4096 requested, 8192 read, 4096 returned.
 			foreach (SignalHeader header in signal_header_list)
-				capture_headers.Add(new SignalHeader(header.Name, header.Key, header.Length * 2));
+				capture_headers.Add(new SignalHeader(header.Name, header.Key,
+					_normal_mode.OutputMode == RxOutputMode.Nibble ? header.Length * 2 : header.Length));
 
 			IList results = base.Capture(source_header, capture_headers);
 
