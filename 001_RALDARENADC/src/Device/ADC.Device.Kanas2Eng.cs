@@ -371,14 +371,14 @@ namespace RALDAREN.ADC.Device
                 int channelCount = this.DebugDataChannelCount;
                 int dataIndex    = 0;
 
-                // The loop counter starts at this header's index, so with 2 headers the first call
-                // keeps file lines 0, 2, 4 and the next call keeps lines 1, 3, 5.
-                for (int i = channelIndex;
+                // The loop counter counts file lines and keeps those matching this header's index,
+                // so with 2 headers the first call keeps file lines 0, 2, 4 and the next call keeps lines 1, 3, 5.
+                for (int i = 0;
                      (readLine = readMemory.ReadLine()) != null;
                      i++)
                 {
                     // A channel count of zero makes this modulo throw.
-                    if ((i % channelCount) == 0)
+                    if ((i % channelCount) == channelIndex)
                     {
                         data[dataIndex++] = Convert.ToInt32(readLine) << 2;
                         if (dataIndex == maxCaptureSize)
@@ -477,14 +477,14 @@ namespace RALDAREN.ADC.Device
 
         private int FormatMode2(int rise, int fall)
         {
-            // Mode2 takes rise bits 15:11, 9:7 and 5:3 and fall bits 15:8 and the set bits of mask
-            // 0x1a, moving each group to its own position in the word.
+            // Mode2 takes rise bits 15:11, 9:7 and 5:3 and fall bits 15:8 and 4:2,
+            // moving each group to its own position in the word.
             int word = ((rise & 0xf800) << 6) |
                         ((rise & 0x0380) << 7) |
                         ((rise & 0x0038) << 8) |
                         ((fall & 0xE000) >> 5) |
                         ((fall & 0x1f00) >> 5) |
-                        ((fall & 0x001a) >> 2);
+                        ((fall & 0x001c) >> 2);
 
             return word;
         }
@@ -501,9 +501,8 @@ namespace RALDAREN.ADC.Device
             int[] outData = new int[inData.Length / 2];
 
             int j = 0;
-            // Input lengths that are not a multiple of 4 can leave j + 3 past the end on the last
-            // group.
-            for (int i = 0; i < outData.Length; i += 2)
+            // A trailing partial group of fewer than four input samples is skipped.
+            for (int i = 0; i + 1 < outData.Length; i += 2)
             {
                 int ping_rise = inData[j + 1];
                 int ping_fall = inData[j + 0];
