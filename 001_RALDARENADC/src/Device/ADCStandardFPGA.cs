@@ -1556,7 +1556,8 @@ namespace RALDAREN.ADC.Device {
             byte[] dataIn;
 
             try {
-                // A single byte is read, and uiReg is not written before the read.
+                // uiReg is written first, then a single byte is read.
+                i2cCom.write(new byte[] { uiReg });
                 i2cCom.read(1, out dataIn);
                 uiVal = dataIn[0];
             } catch (Exception) {
