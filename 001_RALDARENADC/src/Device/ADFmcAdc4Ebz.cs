@@ -291,6 +291,26 @@ namespace RALDAREN.ADC.Device
                         this.EnableAdcJesdControls = Convert.ToBoolean(node.GetAttribute("enableAdcJesdControls"));
                     }
 
+                    if (node.HasAttribute("ampAGain"))
+                    {
+                        this.AmpAGain = Convert.ToInt32(node.GetAttribute("ampAGain"));
+                    }
+
+                    if (node.HasAttribute("ampBGain"))
+                    {
+                        this.AmpBGain = Convert.ToInt32(node.GetAttribute("ampBGain"));
+                    }
+
+                    if (node.HasAttribute("ampCGain"))
+                    {
+                        this.AmpCGain = Convert.ToInt32(node.GetAttribute("ampCGain"));
+                    }
+
+                    if (node.HasAttribute("ampDGain"))
+                    {
+                        this.AmpDGain = Convert.ToInt32(node.GetAttribute("ampDGain"));
+                    }
+
                     // Mode is replaced only when both attributes exist; the input buffer current
                     // is always reset to _1x because it is not stored.
                     if (node.HasAttribute("resolution") && node.HasAttribute("encode"))
@@ -321,8 +341,8 @@ namespace RALDAREN.ADC.Device
         {
             if (base.ToXmlNode(doc, node))
             {
-                // The amplifier gains are written below but FromXmlNode never reads them back, so
-                // they keep their current values on load.
+                // The amplifier gains are written below as integers, which FromXmlNode reads back
+                // for internal instruments.
                 node.SetAttribute("enableClockGeneratorControls", this.EnableClockGeneratorControls.ToString());
                 node.SetAttribute("enableAdcJesdControls", this.EnableAdcJesdControls.ToString());
                 // Enum names are written so FromXmlNode can restore them with Enum.Parse.
