@@ -233,7 +233,8 @@ namespace RALDAREN.ADC.Device
 
                 // The mode is written back to FPGA register 0x20 before the base capture starts,
                 // so the FPGA packs data in the layout that Capture expects.
-                HadBoard.Board.SpiWrite(0x20, xbc_conf_val); //configure FPGA to current setup
+                FpgaReadWriteTriggerDeassert();
+                FpgaRegisterWrite(0x20, xbc_conf_val); //configure FPGA to current setup
                 WriteDebug(string.Format("WriteFPGARegister Address 0x{0:X} Data 0x{1:X}", 0x20, xbc_conf_val), true);
 
                 base.OnStartCapture(e);
@@ -403,7 +404,7 @@ namespace RALDAREN.ADC.Device
                 // below 0x40. For example, address 24 becomes 0xB0.
                 byte fpga0x08 = Convert.ToByte((address << 1) | (byte)RALDAREN.Common.BitMask.BIT_7);       // Set FPGA dest Address register,
                 HadBoard.Board.SpiWrite(0x08, fpga0x08);
-                FpgaSpiTrigger(fpga0x07);                     //then write to FPGA, to trigger read
+                FpgaSpiTrigger(Convert.ToByte(fpga0x07 | (byte)RALDAREN.Common.BitMask.BIT_2));                     //then write to FPGA, to trigger read
                 // The result is read from register 0x0a straight after the trigger, with no wait
                 // or status poll in between.
                 byte funcData = Convert.ToByte(HadBoard.Board.SpiRead(0x0a));        // read from FPGA
