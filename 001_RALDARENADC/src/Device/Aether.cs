@@ -149,7 +149,7 @@ namespace RALDAREN.ADC.Device
                 int bit_offset = ((int)DataBusWidth) / 2;
 
                 // Account for the difference in 18bit reformat for ADS V7 boards
-                if ((Board.BoardType == ADCEvalBase.EvalBoardType.ADS7V1) || (Board.BoardType == ADCEvalBase.EvalBoardType.ADS7V2))
+                if ((Board != null) && ((Board.BoardType == ADCEvalBase.EvalBoardType.ADS7V1) || (Board.BoardType == ADCEvalBase.EvalBoardType.ADS7V2)))
                 {
                     int j = 0;
                     for (int i = 0; i < data.Length; i += 2)
