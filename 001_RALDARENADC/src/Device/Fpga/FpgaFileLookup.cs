@@ -100,9 +100,10 @@ namespace RALDAREN.ADC.Device.Fpga {
                 foreach (XmlElement e in list.GetElementsByTagName("fpga_entry")) {
                     String key = e.GetAttribute("board");
                     String value = e.GetAttribute("file");
-                    // Dictionary.Add throws ArgumentException on a repeated board name, so the
-                    // one-board, three-file layout in the example would fail on the second entry.
-                    fileDictionary.Add(key, value);
+                    // On a repeated board name the first entry is kept and later ones are ignored.
+                    if (!fileDictionary.ContainsKey(key)) {
+                        fileDictionary.Add(key, value);
+                    }
                 }
             }
         }
