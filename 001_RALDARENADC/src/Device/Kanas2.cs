@@ -432,7 +432,7 @@ namespace RALDAREN.ADC.Device
         /// </summary>
         private int[] FormatMode10(int[] dataIn)
         {
-            int[] dataOut = new int[dataIn.Length / 4];
+            int[] dataOut = new int[(dataIn.Length / 4) * 2];
             for (int outIdx = 0, inIdx = 0; outIdx < dataOut.Length; outIdx += 2, inIdx += 4)
             {
                 int sub_a = dataIn[inIdx] >> 2;
