@@ -470,13 +470,12 @@ namespace RALDAREN.ADC.Device
                 int n = this.DebugDataChannelCount;
 
                 int j = 0;
-                // k starts at this source's channel index, so the first matching line is the (n -
-                // m)-th line after the header when m is not 0. With n = 2, source 0 takes data
-                // lines 1, 3, 5 and source 1 takes lines 2, 4, 6.
-                for (int k = m; (line = sr.ReadLine()) != null; k++)
+                // k counts data lines from 0, so source m takes the lines where k % n equals m.
+                // With n = 2, source 0 takes data lines 1, 3, 5 and source 1 takes lines 2, 4, 6.
+                for (int k = 0; (line = sr.ReadLine()) != null; k++)
                 {
                     // If no headers were given, n is 0 and this modulo throws.
-                    if (k % n == 0)
+                    if (k % n == m)
                     {
                         // Each sample from the file is shifted left by two bits before use.
                         dataIn[j++] = (Convert.ToInt32(line) << 2);
@@ -591,7 +590,7 @@ namespace RALDAREN.ADC.Device
                    ((rise & 0x0038) << 8) |
                    ((fall & 0xE000) >> 5) |
                    ((fall & 0x1F00) >> 5) |
-                   ((fall & 0x001A) >> 2);
+                   ((fall & 0x001C) >> 2);
         }
 
         private int[] FormatDebugWord(int[] inData, Func<int, int, int> format)
@@ -601,7 +600,7 @@ namespace RALDAREN.ADC.Device
 
             // i advances by 2 because each pass can emit up to two output words (one even, one
             // odd), so i tracks the output slots the pass may fill.
-            for (int i = 0, k = 0; i < outData.Length; i += 2, k += 4)
+            for (int i = 0, k = 0; i < outData.Length && k + 3 < inData.Length; i += 2, k += 4)
             {
                 int even_rise = inData[k + 0];
                 int even_fall = inData[k + 2];
