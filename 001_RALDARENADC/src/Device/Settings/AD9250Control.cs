@@ -173,6 +173,7 @@ namespace RALDAREN.ADC.Device.Settings
                 chkEnableDataCaptureControls.Checked = false;
 
             updateDataCaptureControls();
+            OnNotifySettingsChanged(EventArgs.Empty);
         }
 
         /// <summary>
@@ -187,6 +188,7 @@ namespace RALDAREN.ADC.Device.Settings
             }
 
             updateDataCaptureControls();
+            OnNotifySettingsChanged(EventArgs.Empty);
         }
 
         private void updateDataCaptureControls()

@@ -341,6 +341,7 @@ namespace RALDAREN.ADC.Device.Settings
                 this.ckbEnableDataCaptureControls.Checked = false;
 
             this.updateDataCaptureControls();
+            this.OnNotifySettingsChanged(new EventArgs());
         }
 
         private void enableDataCaptureControlsChanged(object sender, EventArgs e)
