@@ -9,6 +9,10 @@ namespace RALDAREN.ADC.Device.Settings
         {
             // Starts with DCO A selected and both checkboxes cleared.
             InitializeComponent();
+            chkIsRampEnabled.CheckedChanged += (s, e) => OnNotifySettingsChanged(EventArgs.Empty);
+            chkIsTriggerEnabled.CheckedChanged += (s, e) => OnNotifySettingsChanged(EventArgs.Empty);
+            btnDCOA.CheckedChanged += (s, e) => { if (btnDCOA.Checked) OnNotifySettingsChanged(EventArgs.Empty); };
+            btnDCOB.CheckedChanged += (s, e) => { if (btnDCOB.Checked) OnNotifySettingsChanged(EventArgs.Empty); };
         }
 
         public bool IsRampEnabled
