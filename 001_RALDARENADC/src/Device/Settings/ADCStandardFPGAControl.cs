@@ -149,14 +149,16 @@ namespace RALDAREN.ADC.Device.Settings
             }
         }
 
+        private bool m_gtx_rx_equalization_visibility = true;
         public bool IsGtxRxEqualizationControlEnabled
         {
             get
             {
-                return pnlGtxRxEqualization.Visible;
+                return m_gtx_rx_equalization_visibility;
             }
             set
             {
+                m_gtx_rx_equalization_visibility = value;
                 pnlGtxRxEqualization.Visible = value;
                 UpdateControls();
             }
