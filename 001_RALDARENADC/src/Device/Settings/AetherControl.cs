@@ -96,6 +96,7 @@ namespace RALDAREN.ADC.Device.Settings
                 chkEnableDataCaptureControls.Checked = false;
 
             updateDataCaptureControls();
+            OnNotifySettingsChanged(EventArgs.Empty);
         }
 
         /// <summary>
@@ -108,6 +109,7 @@ namespace RALDAREN.ADC.Device.Settings
             }
 
             updateDataCaptureControls();
+            OnNotifySettingsChanged(EventArgs.Empty);
         }
 
         private void updateDataCaptureControls() {
