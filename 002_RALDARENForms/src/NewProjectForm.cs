@@ -747,6 +747,11 @@ namespace RALDAREN.Forms
 			IntPtr hWnd, uint Msg,
 			uint wParam, uint lParam);
 
+		[DllImport("user32.dll")]
+		private static extern IntPtr SendMessage(
+			IntPtr hWnd, uint Msg,
+			IntPtr wParam, IntPtr lParam);
+
 		private const uint SHGFI_ICON = 0x000000100;     // get icon
 		
 		private enum IconSize:int
@@ -852,7 +857,7 @@ namespace RALDAREN.Forms
 		{
 			// Hands the system image list handle to the native tree with TVM_SETIMAGELIST. The
 			// handle is system-owned and is not destroyed here.
-			SendMessage(Browser.Handle, TVM_SETIMAGELIST, 0, (uint)GetSystemImageListHandle(IconSize.Small).ToInt32());            
+			SendMessage(Browser.Handle, TVM_SETIMAGELIST, IntPtr.Zero, GetSystemImageListHandle(IconSize.Small));
 		}
 
 		// Uses the `SHGetFileInfo` with the `SHGFI_SYSICONINDEX` flag to get a handle to the system image lists
