@@ -83,16 +83,14 @@ namespace RALDAREN.Signal
 		}
 
 		/// <summary>
-		/// This implementation returns the hash code of the
-		/// base class.
+		/// This implementation returns a hash code computed
+		/// from key and length.
 		/// </summary>
-		/// <returns>Hash code of the base class.</returns>
+		/// <returns>Hash code of key and length.</returns>
 		public override int GetHashCode()
 		{
-			// This is reference-based while Equals is value-based, so two equal headers usually
-			// hash differently. Hash-based collections such as Hashtable will not find an equal
-			// but distinct header.
-			return base.GetHashCode();
+			// Like Equals, this uses only key and length, so equal headers hash the same.
+			return unchecked((_key * 397) ^ _length);
 		}
 	} // SignalHeader
 } // RALDAREN.Signal
