@@ -163,7 +163,7 @@ namespace RALDAREN.Signal.Simulation
 								_input_unit = attr.Value.ToLower();
 
 							if (attr.Name.ToLower() == "fin")
-								_fin = System.Convert.ToDouble(attr.Value);
+								_fin = System.Convert.ToDouble(attr.Value, System.Globalization.CultureInfo.InvariantCulture);
 						} // foreach
 					} // if
 
@@ -189,7 +189,7 @@ namespace RALDAREN.Signal.Simulation
 								_output_unit = attr.Value.ToLower();
 
 							if (attr.Name.ToLower() == "fout")
-								_fout = System.Convert.ToDouble(attr.Value);
+								_fout = System.Convert.ToDouble(attr.Value, System.Globalization.CultureInfo.InvariantCulture);
 						} // foreach
 					} // if
 					break;
