@@ -233,10 +233,13 @@ namespace RALDAREN.Math
           }				
 
           // Walks down from the largest prefix. For example, 4700 stops at k and prints 4.7. The
-          // loop ends at index 1, so a value reaching no larger prefix keeps i = 0.
+          // loop ends at index 1, so a nonzero value reaching no larger prefix keeps i = 0.
           if(fmt_prefix == "*") {
+            if(val == 0.0) {
+              i = Array.IndexOf(SI._prefix_symbols, "");
+            }
             for(int j = SI._prefix_values.Length - 1; j >= 1; j--) {
-              if(val >= SI._prefix_values[j]) {
+              if(System.Math.Abs(val) >= SI._prefix_values[j]) {
                 i = j;
                 break;
               }
@@ -277,7 +280,7 @@ namespace RALDAREN.Math
       /// </summary>
       public object Unformat(string arg_fmt)
       {
-        System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"^\s*[-+]?\d+\.?\d*E?[-+]?\d+\s*");
+        System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"^\s*[-+]?\d+\.?\d*(E[-+]?\d+)?\s*");
         System.Text.RegularExpressions.MatchCollection matches = r.Matches(arg_fmt);
 
         if(matches.Count == 1) {
