@@ -51,6 +51,7 @@ namespace DortaTor.Vector.Blocks
         internal CustomForms.FlatBar fbTop;
         private System.ComponentModel.Container components = null;
         private DataSecurityLevel _securityLevel;
+        private bool _rxGenerationEnabled;
         #endregion
 
 
@@ -130,8 +131,8 @@ namespace DortaTor.Vector.Blocks
                         if (_RxGenerationFeature != null && _RxGenerationFeature.Enabled)
                         {
                             // This flag is added to the loader created above. If the settings
-                            // window is cancelled, _InitDataFileLoader builds a new loader without
-                            // it.
+                            // window is cancelled, it is added again to the rebuilt loader.
+                            this._rxGenerationEnabled = true;
                             this._dataFileLoader.ExtendedProperties.Add("AVG_RxGenerationEnable", true);
                         }
                     }
@@ -388,6 +389,8 @@ namespace DortaTor.Vector.Blocks
             // The loader is rebuilt from the last saved XML, so edits made while the window was
             // open are discarded. The live window still holds a reference to the old loader.
             _InitDataFileLoader();  // reinitialize the DataFileLoader and restore the saved settings
+            if (_rxGenerationEnabled)
+                _dataFileLoader.ExtendedProperties.Add("AVG_RxGenerationEnable", true);
             if(_loaderSettings != "")
                 _dataFileLoader.LoadVectorConfig(_loaderSettings); 
         }
@@ -446,9 +449,9 @@ namespace DortaTor.Vector.Blocks
                 vectorComboBox.DisplayMember = "DisplayIndex";
                 vectorComboBox.Enabled = true;
 
-                // Only the upper bound is checked. A negative index from a saved config or an
-                // empty form selection is passed straight to the combo box.
-                if (selectedIndex < controls.Length)    // verify that the selectedIndex is not out of bounds
+                // An index outside the list, including a negative one from a saved config or an
+                // empty form selection, falls back to the first item.
+                if (selectedIndex >= 0 && selectedIndex < controls.Length)    // verify that the selectedIndex is not out of bounds
                     vectorComboBox.SelectedIndex = selectedIndex;
                 else
                     vectorComboBox.SelectedIndex = 0;
