@@ -50,11 +50,14 @@ namespace DortaTor.Vector.Blocks
             // dispose the loader.
             splitContainer1.Panel1.Controls.Add(_dataFileLoader);
             _dataFileLoader.Dock = DockStyle.Fill;
+            _dataFileLoader.LoadedFilesChanged -= new DataFileLoader.dLoadedFilesChanged(_dataFileLoader_LoadedFilesChanged);
             _dataFileLoader.LoadedFilesChanged += new DataFileLoader.dLoadedFilesChanged(_dataFileLoader_LoadedFilesChanged);
         }
 
         protected override void OnClosed(EventArgs e)
         {
+            if (_dataFileLoader != null)
+                _dataFileLoader.LoadedFilesChanged -= new DataFileLoader.dLoadedFilesChanged(_dataFileLoader_LoadedFilesChanged);
             splitContainer1.Panel1.Controls.Clear();
             base.OnClosed(e);
         }
@@ -82,6 +85,7 @@ namespace DortaTor.Vector.Blocks
             if (_count != controls.Length)
             {
                 Array.Sort(controls, frmVectorGenerator.DisplayIndexComparison);
+                int previousIndex = this._selectedIndex;
                 vectorComboBox.DataSource = null;
                 if (controls.Length > 0)
                 {
@@ -89,7 +93,7 @@ namespace DortaTor.Vector.Blocks
                     vectorComboBox.DisplayMember = "DisplayIndex";
 
                     // SingleOrDefault throws if two controls share the same DisplayIndex.
-                    VectorGeneratorControl control = controls.Where(vgc => vgc.DisplayIndex == this._selectedIndex).SingleOrDefault();
+                    VectorGeneratorControl control = controls.Where(vgc => vgc.DisplayIndex == previousIndex).SingleOrDefault();
                     if (control != null)
                         vectorComboBox.SelectedItem = control;
                     else
