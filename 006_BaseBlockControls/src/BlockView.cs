@@ -2942,9 +2942,9 @@ namespace BaseBlockControls
         /// the event requested was a drag or a click.</remarks>
         protected void WndProc_FlowSearch(ref Message m)
         {
-            // The loop object is taken from mLastClicked the first time this handler runs.
-            // WndProc_FlowSearch_Called is never reset in the code shown, so later searches reuse
-            // that first object.
+            // The loop object is taken from mLastClicked the first time this handler runs in a
+            // search. WndProc_FlowSearch_Called is reset when the search ends, so each search
+            // takes its own object.
             if (!WndProc_FlowSearch_Called)
             {
                 WndProc_FlowSearch_loop_object = (ILoopControlObject)mLastClicked;
@@ -2982,6 +2982,7 @@ namespace BaseBlockControls
                         WndProc_FlowSearch_loop_object.StartObject = null;
                     }
                     WndProc_FlowSearch_loop_object.Searching = false;
+                    WndProc_FlowSearch_Called = false;
                     SetState(StateConstants.bsNormal); pnlView.Invalidate();
                     m.Result = new IntPtr(0);
                     break;
