@@ -456,11 +456,13 @@ namespace BaseBlockControls
                     w.Connect(this, OtherNode);
                 }
 
-                // The state is marked unknown instead of validated here. This call and the next
-                // run even when the connection failed, and SetConnectState then needs mWire and
-                // mTgtNode to be set.
-                NotifyDataChange(false);
-                NotifySettingsChange();
+                // The state is marked unknown instead of validated here, only when the link
+                // succeeded, since SetConnectState needs mWire and mTgtNode to be set.
+                if (ConnectNode)
+                {
+                    NotifyDataChange(false);
+                    NotifySettingsChange();
+                }
 
                 OtherNode = null;
             }

@@ -480,10 +480,13 @@ namespace BaseBlockControls
                     w.Connect((InputPortNode) mTgtNode, this);
                 }
 
-                // The input node is notified even when the link failed; that path needs the input
-                // to hold a target and a wire, or it throws.
-                OtherNode.NotifyDataChange(false);
-                OtherNode.NotifySettingsChange();
+                // The input node is notified only when the link succeeded, since that path needs
+                // the input to hold a target and a wire.
+                if (ConnectNode)
+                {
+                    OtherNode.NotifyDataChange(false);
+                    OtherNode.NotifySettingsChange();
+                }
 
                 OtherNode = null;
             }
