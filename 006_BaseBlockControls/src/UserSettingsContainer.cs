@@ -66,6 +66,8 @@ namespace BaseBlockControls
                 // calls do not run here; one notification is raised at the end instead.
                 nodeSize.Height = Convert.ToInt32(xmlElem["nodeHeight"].FirstChild.Value);
                 nodeSize.Width = Convert.ToInt32(xmlElem["nodeWidth"].FirstChild.Value);
+                blockHeightOffset = (nodeSize.Height - 6) * 2;
+                blockWidthOffset = (nodeSize.Width - 6) * 2;
                 extendedMouseoverData = Convert.ToBoolean(xmlElem["exMOInfo"].FirstChild.Value);
                 runOnlyTopCan = Convert.ToBoolean(xmlElem["runTopCan"].FirstChild.Value);
                 enableEditMode = Convert.ToBoolean(xmlElem["editMode"].FirstChild.Value);
