@@ -146,15 +146,14 @@ namespace BaseBlockControls
         {
             set
             {
-                // Growth by less than one cell does not resize, because floor of a small positive
-                // fraction is 0. For example, with 10-pixel cells, going from 100 to 105 high
-                // gives floor(0.5) = 0, while going from 100 to 95 gives floor(-0.5) = -1, so any
-                // shrink resizes.
+                // The grid is resized whenever the new size changes the number of whole cells in
+                // either direction. For example, with 10-pixel cells, going from 95 to 104 high
+                // changes the row count from 9 to 10.
                 if (!this.mSize.Equals(value))
                 {
                     //Resize the grid only if it is crossing the boundary
-                    if ((Math.Floor((double)(value.Height - this.mSize.Height) / mGridSize.Height) != 0) ||
-                        (Math.Floor((double)(value.Width - this.mSize.Width) / mGridSize.Width) != 0)) 
+                    if ((Convert.ToInt32(Math.Floor(value.Height / (double)mGridSize.Height)) != miRows) ||
+                        (Convert.ToInt32(Math.Floor(value.Width / (double)mGridSize.Width)) != miCols)) 
                         ResizeGrid(value);
                     // mSize always takes the new value, even when the cell counts stay the same.
                     this.mSize = value;
@@ -234,12 +233,13 @@ namespace BaseBlockControls
             // map back through RealPoint.
             CompactGrid CG2 = new CompactGrid(ref this.mWeights, miCols, miRows, Pt1, Pt2);
 
+            GCHandle[] RowHandles = new GCHandle[CG2.Rows];
             for (int i = 0; i <= CG2.Rows - 1; i++)
             {
                 // Each row array is pinned so its address stays fixed while native code reads it
                 // through WeightsPtr.
-                gch = GCHandle.Alloc(CG2.Grid[i], GCHandleType.Pinned);
-                WeightsPtr[i] = gch.AddrOfPinnedObject();
+                RowHandles[i] = GCHandle.Alloc(CG2.Grid[i], GCHandleType.Pinned);
+                WeightsPtr[i] = RowHandles[i].AddrOfPinnedObject();
             }
 
             // The array of row pointers is pinned too, giving the native side a jagged short**
@@ -248,6 +248,9 @@ namespace BaseBlockControls
 			Weights = gch.AddrOfPinnedObject();
 
 			FindShortestPath(sb,Weights,CG2.Columns,CG2.Rows);
+			gch.Free();
+			for (int i = 0; i <= CG2.Rows - 1; i++)
+				RowHandles[i].Free();
             NewWire = new Wire(sb.ToString());
             // The returned path runs from the input point to the output point, so the exact pixel
             // endpoints replace the snapped ones.
@@ -426,39 +429,45 @@ namespace BaseBlockControls
 
 			BlockLoc.Offset(-Size.Width,-Size.Height);
 			// Only the top-left corner is clamped to the grid; the loops below still run over the
-			// full footprint.
+			// full footprint, and cells outside the grid are skipped.
 			BlockLoc = LimitGridPoint(BlockLoc);			
 
 			for (int i = 0; i < Size.Height; i++)
 			{
                 for (int j = 0; j <= bnc - 1; j++)
 				{
-					mWeights[i+BlockLoc.Y][j+BlockLoc.X]+= AddValue;
+					AddClipped(i+BlockLoc.Y, j+BlockLoc.X, AddValue);
 				}
 			}
             for (int i = Size.Height; i < bnr - Size.Height; i++)
 			{
 				for (int j = 0; j < Size.Width; j++)
 				{
-					mWeights[i+BlockLoc.Y][j+BlockLoc.X]+= AddValue;
+					AddClipped(i+BlockLoc.Y, j+BlockLoc.X, AddValue);
 				}
                 for (int j = Size.Width; j < bnc - Size.Width; j++)
 				{
-					mWeights[i+BlockLoc.Y][j+BlockLoc.X]+= AddValue2;
+					AddClipped(i+BlockLoc.Y, j+BlockLoc.X, AddValue2);
 				}
                 for (int j = bnc - Size.Width; j < bnc; j++)
 				{
-					mWeights[i+BlockLoc.Y][j+BlockLoc.X]+= AddValue;
+					AddClipped(i+BlockLoc.Y, j+BlockLoc.X, AddValue);
 				}
 			}
             for (int i = bnr - Size.Height; i < bnr; i++)
 			{
                 for (int j = 0; j <= bnc - 1; j++)
 				{
-					mWeights[i+BlockLoc.Y][j+BlockLoc.X]+= AddValue;
+					AddClipped(i+BlockLoc.Y, j+BlockLoc.X, AddValue);
 				}
 			}
 		}
+
+        private void AddClipped(int Row, int Column, short Value)
+        {
+            if (Row >= 0 && Row < miRows && Column >= 0 && Column < miCols)
+                mWeights[Row][Column] += Value;
+        }
 
         /// <summary>
         /// Adds the or remove wire.
