@@ -153,7 +153,7 @@ namespace BaseBlockControls
                 GraphicsPath gpBounds = new GraphicsPath();
                 RectangleF rcfBounds = RectangleF.Empty;
 
-                if (mPt.Length > 1)
+                if (mPt != null && mPt.Length > 1)
                 {
                     gpBounds.AddLines(mPt);
                     rcfBounds = gpBounds.GetBounds();
@@ -322,7 +322,7 @@ namespace BaseBlockControls
 			Pen obPen;
 			GraphicsPath gpWire = new GraphicsPath();
 			
-			if ( mPt.Length > 1 )
+			if ( mPt != null && mPt.Length > 1 )
 			{
 				gpWire.AddLines( mPt );
                 
@@ -403,7 +403,7 @@ namespace BaseBlockControls
 		/// </summary>
 		public bool Contains( int X, int Y )
 		{
-			if ( mPt.Length > 1 )
+			if ( mPt != null && mPt.Length > 1 )
 			{
 				Rectangle rcTest;
 				int left, right, top, bottom;
