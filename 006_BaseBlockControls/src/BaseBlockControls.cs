@@ -928,10 +928,8 @@ public class BlockList : ArrayList, IConfigLoad, IConfigSave
         }
         protected override int Compare(BaseBlock a, BaseBlock b)
         {
-            // Floors the distance difference to an int. For example, a difference of 0.4 gives 0
-            // and -0.4 gives -1, so blocks less than a pixel apart in distance can compare as
-            // equal.
-            return Convert.ToInt32(System.Math.Floor(BlockList.PointDistance(a.Location, mRefPt) - BlockList.PointDistance(b.Location, mRefPt)));
+            // The two distances are compared directly, so fractional differences still order the blocks.
+            return BlockList.PointDistance(a.Location, mRefPt).CompareTo(BlockList.PointDistance(b.Location, mRefPt));
         }
     }
     public class BlockXComparer : BlockComparer
@@ -1011,7 +1009,7 @@ public class BlockList : ArrayList, IConfigLoad, IConfigSave
                 System.Math.Min(System.Math.Max(b.Left, mRefPt.X), b.Left + b.Width),
                 System.Math.Min(System.Math.Max(b.Top, mRefPt.Y), b.Top + b.Height)
                 );
-            return Convert.ToInt32(System.Math.Floor(BlockList.PointDistance(p, mRefPt) - BlockList.PointDistance(p2, mRefPt)));
+            return BlockList.PointDistance(p, mRefPt).CompareTo(BlockList.PointDistance(p2, mRefPt));
         }
     }
 

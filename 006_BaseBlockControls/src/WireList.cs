@@ -309,9 +309,8 @@ namespace BaseBlockControls
             }
 
             /// <summary>
-            /// Orders by distance of each wire's first point from the reference point; the
-            /// difference is floored, so -0.5 becomes -1 while 0.5 becomes 0, which keeps the
-            /// result from being antisymmetric.
+            /// Orders by distance of each wire's first point from the reference point; the two
+            /// distances are compared directly, so fractional differences still order the wires.
             /// </summary>
             public override int Compare(object a, object b)
             {
@@ -321,7 +320,7 @@ namespace BaseBlockControls
                 TA = (Wire)a;
                 TB = (Wire)b;
 
-                return Convert.ToInt32(Math.Floor(BlockList.PointDistance(TA.Point(0), this.mRefPt) - BlockList.PointDistance(TB.Point(0), this.mRefPt)));
+                return BlockList.PointDistance(TA.Point(0), this.mRefPt).CompareTo(BlockList.PointDistance(TB.Point(0), this.mRefPt));
             }
         }
 
