@@ -100,13 +100,15 @@ namespace Collections
             }
             set
             {
+                _dict.Remove(((KeyValuePair)this.InnerList[index]).Key);
+                _dict[value.Key] = value.Value;
                 this.InnerList[index] = value;
             }
         }
 
         public void Remove(KeyValuePair value)
         {
-            if (_dict.ContainsKey(value.Key))
+            if (_dict.ContainsKey(value.Key) && this.InnerList.Contains(value))
             {
                 _dict.Remove(value.Key);
             }
@@ -120,6 +122,12 @@ namespace Collections
         {
             _dict.Clear();
             base.OnClearComplete();
+        }
+
+        protected override void OnRemoveComplete(int index, object value)
+        {
+            _dict.Remove(((KeyValuePair)value).Key);
+            base.OnRemoveComplete(index, value);
         }
     }
 }
