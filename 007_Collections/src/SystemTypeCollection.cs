@@ -85,9 +85,17 @@ namespace Collections
 
         public void Sort()
         {
-            // Sorts InnerList directly with the default comparer, so the base class hooks are not
+            // Sorts InnerList directly by assembly-qualified type name, so the base class hooks are not
             // raised.
-            this.InnerList.Sort();
+            this.InnerList.Sort(new TypeNameComparer());
+        }
+
+        private sealed class TypeNameComparer : System.Collections.IComparer
+        {
+            public int Compare(object x, object y)
+            {
+                return string.CompareOrdinal(((Type)x).AssemblyQualifiedName, ((Type)y).AssemblyQualifiedName);
+            }
         }
     }
 }
