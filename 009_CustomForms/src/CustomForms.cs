@@ -208,6 +208,7 @@ namespace CustomForms
 								Image.SetPixel( i, j, Color.FromArgb( Image.GetPixel(i,j).A, ImageHoverColor ) );
 				}
 				e.Graphics.DrawImage( Image, Rect );
+				Image.Dispose();
 			}
 			if ( mImage == null && Text.Length > 0 )
 			{

@@ -239,9 +239,11 @@ namespace CustomForms
 
 
 				Color bkgrnd = TestMap.GetPixel(0, 0);
+				TestMap.Dispose();
 				gfx = Graphics.FromImage(bmp);
 				gfx.Clear(bkgrnd);
 				gfx.DrawImageUnscaled(mImage, new Point(2, 2));
+				gfx.Dispose();
 
 				if (State == ButtonState.Normal)
 				{
@@ -302,6 +304,7 @@ namespace CustomForms
 				ImageRect.X = Convert.ToInt32((this.Width - ImageRect.Width) / 2);
 				ImageRect.Y = Convert.ToInt32((this.Height - ImageRect.Height) / 2);
 				e.Graphics.DrawImageUnscaled(bmp, ImageRect);
+				bmp.Dispose();
 			}
 
 			if (!this.Text.Equals(""))
