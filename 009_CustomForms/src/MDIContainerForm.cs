@@ -261,6 +261,14 @@ namespace CustomForms
                     // toolbar is only dropped from the list.
                     RemoveForm(frm);
                     mToolForms.Remove(frm);
+                    MdiChildActivate -= frm.Owner_MdiChildActivate;
+                    MDIChildFormAdded -= frm.Owner_MdiChildAdded;
+                    MDIChildFormClosed -= frm.Owner_MdiChildClosed;
+                    frm.Closed -= this.ToolForm_Closed;
+                    frm.MDIDockChanged -= this.ToolForm_MDIDockChanged;
+                    frm.MDIDockChanging -= this.ToolForm_MDIDockChanging;
+                    frm.MDIDockPreview -= this.ToolForm_MDIDockPreview;
+                    frm.MDIDockRequest -= this.ToolForm_MDIDockRequest;
                 }
             #endregion
             #region ToolButton Code
@@ -278,6 +286,7 @@ namespace CustomForms
                 protected override void OnLoad(EventArgs e)
                 {
                     SetChildMenuEnables(MdiChildren.Length != 0);
+                    base.OnLoad(e);
                 }
                 protected override void OnMdiChildActivate(EventArgs e)
                 {
@@ -404,8 +413,9 @@ namespace CustomForms
                 Rectangle r = new Rectangle(this.PointToScreen(this.ClientRectangle.Location), new Size(ClientRectangle.Width, Math.Max(ClientRectangle.Height - sbMain.Height, 0)));
                 if(fbTop.Visible)
                 {
-                    // Moves the area down by the top button bar's height while that bar is shown.
+                    // Moves the area's top edge down by the top button bar's height while that bar is shown.
                     r.Offset(0, fbTop.Height);
+                    r.Height = Math.Max(r.Height - fbTop.Height, 0);
                 }
                 //
                 // get dock style
