@@ -98,7 +98,7 @@ namespace CustomForms {
 		/// <summary>Current notification message descriptor</summary>
 		public StatusMessage Message { get { return mMsg; } }
 		/// <summary>Sets new notification message</summary>
-		public StatusMessage SetMessage(StatusMessage sm) { StatusMessage mOldMsg = mMsg; if (!sm.Equals(mMsg)) { mMsg = sm; if (Parent != null) { Parent.Invoke(_CallSetText); } } return mOldMsg; }
+		public StatusMessage SetMessage(StatusMessage sm) { StatusMessage mOldMsg = mMsg; if (!sm.Equals(mMsg)) { mMsg = sm; if (Parent != null) { if (Parent.InvokeRequired) { Parent.Invoke(_CallSetText); } else { _SetText(); } } } return mOldMsg; }
 		/// <summary>
 		/// Splits on '\n' only, so a "\r\n" message keeps a trailing '\r' on the first line; a
 		/// message with no newline shows unchanged. A null Description throws here, and since this
@@ -149,7 +149,7 @@ namespace CustomForms {
 		/// <summary>Current notification message descriptor</summary>
 		public StatusMessage Message { get { return mMsg; } }
 		/// <summary>Sets new notification message</summary>
-		public StatusMessage SetMessage(StatusMessage sm) { StatusMessage mOldMsg = mMsg; if (!sm.Equals(mMsg)) { mMsg = sm; if (Parent != null) { Parent.Invoke(_CallSetText); } } return mOldMsg; }
+		public StatusMessage SetMessage(StatusMessage sm) { StatusMessage mOldMsg = mMsg; if (!sm.Equals(mMsg)) { mMsg = sm; if (Parent != null) { if (Parent.InvokeRequired) { Parent.Invoke(_CallSetText); } else { _SetText(); } } } return mOldMsg; }
 		/// <summary>
 		/// Splits on '\n' only, so a "\r\n" message keeps a trailing '\r' on the first line. A null
 		/// Description throws here and reaches the SetMessage caller through Parent.Invoke. For
