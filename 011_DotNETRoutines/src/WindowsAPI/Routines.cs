@@ -71,7 +71,11 @@ namespace DotNETRoutines.WindowsAPI
         /// The ANSI entry point is bound explicitly, so the string is marshalled as ANSI.
         /// </summary>
         [DllImport("user32", EntryPoint = "RegisterWindowMessageA")]
-        public static extern long RegisterWindowMessage(string lpString);
+        private static extern uint RegisterWindowMessageNative(string lpString);
+        public static long RegisterWindowMessage(string lpString)
+        {
+            return RegisterWindowMessageNative(lpString);
+        }
         [DllImport("user32")]
         public static extern int ReleaseCapture();
         /// <summary>
