@@ -359,11 +359,12 @@ namespace EvalADC.Blocks
 					// called for it too. Only a code of 0 skips the finish call.
 					if (Convert.ToBoolean(i))
 					{
-						i = FillNoSuspendFinish();
+						int finish = FillNoSuspendFinish();
+						if (i == 1)
+							i = finish;
 					}
 				}
-				// The return value reflects the error only when messages are shown. FADError
-				// returns false whenever ShowMsg is false, so errors then come back as success.
+				// The return value reflects the error whether or not messages are shown.
 				return !FADError(i, mShowMsg);
 			}
 			catch (Exception ex)
@@ -494,8 +495,8 @@ namespace EvalADC.Blocks
 		}
 
 		/// <summary>
-		/// This returns true only when the value is an error and ShowMsg is set. Codes below 1 are
-		/// errors.
+		/// This returns true when the value is an error, and shows the message only when ShowMsg is
+		/// set. Codes below 1 are errors.
 		/// </summary>
 		private bool FADError(int Value, bool ShowMsg)
 		{
@@ -506,10 +507,8 @@ namespace EvalADC.Blocks
 				StringBuilder Buffer = new StringBuilder(256);
 				GetErrorMessage(Value, Buffer);
 				DisplayErrorMsg("Error " + Value.ToString() + " : " + Buffer.ToString());
-				return true;
 			}
-			else
-				return false;
+			return TestError(Value);
 		}
 
 		private void DisplayErrorMsg(string msg)
