@@ -519,12 +519,12 @@ namespace EvalADC.Blocks {
                 if (tones.Coherent) {
                     for (int i = 0; i <= tones.Tones.Count - 1; i++) {
                         double tmp = tones.Tones[i].GetCoherentFrequency(FreqUnits.Hz);
-                        if ((tones.Tones[i].Enabled && System.Math.Abs(tmp) > f)) f = tmp;
+                        if ((tones.Tones[i].Enabled && System.Math.Abs(tmp) > System.Math.Abs(f))) f = tmp;
                     }
                 } else {
                     for (int i = 0; i <= tones.Tones.Count - 1; i++) {
                         double tmp = tones.Tones[i].GetFrequency(FreqUnits.Hz);
-                        if ((tones.Tones[i].Enabled && System.Math.Abs(tmp) > f)) f = tmp;
+                        if ((tones.Tones[i].Enabled && System.Math.Abs(tmp) > System.Math.Abs(f))) f = tmp;
                     }
                 }
                 // A connected tone list forces the tessitura centring mode.
