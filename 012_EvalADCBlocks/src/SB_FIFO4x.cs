@@ -34,7 +34,7 @@ namespace EvalADC.Blocks
             mFIFO.ShowErrorMessages = true;
             RefreshDeviceNames();
             chkChannelA.Checked = Convert.ToBoolean(Convert.ToInt32(mFIFO.Channel) & Convert.ToInt32(true));
-            chkChannelB.Checked = Convert.ToBoolean(Convert.ToInt32(mFIFO.Channel) & Convert.ToInt32(true));
+            chkChannelB.Checked = Convert.ToBoolean(Convert.ToInt32(mFIFO.Channel) & Convert.ToInt32(FIFO4x.FIFOChannel.B));
             mO_Samples[0] = new WD_WaveformReal();
             mO_Samples[1] = new WD_WaveformReal();
             txtFSamp.Text = mO_Samples[0].get_SampleFreq(DotNETRoutines.Constants.FreqUnits.MHz).ToString();
@@ -304,6 +304,7 @@ namespace EvalADC.Blocks
 
         private void cmbDevice_Validated(System.Object sender, System.EventArgs e)
         {
+            mFIFO.DeviceIndex = Convert.ToInt16(cmbDevice.SelectedIndex);
             base.NotifyDataChange();
         }
 
@@ -536,6 +537,7 @@ namespace EvalADC.Blocks
                     // selection is kept.
                     if (cmbDevice.Items.Contains(Device))
                         cmbDevice.SelectedItem = Device;
+                    mFIFO.DeviceIndex = Convert.ToInt16(cmbDevice.SelectedIndex);
                     mFIFO.FillMode = (FIFO4x.FIFOFillMode)Enum.Parse(typeof(FIFO4x.FIFOFillMode), xmlElem["FillMode"].FirstChild.Value);
                     // Val then Int keeps only the whole part of the delay.
                     mFIFO.FillDelay = Convert.ToInt32(Conversion.Int(Conversion.Val(xmlElem["FillDelay"].FirstChild.Value)));
