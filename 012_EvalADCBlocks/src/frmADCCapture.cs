@@ -1434,8 +1434,8 @@ namespace EvalADC.Blocks
 		private void _FormatGrid()
 		{
 			// The grid's table style exists only after _SetupGrid has run in OnLoadedSettings.
-			// Until _loaded is set, formatting is skipped.
-			if (_loaded)
+			// Until _loaded is set, or while no device is selected, formatting is skipped.
+			if (_loaded && (_adc != null))
 			{
 				// Histogram capture does not use per-channel lengths, so the Length column is
 				// hidden. Any other mode shows it.
