@@ -690,10 +690,11 @@ namespace EvalADC.Blocks
 		{
 			try
 			{
-				// The current model is kept in _oldModel before a new one is created, to be
+				// The current model is kept in _oldModel once a new one is created, to be
 				// disposed when the settings are validated.
-				_oldModel = _parent.Model; 
+				ADCSimulation previousModel = _parent.Model; 
 				_parent.CreateModel(file_name);
+				_oldModel = previousModel; 
 				_UpdateForm();
 				_SetupGlobals();
 				NotifySettingsChanged();
