@@ -213,7 +213,7 @@ namespace EvalADC.Blocks
 		protected override void OnLoad(EventArgs e)
 		{
 			// Shows the values of whichever FIFO4x is set when the form loads.
-			cmbFillMode.SelectedText = FIFO4x.ToString(mFIFO4x.FillMode);
+			cmbFillMode.SelectedIndex = cmbFillMode.FindStringExact(FIFO4x.ToString(mFIFO4x.FillMode));
 			txtInitialDelay.Text = mFIFO4x.FillDelay.ToString();
 			txtPacketDelay.Text = mFIFO4x.PacketDelay.ToString();
 		}
@@ -229,16 +229,20 @@ namespace EvalADC.Blocks
 		{
 			try
 			{
-				// Values are written in this order. If a delay box holds no valid integer, the
-				// conversion throws and later values stay unchanged, but earlier ones are already
-				// written. The exception is swallowed.
+				// The delays are converted first. If a delay box holds no valid integer, the
+				// conversion throws before any value is written and the dialog stays open.
+				int fillDelay = Convert.ToInt32(txtInitialDelay.Text);
+				int packetDelay = Convert.ToInt32(txtPacketDelay.Text);
 				mFIFO4x.FillMode = (FIFO4x.FIFOFillMode)cmbFillMode.EnumValue;
-				mFIFO4x.FillDelay = Convert.ToInt32(txtInitialDelay.Text);
-				mFIFO4x.PacketDelay = Convert.ToInt32(txtPacketDelay.Text);
+				mFIFO4x.FillDelay = fillDelay;
+				mFIFO4x.PacketDelay = packetDelay;
 				Close();
 			}
 			catch(Exception)
-			{}
+			{
+				this.DialogResult = DialogResult.None;
+				MessageBox.Show(this, "Please enter a whole number for each delay.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
 		}
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
