@@ -61,7 +61,7 @@ namespace BlockGraphCtls
 			{
 				// The count is taken before anything is removed. If it is 1 and the match is
 				// found, the list becomes empty after RemoveAt.
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				// An empty list skips the loop, and a handler that was never added is ignored
@@ -136,7 +136,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -198,7 +198,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -257,7 +257,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -316,7 +316,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -375,7 +375,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -434,7 +434,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
@@ -493,7 +493,7 @@ namespace BlockGraphCtls
 			System.Threading.Monitor.Enter(this);
 			try
 			{
-				int count = m_aEventSinkHelpers.Count;
+				int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				//loop through the SinkHelpers we have created
 				int i = 0;
 				if (0 < count)
