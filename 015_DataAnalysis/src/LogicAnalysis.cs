@@ -215,6 +215,11 @@ namespace DataAnalysis
 		{
             // The new range is stored here but the traces keep the old range until Analyze runs
             // again.
+            if (_frm_settings.nudLowBit.Value > _frm_settings.nudHighBit.Value)
+            {
+                e.Cancel = true;
+                return;
+            }
             _high_bit = Convert.ToInt32(_frm_settings.nudHighBit.Value);
             _low_bit = Convert.ToInt32(_frm_settings.nudLowBit.Value);
 		}
