@@ -41,8 +41,7 @@ namespace DataAnalysis
 		public PythonAnalysis(PyTuple py_tuple)
 		{
             // Any exception raised below, including the label and shape format errors, is
-            // discarded here, so construction still succeeds with only the fields assigned before
-            // the failure.
+            // passed on to the caller, so construction fails.
             try
             {
                 PyArray x_data = (PyArray)py_tuple[0];
@@ -230,6 +229,7 @@ namespace DataAnalysis
             }
             catch(Exception)
             {
+                throw;
             }
 		}
 		protected override void AddKeyValuePairs(KeyValueCollection KeyValuePairs)
