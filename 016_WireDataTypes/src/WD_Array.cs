@@ -38,6 +38,7 @@ namespace WireDataTypes
 		// Constructors:
 		public WD_Array() : this(new double[INIT_SIZE + 1])
 		{
+			mLength = 0;
 		}
 
 		public WD_Array(double[] Data)
@@ -90,6 +91,7 @@ namespace WireDataTypes
 				// Writes into spare capacity; when the array is full the index throws and the
 				// catch grows it.
 				mArray[Convert.ToInt32(mLength)] = Value;
+				mLength++;
 			}
 			catch (IndexOutOfRangeException)
 			{
@@ -98,12 +100,12 @@ namespace WireDataTypes
 				mSize *= 2;
 				Array.Resize(ref mArray, Convert.ToInt32(mSize - 1) + 1);
 				mArray[Convert.ToInt32(mLength)] = Value;
+				mLength++;
 			}
 			finally
 			{
-				// Runs after either path, so the count and the change notice follow every
-				// successful store; if the catch itself throws, the count still advances.
-				mLength++;
+				// Runs after either path, so the change notice follows every store attempt; the
+				// count advances only after a successful store.
 				NotifyDataChange();
 			}
 		}
@@ -199,10 +201,10 @@ namespace WireDataTypes
 
 		public void InitData(double[] Data, long StartIndex, long Length)
 		{
-			// Copies into the existing array without resizing, and the valid length becomes the
-			// whole array, not Length.
+			// Allocates exactly Length elements and copies them starting from Data[StartIndex].
+			mArray = new double[Convert.ToInt32(Length - 1) + 1];
 			Array.Copy(Data, StartIndex, mArray, 0, Length);
-			mLength = mArray.Length;
+			mLength = Length;
 			mSize = mLength;
 			NotifyDataChange();
 		}
@@ -306,8 +308,8 @@ namespace WireDataTypes
 		public virtual IList GetTableSource()
 		{
 			ArrayList dataList = new ArrayList();		
-			// Iterates the whole backing array, including any unused capacity beyond Length.
-			for (long i = 0; i <= mArray.Length - 1; i++)
+			// Iterates only the valid items, leaving out any unused capacity beyond Length.
+			for (long i = 0; i <= mLength - 1; i++)
 			{
 				dataList.Add(new Complex( mArray[Convert.ToInt32(i)], 0, _format, _formatInfo));
 			}
@@ -410,17 +412,17 @@ namespace WireDataTypes
 			}
 
 			result += attribute.Name + "\n";
-			result += "Data Length : " + mArray.Length.ToString() + "\n";
+			result += "Data Length : " + mLength.ToString() + "\n";
 			result += "Data:\n";
 			// Shows at most 20 values: all when fewer than 20, otherwise the first 10, "...", and
 			// the last 10.
 			for (int i = 0; i < 20; i++)
 			{
-				if (mArray.Length == i)
+				if (mLength == i)
 				{
 					break;
 				}
-				else if (mArray.Length < 20 || i < 10)
+				else if (mLength < 20 || i < 10)
 				{
 					result += mArray[i].ToString() + "\n";
 				}
@@ -432,7 +434,7 @@ namespace WireDataTypes
 					}
 					// For i = 10..19 this maps to the last ten items, e.g. length 100 gives
 					// indexes 90..99.
-					result += mArray[i + (mArray.Length - 20)].ToString() + "\n";
+					result += mArray[i + (mLength - 20)].ToString() + "\n";
 				}
 			}
 

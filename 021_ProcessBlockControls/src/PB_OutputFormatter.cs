@@ -118,7 +118,7 @@ namespace ProcessBlockControls
 			mO_Array.ThrowDataChangedEvent = false;
 
 			// check if there is zero length data
-			if(mO_Array.Length > 0)
+			if(data.Length > 0)
 			{
 				// Convert to requested data format
 				// ALWAYS use sign+magnitude format for input data
