@@ -462,7 +462,7 @@ namespace WireDataTypes
 				x_current = x_array[0];
 				for (i = 0; i < y_array.Length; i++)
 				{
-					sw.WriteLine(x_current + "," + (i < y_array.Length ? ((BlockGraphCtls.XYItem_Data)panel[1]).get_Y(i).ToString() : ""));
+					sw.WriteLine(x_current.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + (i < y_array.Length ? ((BlockGraphCtls.XYItem_Data)panel[1]).get_Y(i).ToString(System.Globalization.CultureInfo.InvariantCulture) : ""));
 					// x_array[1] is used as the step added to each X value.
 					x_current += x_array[1];
 				}

@@ -75,9 +75,13 @@ namespace WireDataTypes
 			override void CopyTo(BaseBlockControls.WireData Value, bool shallow)
 		{
 			// Shares the same analysis object rather than copying it, whatever the shallow flag
-			// says, and does not copy the cached panels.
+			// says, and shares the cached panels the same way.
 			if (Value is WD_DataAnalysis)
+			{
 				((WD_DataAnalysis)Value)._analysis = _analysis;
+				((WD_DataAnalysis)Value)._data_panel = _data_panel;
+				((WD_DataAnalysis)Value)._helper_panel = _helper_panel;
+			}
 		}
 		#endregion
 
@@ -247,7 +251,7 @@ namespace WireDataTypes
 							// Write the data index:
 							if (i < count)
 							{
-								fWriter.Write(string.Format("{0},{1}",
+								fWriter.Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}",
 												xArray[i],
 												yArray[i]));
 							}
@@ -263,7 +267,7 @@ namespace WireDataTypes
 						fWriter.Write(fWriter.NewLine);
 						if (i < count)
 						{
-							fWriter.Write(string.Format("{0},{1}",
+							fWriter.Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}",
 											xArray[i],
 											yArray[i]));
 						}
@@ -299,7 +303,7 @@ namespace WireDataTypes
 				{
 					fWriter.Write(fWriter.NewLine);
 
-					fWriter.Write(string.Format("{0},{1}",
+					fWriter.Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}",
 									xArray[j],
 									yArray[j]));
 				}
