@@ -70,11 +70,11 @@ namespace WireDataTypes
 						mArray[(int)(idx + 1)]));
 					idx += 2;
 				}
-				// Rotates the bins so negative frequencies come first; the shift is rounded up to
-				// even, so for 7 samples split 3 advances by 4 and for 8 samples by 4.
+				// Rotates the bins so negative frequencies come first; the shift is the count of
+				// non-negative bins, so for 7 samples split 3 advances by 4 and for 8 samples by 4.
 				int split = (int)Math.Floor(YData.Length / 2.0);
 				YData = DotNETRoutines.Math.Advance(YData, 
-					split + split % 2);
+					YData.Length - split);
 				XInterval = this.get_SampleFreq(Constants.FreqUnits.Hz)
 					/ this.SampleCount;
 				// Centres the axis on zero; for 8 samples at 8 Hz the interval is 1 Hz and XStart
