@@ -884,7 +884,7 @@ namespace WireDataTypes
 				}
 			}
 
-			return new WD_SamplesComplex (values.ToArray (), 100000);
+			return new WD_SamplesComplex (values.ToArray (), 100);
 		}
 
 		public override void formatGridView (ref System.Windows.Forms.DataGridView dataGrid)
