@@ -144,6 +144,7 @@ namespace HadBoardApi.Fifo
         /// <exception cref="BoardApiException">An error occurred while writing to register.</exception>
         public override void SpiWriteRaw(byte[] writeData)
         {
+            FifoInterface.SetDeviceName(InstanceID);
             FifoInterface.SpiWriteRaw(writeData);
         }
 
@@ -157,6 +158,7 @@ namespace HadBoardApi.Fifo
         /// <exception cref="BoardApiException">An error occurred while writing to register.</exception>
         public override byte[] SpiReadRaw(byte[] data, int length)
         {
+            FifoInterface.SetDeviceName(InstanceID);
             return FifoInterface.SpiReadRaw(data, length);
         }
 
