@@ -318,7 +318,7 @@ namespace HadBoardApi.Fifo
             if (result != 1)
             {
                 HadExceptionWrapper(result);
-                if (result == ERRSPIWRITE)
+                if (result == ERRSPIINIT)
                 {
                     throw new BoardApiException("Board API exception thrown.", result,
                                                 "Error in _SPI_InitChannel(), possibly incorrect input parameters.");
