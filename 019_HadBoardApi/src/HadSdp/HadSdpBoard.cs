@@ -59,8 +59,8 @@ namespace HadBoardApi.HadSdp
             get
             {
                 // Only the FMC configuration handler exposes VAdjust; other handlers report 0.
-                // This reads the field directly, so it needs the handler loaded first.
-                return fpgaConfiguration.GetType() == typeof(FmcConfigurationHandler) ? ((FmcConfigurationHandler)fpgaConfiguration).VAdjust : 0;
+                // This reads through the property, so the handler is loaded on first use.
+                return FpgaConfiguration.GetType() == typeof(FmcConfigurationHandler) ? ((FmcConfigurationHandler)FpgaConfiguration).VAdjust : 0;
             }
         }
 
@@ -68,7 +68,7 @@ namespace HadBoardApi.HadSdp
         {
             get
             {
-                return fpgaConfiguration.GetType() == typeof(FmcConfigurationHandler) ? ((FmcConfigurationHandler)fpgaConfiguration).IsVAdjustOverrideEnabled : false;
+                return FpgaConfiguration.GetType() == typeof(FmcConfigurationHandler) ? ((FmcConfigurationHandler)FpgaConfiguration).IsVAdjustOverrideEnabled : false;
             }
         }
 
