@@ -62,7 +62,7 @@ namespace NumberFormats {
 	return mBR;
       }
       set {
-	mBR = value;
+	SetResolution(value);
       }
     }
 
