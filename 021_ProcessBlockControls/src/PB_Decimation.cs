@@ -288,7 +288,7 @@ namespace ProcessBlockControls
 						// Create output data as a waveform that can be shifted with the SampleFreq property
 						mO_Samples = new WD_WaveformComplex(wd_InputData.SampleFreq / _decimation);
 						// Determine the number of data points out						
-						decOutputDataPoints = wd_InputData.Length / _decimation;
+						decOutputDataPoints = ((wd_InputData.Length/2) / _decimation)*2;
 						// One more I/Q pair is added when the leftover pairs extend past the
 						// offset.
 						if ((wd_InputData.Length/2)%_decimation > _offset)
@@ -356,7 +356,7 @@ namespace ProcessBlockControls
 						// Create output data as a waveform that can be shifted with the SampleFreq property
 						mO_Samples = new WD_FFT_Complex(wd_InputData.SampleFreq / _decimation);
 						// Determine the number of data points out						
-						decOutputDataPoints = (wd_InputData.Length + (_decimation - _offset - 1)*2)/_decimation;
+						decOutputDataPoints = ((wd_InputData.Length/2) / _decimation)*2;
 					}
 
 					// Now create the output sample buffer and perform the decimation
