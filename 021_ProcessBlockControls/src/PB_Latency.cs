@@ -181,7 +181,7 @@ namespace ProcessBlockControls
 
 		/// <summary>
 		/// Any exception, such as a wrong input type or a missing input, is caught, and the method
-		/// reports success in every case.
+		/// then reports failure.
 		/// </summary>
 		public override bool ProcessData()
 		{
@@ -208,6 +208,7 @@ namespace ProcessBlockControls
 			}
 			catch (Exception) 
 			{
+				return false;
 			
 			}
 			return true;
