@@ -415,6 +415,7 @@ namespace ProcessBlockControls
 						//use "Resolution" & "Format" setting
 						_alignment = Convert.ToInt32(xmlElem["Resolution"].FirstChild.Value);
 						_resolution = _alignment; 
+						b_ret = true;
 					}
 					else
 					{
