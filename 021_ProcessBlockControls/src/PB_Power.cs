@@ -315,6 +315,17 @@ namespace ProcessBlockControls
 								}
 								output.SetDataReady(true);
 							}
+							//Phase
+							if(_output_enabled[1])
+							{
+								output = (WD_Samples)_output_samples[1];
+								dataout = new Double[Convert.ToInt32((input.SampleCount-1))+1];
+								this.StatusNotify.SetMessage(new StatusMessage("Calculating phase of input data.",StatusConstants.Busy));
+								// The last argument is 1 for degrees and 0 for radians.
+								Ana.Phase(ref dataout[0],ref datareal[0],ref dataimag[0],dataout.Length,Convert.ToInt16((_phase_mode==_PhaseMode.Degrees)?1:0));
+								output.InitData(dataout);
+								output.SetDataReady(true);
+							}
 						}
 						// The status shown before processing is restored only on success.
 						this.StatusNotify.SetMessage(initmessage);
