@@ -203,12 +203,12 @@ namespace ProcessBlockControls
 		{
 			try
 			{
-				// Non-numeric or non-positive entries are ignored without a change notice; _fs
-				// then keeps its old value until the next data change rereads the text.
+				// Non-numeric or non-positive entries are replaced by the current value of _fs
+				// without a change notice.
 				if(Convert.ToDouble(txtFSamp.Text) <=0) throw new Exception();
 				NotifyDataChange();
 			}
-			catch(Exception){}
+			catch(Exception){ this._SetText(); }
 		}
 		#endregion
 
