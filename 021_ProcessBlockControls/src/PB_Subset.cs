@@ -400,7 +400,7 @@ namespace ProcessBlockControls
         /// <returns></returns>
         private int FixStartText(int total_samples)
         {
-            int _start_pos = 0;
+            this._start_pos = 0;
             //make sure that the input text is valid
             try
             {
