@@ -708,7 +708,8 @@ namespace ProcessBlockControls
 			{	// Create the model.
 				// Keep the model that was active before this import so OnCancel can restore it.
 				// OnValidatingSettings disposes it once the new model is accepted.
-				_oldModel = _parent.Model;
+				if (_oldModel == null)
+					_oldModel = _parent.Model;
 				_parent.CreateModel(file_name);
 				// Refresh the file name, modes and grids before the globals, which read from the
 				// new model.
@@ -723,6 +724,8 @@ namespace ProcessBlockControls
 					MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				// On failure the form is still redrawn so it shows whatever model the parent now
 				// holds.
+				if (_oldModel == _parent.Model)
+					_oldModel = null;
 				_UpdateForm(true);
 				NotifySettingsChanged();
 				return false;
@@ -782,6 +785,7 @@ namespace ProcessBlockControls
 				// Show the unit only when the displayed value is numeric, so a non-numeric entry
 				// does not get a unit suffix.
 				lblunit1.Visible = Double.TryParse(txtgp1.Text, out test_db);
+				lblunit1.Text = (lblgp1.Name == "dt") ? "s" : "Hz";
 				lblunit3.Visible = false;
 				lblunit4.Visible = false;
 
@@ -830,6 +834,8 @@ namespace ProcessBlockControls
 				double test_db;
 				lblunit1.Visible = Double.TryParse(txtgp1.Text, out test_db);
 				lblunit3.Visible = Double.TryParse(txtgp3.Text, out test_db);
+				lblunit1.Text = (lblgp1.Name == "dt") ? "s" : "Hz";
+				lblunit3.Text = (lblgp3.Name == "dt") ? "s" : "Hz";
 				lblunit4.Visible = Double.TryParse(txtgp4.Text, out test_db);
 			}
 			if(_parent.AllowDebug) {
