@@ -224,7 +224,7 @@ namespace ResultsBlockControls
 			_inputData = (WD_Samples)pnlInput.Node(0).Data;
 		    // The setter marks _requireProcess when the level changes. The flag is cleared right
 		    // after a processing pass, so this order lets manual saves resume after one run.
-		    SecurityLevel = _inputData.SecurityLevel;
+		    Invoke(new MethodInvoker(delegate { SecurityLevel = _inputData.SecurityLevel; }));
 
 			if (_auto_save)
 				Invoke(_SaveBinder);
