@@ -374,6 +374,7 @@ namespace ResultsBlockControls
             // The size is in rows and becomes a count of interleaved doubles. For example, 4
             // Complex rows copy 8 doubles.
             size *= (display == DisplayDataType.Real ? 1 : 2);
+            start *= (display == DisplayDataType.Real ? 1 : 2);
             double[] results = new double[size];
             Array.Copy(GetResultsArray(), start, results, 0, size);
 
@@ -470,6 +471,7 @@ namespace ResultsBlockControls
         private void ClearBinder()
         {
             dgData.DataSource = null;
+            _buttons[(int)_ToolButtons.Copy].Enabled = false;
             dgData.Refresh();
         }
 
