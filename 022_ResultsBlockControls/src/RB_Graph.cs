@@ -890,13 +890,13 @@ namespace ResultsBlockControls
 
 					// A connected WD_Double input whose value is nonzero acts as a control
 					// trigger. It forces a refresh and the auto outputs in Control mode. The loop
-					// stops at the first such input, so security levels of later inputs are not
+					// goes on past such an input, so security levels of later inputs are still
 					// checked.
 					if (port_node.DataReady && (port_node.DataType.Equals(typeof(WD_Double))) &&
 						((WD_Double)port_node.Data).Value != 0)
 					{
 						_is_control_non_0 = true;
-						break;
+						continue;
 					}
 				}
 			}
@@ -1027,9 +1027,9 @@ namespace ResultsBlockControls
 			{
 				string ext = System.IO.Path.GetExtension(file_name);
 				// Replace removes every occurrence of the extension text, not only the one at the
-				// end, and an empty extension is replaced as an empty string. Example: "run.csv"
+				// end, and an empty extension leaves the name as it is. Example: "run.csv"
 				// with "_1" gives "run_1.csv".
-				return file_name.Replace(ext, "") + append_text + ext;
+				return (ext.Length > 0 ? file_name.Replace(ext, "") : file_name) + append_text + ext;
 			}
 			else
 				return file_name;
