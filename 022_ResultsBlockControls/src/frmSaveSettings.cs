@@ -244,6 +244,7 @@ namespace ResultsBlockControls
 				// The first form constructed becomes the shared instance, even when it was not
 				// created through Default.
 				defaultInstance = this;
+				FormClosed += defaultInstance_FormClosed;
 			}
 			
 			_file_names = new string[] {"", ""};
