@@ -1053,7 +1053,15 @@ namespace VisualAnalog
         private void mnuRecentFile_Click(object sender, EventArgs e)
         {
             ToolStripMenuItem item = (ToolStripMenuItem)sender;
-            _Open(new frmCanvas(mStatusNotify), item.Text.Substring(item.Text.IndexOf(" ") + 1));
+            string file_name = item.Text.Substring(item.Text.IndexOf(" ") + 1);
+            if (new FileInfo(file_name).Extension.ToUpper().Equals(".VACL"))
+            {
+                canListOpen(file_name);
+            }
+            else
+            {
+                _Open(new frmCanvas(mStatusNotify), file_name);
+            }
         }
 
         private void mFrmComp_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -1859,6 +1867,7 @@ namespace VisualAnalog
 
         protected override void OnMdiChildActivate(EventArgs e)
         {
+            base.OnMdiChildActivate(e);
             if (ActiveMdiChild != null && ActiveMdiChild is frmCanvas)
             {
                 frmCanvas frm = (frmCanvas)ActiveMdiChild;
