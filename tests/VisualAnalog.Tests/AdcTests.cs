@@ -235,6 +235,15 @@ namespace VisualAnalog.Tests
                     Assert.InRange(TestBlocks.PeakBin(x), 0.1 * x.Length - 1, 0.1 * x.Length + 1);
                 }
             });
+
+            // OK in the FIFO settings keeps the fill mode they opened with
+            FIFO4x board = new FIFO4x();
+            using (frmFIFO4x settings = new frmFIFO4x(board))
+            {
+                settings.Show();
+                settings.AcceptButton.PerformClick();
+            }
+            Assert.Equal(FIFO4x.FIFOFillMode.NoSuspend, board.FillMode);
         }
     }
 }

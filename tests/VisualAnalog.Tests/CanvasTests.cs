@@ -54,6 +54,9 @@ namespace VisualAnalog.Tests
 				Assert.True(view.Connect(src, 0, a, 0));
 				Assert.True(view.Connect(a, 0, b, 0));
 				Assert.True(view.Connect(src2, 0, numbers, 0));
+				// an input already fed refuses a second wire, and so does an output already wired
+				Assert.False(view.Connect(src2, 0, a, 0));
+				Assert.False(((IBlockOutput)a).Node(0).ConnectNode(((IBlockInput)c).Node(0), new Wire()));
 				view.RefreshData(BlockView.RefreshConstants.Once, 1);
 
 				// a waveform reaches the waveform inputs; the number-only input marks its wire invalid

@@ -151,6 +151,11 @@ namespace VisualAnalog.Tests
             Assert.Equal(iq, ((WD_Array)merge.GetOutputData(0)).Data);
             Assert.Equal(50, ((WD_Samples)dec.GetOutputData(0)).SampleFreq);
             Assert.Equal(new double[] { 5, 105, 7, 107, 9, 109 }, probe.Data);
+
+            // five I/Q pairs decimated by 3 keep pairs 0 and 3 whole, with no stray half pair
+            PB_Decimation byThree = Up(new PB_Decimation());
+            Configure(byThree, "Decimation", "3", "Offset", "0");
+            Assert.Equal(new double[] { 0, 100, 3, 103 }, Through(new WD_WaveformComplex(Iq(5, n => n, n => 100 + n), 100), byThree).Data);
         }
 
         [Fact]
@@ -233,6 +238,14 @@ namespace VisualAnalog.Tests
             Run(feed, power, level, phase);
             Near(new[] { 20 * Math.Log10(5), 20 * Math.Log10(2) }, level.Data);
             Near(new[] { Math.Atan2(4, 3) * 180 / Math.PI, -90 }, phase.Data);
+
+            // real input gives its phase too: 0 for a positive sample, 180 for a negative one
+            DataSource real = Source(new WD_WaveformReal(new double[] { 3, -2 }, 100));
+            PB_Power realPower = Up(new PB_Power());
+            Probe realPhase = Up(new Probe());
+            Join(real, 0, realPower, 0); Join(realPower, 1, realPhase, 0);
+            Run(real, realPower, realPhase);
+            Near(new[] { 0.0, 180 }, realPhase.Data);
         }
 
         [Fact]
