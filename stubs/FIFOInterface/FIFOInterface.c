@@ -1,5 +1,5 @@
 /* Stand-in for FIFOInterface.dll, the FIFO evaluation board driver declared in
-   019_HadBoardApi/src/Fifo/FifoInterface.cs and 012_EvalADCBlocks/src/FIFO4x.cs. It drives one simulated
+   HadBoardApi/src/Fifo/FifoInterface.cs and EvalADCBlocks/src/FIFO4x.cs. It drives one simulated
    board, only when asked for:
      VA_SIM_BOARD=<name>[,<chip id>]  board name BoardVersion reports (HSC-ADC-EVALA/B/C/C-GX, ...); the SDP
        names HADv6, HADv6-FMC, SDP-H1, ADS7V1, ADS7V2 belong to the sdpApi1 stand-in. The chip id (0x.. or

@@ -1,4 +1,4 @@
-// Stand-in for the SDP board API (sdpApi1.dll) as 017_HadSdpSupport and 019_HadBoardApi call it: finding and
+// Stand-in for the SDP board API (sdpApi1.dll) as HadSdpSupport and HadBoardApi call it: finding and
 // connecting controller boards, FPGA configuration, control words and data interface, I2C, EEPROM and flash.
 // Every call goes to the one simulated board of SimBoard.cs (settings VA_SIM_BOARD and VA_SIM_TONE, see there).
 using System;
