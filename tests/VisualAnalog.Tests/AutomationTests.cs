@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VisualAnalog.Tests
 {
-    // The automation server (issue 12): the program's XMLScriptManager behind its TcpScriptServer on
+    // The automation server: the program's XMLScriptManager behind its TcpScriptServer on
     // loopback, with frmMain as "Globals" and the open canvases and their blocks as script objects.
     public class AutomationTests
     {
