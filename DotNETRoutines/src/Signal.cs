@@ -165,14 +165,14 @@ namespace DotNETRoutines
         {
             if (f.Length > 0)
             {
-                long num = f.Length;
-                long num2 = Coef.Length;
-                double[] res = new double[Convert.ToInt32((long)(num - 1L)) + 1];
-                for (long i = 0L; i <= (num - 1L); i += 1L)
+                long count = f.Length;
+                long coefCount = Coef.Length;
+                double[] res = new double[Convert.ToInt32(count - 1L) + 1];
+                for (long i = 0L; i <= (count - 1L); i += 1L)
                 {
                     // The whole coefficient array is passed again for each frequency, and every
                     // result is independent.
-                    res[Convert.ToInt32(i)] = Gain(ref Coef[0], Convert.ToInt32(num2), f[Convert.ToInt32(i)]);
+                    res[Convert.ToInt32(i)] = Gain(ref Coef[0], Convert.ToInt32(coefCount), f[Convert.ToInt32(i)]);
                 }
                 return res;
             }
@@ -190,13 +190,13 @@ namespace DotNETRoutines
         {
             if (f.Length > 0)
             {
-                long num = f.Length;
-                long num2 = NCoef.Length;
-                long num3 = DCoef.Length;
-                double[] res = new double[Convert.ToInt32((long)(num - 1L)) + 1];
-                for (long i = 0L; i <= (num - 1L); i += 1L)
+                long count = f.Length;
+                long nCoefCount = NCoef.Length;
+                long dCoefCount = DCoef.Length;
+                double[] res = new double[Convert.ToInt32(count - 1L) + 1];
+                for (long i = 0L; i <= (count - 1L); i += 1L)
                 {
-                    res[Convert.ToInt32(i)] = IRGain(ref NCoef[0], Convert.ToInt32(num2), ref DCoef[0], Convert.ToInt32(num3), f[Convert.ToInt32(i)]);
+                    res[Convert.ToInt32(i)] = IRGain(ref NCoef[0], Convert.ToInt32(nCoefCount), ref DCoef[0], Convert.ToInt32(dCoefCount), f[Convert.ToInt32(i)]);
                 }
                 return res;
             }

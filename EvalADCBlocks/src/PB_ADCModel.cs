@@ -491,7 +491,7 @@ namespace EvalADC.Blocks {
                 }
                 XmlElement settings = xmlConfig.CreateElement("sim");
                 SimulationPropertyList plist = _model.ChipProperties;
-                XmlElement node3 = xmlConfig.CreateElement("props");
+                XmlElement props = xmlConfig.CreateElement("props");
                 // Properties are written in list order, which is what the position-based load
                 // depends on; the name attribute is not read back.
                 settings.SetAttribute("mode", _model.SelectedModeIndex.ToString());
@@ -500,9 +500,9 @@ namespace EvalADC.Blocks {
                     XmlElement node = xmlConfig.CreateElement("prop");
                     node.SetAttribute("name", prop.Name);
                     node.SetAttribute("value", prop.Value);
-                    node3.AppendChild(node);
+                    props.AppendChild(node);
                 }
-                settings.AppendChild(node3);
+                settings.AppendChild(props);
                 xmlElem.AppendChild(settings);
             }
             return true;

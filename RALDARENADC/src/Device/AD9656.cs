@@ -248,15 +248,15 @@ namespace RALDAREN.ADC.Device
             // The divider mirrors bits 2..0 of converter register 0x0B. Because the converter is
             // read over its own chip select, this step depends on the converter already being
             // programmed.
-            BitVector source = base.ReadDeviceRegister(0x0b, this.DutChipSelect);
-            BitVector vector2 = base.ReadDeviceRegister(0x15, this.ClockDividerChipSelect);
-            BitVector vector3 = base.ReadDeviceRegister(0x1b, this.ClockDividerChipSelect);
+            BitVector converterReg0x0B = base.ReadDeviceRegister(0x0b, this.DutChipSelect);
+            BitVector dividerReg0x15 = base.ReadDeviceRegister(0x15, this.ClockDividerChipSelect);
+            BitVector dividerReg0x1B = base.ReadDeviceRegister(0x1b, this.ClockDividerChipSelect);
             // Only bits 2..0 of the two divider registers are replaced. All their other bits are
             // written back as they were read.
-            vector2[2, 0] = source[2, 0];
-            vector3[2, 0] = source[2, 0];
-            base.WriteDeviceRegister(0x15, (byte) vector2, this.ClockDividerChipSelect);
-            base.WriteDeviceRegister(0x1b, (byte) vector3, this.ClockDividerChipSelect);
+            dividerReg0x15[2, 0] = converterReg0x0B[2, 0];
+            dividerReg0x1B[2, 0] = converterReg0x0B[2, 0];
+            base.WriteDeviceRegister(0x15, (byte) dividerReg0x15, this.ClockDividerChipSelect);
+            base.WriteDeviceRegister(0x1b, (byte) dividerReg0x1B, this.ClockDividerChipSelect);
         }
 
         private void ProgramClockMultiplier()
@@ -479,28 +479,28 @@ namespace RALDAREN.ADC.Device
 
         private void ProgramFpga()
         {
-            BitVector source = base.ReadDeviceRegister(110, this.DutChipSelect);
-            BitVector vector2 = base.ReadDeviceRegister(0x6f, this.DutChipSelect);
-            BitVector vector3 = base.ReadDeviceRegister(0x70, this.DutChipSelect);
-            BitVector vector4 = base.ReadDeviceRegister(0x71, this.DutChipSelect);
+            BitVector reg110 = base.ReadDeviceRegister(110, this.DutChipSelect);
+            BitVector reg0x6F = base.ReadDeviceRegister(0x6f, this.DutChipSelect);
+            BitVector reg0x70 = base.ReadDeviceRegister(0x70, this.DutChipSelect);
+            BitVector reg0x71 = base.ReadDeviceRegister(0x71, this.DutChipSelect);
             // The FPGA registers are built from converter readbacks. Register 0x20 copies bit 7
             // and bits 1..0 of converter register 110, 0x24 copies bits 4..0 of 0x70, and 0x25
             // copies bits 1..0 of 0x71. All other bits are zero, while 0x23 copies 0x6F whole.
-            BitVector vector = new BitVector(8, 0);
+            BitVector fpgaReg0x20 = new BitVector(8, 0);
             // The equalization value goes into an 8-bit vector. With the default of 6, register
             // 0x21 receives 0x06.
-            BitVector vector5 = new BitVector(8, base.GtxRtxEqualization);
-            BitVector vector6 = new BitVector(8, 0);
-            BitVector vector7 = new BitVector(8, 0);
-            vector[7, 7] = source[7, 7];
-            vector[1, 0] = source[1, 0];
-            vector6[4, 0] = vector3[4, 0];
-            vector7[1, 0] = vector4[1, 0];
-            this.WriteFpgaRegister(0x20, (byte) vector, 8);
-            this.WriteFpgaRegister(0x21, (byte) vector5, 8);
-            this.WriteFpgaRegister(0x23, (byte) vector2, 8);
-            this.WriteFpgaRegister(0x24, (byte) vector6, 8);
-            this.WriteFpgaRegister(0x25, (byte) vector7, 8);
+            BitVector fpgaReg0x21 = new BitVector(8, base.GtxRtxEqualization);
+            BitVector fpgaReg0x24 = new BitVector(8, 0);
+            BitVector fpgaReg0x25 = new BitVector(8, 0);
+            fpgaReg0x20[7, 7] = reg110[7, 7];
+            fpgaReg0x20[1, 0] = reg110[1, 0];
+            fpgaReg0x24[4, 0] = reg0x70[4, 0];
+            fpgaReg0x25[1, 0] = reg0x71[1, 0];
+            this.WriteFpgaRegister(0x20, (byte) fpgaReg0x20, 8);
+            this.WriteFpgaRegister(0x21, (byte) fpgaReg0x21, 8);
+            this.WriteFpgaRegister(0x23, (byte) reg0x6F, 8);
+            this.WriteFpgaRegister(0x24, (byte) fpgaReg0x24, 8);
+            this.WriteFpgaRegister(0x25, (byte) fpgaReg0x25, 8);
         }
 
         private ADCEvalBase.EvalBoardType GetBoardType()
