@@ -386,10 +386,8 @@ namespace EvalADC.Blocks
 				// The native routine writes into the managed array starting at data[0]. A Length
 				// of 0 makes data[0] throw, and the catch then returns an empty array.
 				err = mCaptureDlg(ref data[0], Length, Convert.ToInt16(mChannel));
-				// On a native error the zero-filled or partly filled array is still returned, so
-				// callers cannot tell failure from data.
-				FADError(err, mShowMsg);
-				return data;
+				// On a native error an empty array is returned, as on an exception.
+				return FADError(err, mShowMsg) ? new int[0] : data;
 			}
 			catch (Exception ex)
 			{

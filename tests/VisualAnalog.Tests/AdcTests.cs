@@ -146,6 +146,41 @@ namespace VisualAnalog.Tests
         }
 
         [Fact]
+        public void DevicesThatSetUpTheirOwnCaptureCaptureTheTone()
+        {
+            // one "Ch. A Data" capture by the device of the shipped ini that the board answers
+            Func<string, SB_ADCCapture> capture = name =>
+            {
+                Assert.True(Ini.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualAnalog.ini")));
+                SB_ADCCapture block = new SB_ADCCapture();
+                block.SetNotify(new StatusBarPanelMsg());
+                Assert.Equal(name, block.ADC.Name);
+                block.ClearADCHeaders();
+                block.AddADCHeader(0, 4096);
+                Assert.True(block.ProcessData());
+                return block;
+            };
+            // Lion with only its first ADC asked for (131072 samples, the length it forces)
+            TestBlocks.WithSimBoard("HSC-ADC-EVALC,0xA4", null,
+                () => Assert.Equal(131072, ((WD_WaveformReal)capture("Lion").GetOutputData(0)).Data.Length));
+
+            // Kanas2Eng decodes in the debug mode its register 0x256 holds (2)
+            Environment.SetEnvironmentVariable("VA_SIM_REGS", "0x256=2");
+            try
+            {
+                TestBlocks.WithSimBoard("HSC-ADC-EVALC,0xA3", null, () =>
+                {
+                    ADCBase adc = capture("Kanas2Eng").ADC;
+                    Assert.Equal("Mode2", adc.GetType().GetProperty("OutputMode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(adc).ToString());
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VA_SIM_REGS", null);
+            }
+        }
+
+        [Fact]
         public void LengthCellChangesTheCaptureLength()
         {
             using (frmADCCapture form = new frmADCCapture(null, 0, new ArrayList { new StandardADC("S", 0x32) }, 0))
@@ -244,6 +279,14 @@ namespace VisualAnalog.Tests
                 settings.AcceptButton.PerformClick();
             }
             Assert.Equal(FIFO4x.FIFOFillMode.NoSuspend, board.FillMode);
+
+            // a capture the board refuses (nothing filled yet) gives no samples
+            TestBlocks.WithSimBoard("HSC-ADC-EVALB,0x01", null, () =>
+            {
+                FIFO4x fifo = new FIFO4x();
+                fifo.ShowErrorMessages = false;
+                Assert.Empty(fifo.CaptureFIFO(1024));
+            });
         }
     }
 }

@@ -324,10 +324,6 @@ namespace RALDAREN.ADC.Device
                     break;
             }
 
-            // This overrides the mode just read from register 0x256, so hardware capture always
-            // decodes as Mode1.
-            this.OutputMode = Kanas2Eng.OutputModeType.Mode1;
-
             base.OnStartCapture(e);
         }
 

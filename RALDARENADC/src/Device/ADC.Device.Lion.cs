@@ -63,14 +63,16 @@ namespace RALDAREN.ADC.Device
                     sourceHeaders.Add(Header);
                 }
 
-                // At least two source headers are needed; ADC1 uses DUT trigger value 3 and ADC2
-                // uses value 1.
+                // ADC1 uses DUT trigger value 3 and ADC2, when a second header asks for it, value 1.
                 DUTDataCapture(sourceHeaders[0], 1, 3, e);
-                DUTDataCapture(sourceHeaders[1], 2, 1, e);
+                if (sourceHeaders.Count > 1)
+                {
+                    DUTDataCapture(sourceHeaders[1], 2, 1, e);
 
-                // DUTDataCapture leaves only the last header in e.Headers, so the first header is
-                // put back ahead of it before the base start capture.
-                e.Headers.Insert(0, sourceHeaders[0]);
+                    // DUTDataCapture leaves only the last header in e.Headers, so the first header is
+                    // put back ahead of it before the base start capture.
+                    e.Headers.Insert(0, sourceHeaders[0]);
+                }
             }
 
             base.OnStartCapture(e);

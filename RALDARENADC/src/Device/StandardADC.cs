@@ -155,10 +155,8 @@ namespace RALDAREN.ADC.Device
                 //determine FIFO channel, and determine the largest sample length
                 if (s_header.SourceID == (int)SourceID.Dual)
                 {
-                    // The dual source needs both channels, so the loop stops here. Any sources
-                    // after it are not counted toward buffer_length.
+                    // The dual source needs both channels; its lengths count like any other source's.
                     channel |= ADCEvalBase.FIFOChannel.Dual;
-                    break;
                 }
                 else if (s_header.SourceID == (int)SourceID.ChannelA)
                     channel |= Board.BoardType == ADCEvalBase.EvalBoardType.C || Board.BoardType == ADCEvalBase.EvalBoardType.C_GX ? ADCEvalBase.FIFOChannel.B : ADCEvalBase.FIFOChannel.A;
