@@ -425,8 +425,8 @@ namespace DataAnalysis
             // per bin with 4096 points at 100 MHz gives about 4.1e-14 per Hz.
             this._noise_per_hz = this._avg_bin_noise * szData / fs;
 
-            // Sum the linear powers of all fundamentals (bands with Calculation.Reference) and scale by
-            // their count, e.g. 0.5 and 0.25 give (0.5 + 0.25) × 2 = 1.5.
+            // Sum the linear powers of all fundamentals (bands with Calculation.Reference), so the
+            // carrier reference is the total signal power, e.g. 0.5 and 0.25 give 0.75.
             num_fund = 0;
             psindx = 0.0;
             for (i = 0; i < _calc_bands.Count; ++i)
@@ -438,7 +438,6 @@ namespace DataAnalysis
                     num_fund++;
                 }
             }
-            psindx *= num_fund;
             // Without any fundamental, results are relative to full scale (reference 1) and are
             // shown as dBFS instead of dBc.
             this._dbc = (num_fund > 0);

@@ -86,6 +86,14 @@ namespace VisualAnalog.Tests
 			WD_DataAnalysis dist = Run(Spectrum(1e-6, 101, 0.5, 202, 5e-3, 777, 1e-2), NewFftBlock());
 			Assert.Equal(-40, Result(dist, "THD"), 1);
 			Assert.Equal(20 * Math.Log10(50), Result(dist, "SFDR"), 1);
+
+			// two fundamentals of 0.5: the carrier is their total power, SNR = (2 x 0.5^2 / 2) / 1e-8 = 73.98 dB
+			PB_FFTAnalysis twoTone = NewFftBlock();
+			CustomFFTAnalysis analysis = (CustomFFTAnalysis)twoTone.Analysis;
+			analysis.SelectPreset(CustomFFTAnalysis.Presets.TwoTone);
+			analysis.FrequencyBands[2].Calc = FrequencyBand.Calculation.Reference;
+			analysis.StandardCalc |= Calc.SNR;
+			Assert.InRange(Result(Run(Spectrum(1e-4, 101, 0.5, 301, 0.5), twoTone), "SNR"), 73.98 - 1, 73.98 + 1);
 		}
 
 		[Fact]
