@@ -674,6 +674,7 @@ namespace ProcessBlockControls
 			}
 			catch (Exception e)
 			{
+				this._output_samples.SetDataReady(false);
 				this.StatusNotify.SetMessage(new StatusMessage(string.Concat(e.Message, System.Environment.NewLine, e.StackTrace), StatusConstants.Error));
 			}
 		}
@@ -758,7 +759,7 @@ namespace ProcessBlockControls
 						for (int i = 0; i <= tmpTones.Tones.Count - 1; i++)
 						{
 							double tFreq = tmpTones.Tones[i].GetCoherentFrequency(DotNETRoutines.Constants.FreqUnits.Hz);
-							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > maxTone))
+							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > Math.Abs(maxTone)))
 								maxTone = tFreq;
 						}
 					}
@@ -767,7 +768,7 @@ namespace ProcessBlockControls
 						for (int i = 0; i <= tmpTones.Tones.Count - 1; i++)
 						{
 							double tFreq = tmpTones.Tones[i].GetFrequency(DotNETRoutines.Constants.FreqUnits.Hz);
-							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > maxTone))
+							if ((tmpTones.Tones[i].Enabled == true) && (Math.Abs(tFreq) > Math.Abs(maxTone)))
 								maxTone = tFreq;
 						}
 					}

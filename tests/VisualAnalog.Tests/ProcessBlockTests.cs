@@ -335,6 +335,20 @@ namespace VisualAnalog.Tests
             Join(feed, 0, model, 0); Join(model, 0, probe, 0);
             Run(feed, model, probe);
             Assert.Equal(new double[] { -2048, -2048, -512, 0, 614, 1024, 2047, 2047 }, probe.Data);
+
+            // a tone list on input 1 sets the tessitura to the enabled tone of largest magnitude, with its sign
+            WD_CWTone_List list = new WD_CWTone_List(false);
+            list.Tones.Add(new WD_CWTone(100, -20, 0.5, 0));
+            list.Tones.Add(new WD_CWTone(100, 10, 0.5, 0));
+            DataSource tones = Source(list);
+            Join(tones, 0, model, 1);
+            Run(tones);
+            Assert.Equal(-20e6, double.Parse(model.Model.GetProp("GLOBAL", "tessitura")));
+
+            // complex input fails the real model's run: the output of the run before is no longer ready
+            feed.Data = new WD_WaveformComplex(new double[] { 0, 0, 0.5, 0.5 }, 100);
+            Run(feed, model);
+            Assert.False(model.GetOutputData(0).DataReady);
         }
 
         [Fact]
