@@ -91,10 +91,10 @@ namespace HadSdpSupport.ProtocolHandlers
 
         internal void NotifyOpenHandler(ProtocolHandler handler)
         {
-            // Throws for a null or unloaded handler before any count changes.
-            int count = GetReferenceCount(handler);
             lock (lockObject)
             {
+                // Throws for a null or unloaded handler before any count changes.
+                int count = GetReferenceCount(handler);
                 if (count == 0)
                 {
                     // If this hook throws, the count stays at zero.
@@ -106,9 +106,9 @@ namespace HadSdpSupport.ProtocolHandlers
 
         internal void NotifyCloseHandler(ProtocolHandler handler)
         {
-            int count = GetReferenceCount(handler);
             lock (lockObject)
             {
+                int count = GetReferenceCount(handler);
                 // Closing a handler whose count is already zero does nothing; the count never goes
                 // below zero.
                 if (count > 0)
