@@ -717,12 +717,13 @@ namespace BaseBlockControls
 		}
 
 		/// <summary>
-		/// Clamps the maximum so it is never below the current minimum. A -1 max therefore becomes
-		/// the min when this handler runs.
+		/// Clamps a positive maximum so it is never below the current minimum; a -1 (unbounded)
+		/// max is kept, as the constructor and the min handler take it.
 		/// </summary>
 		private void pnlResizer_MaxSizeChanged(object Sender, EventArgs e)
 		{
-			mMaxSize = new Size(Math.Max(pnlResizer.MaxBlockWidth, mMinSize.Width), Math.Max(pnlResizer.MaxBlockHeight, mMinSize.Height));
+			mMaxSize = new Size(pnlResizer.MaxBlockWidth > 0 ? Math.Max(pnlResizer.MaxBlockWidth, mMinSize.Width) : pnlResizer.MaxBlockWidth,
+				pnlResizer.MaxBlockHeight > 0 ? Math.Max(pnlResizer.MaxBlockHeight, mMinSize.Height) : pnlResizer.MaxBlockHeight);
 		}
 
 		/// <summary>
