@@ -9,9 +9,9 @@ namespace DotNETRoutines.WindowsAPI
     {
         public struct LOGBRUSH
         {
+            public int lbStyle;
             public int lbColor;
             public int lbHatch;
-            public int lbStyle;
         }
 
         public struct NCCALCSIZE_PARAMS
